@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Registers with the vehicle and reports whether every listed part is near its start or end state,
+/// so that a mode change can go ahead.
+/// </summary>
+public class WbBlockModeSwitchComponent : WbVehicleComponent
+{
+	
+	public bool useEndPosition;
+	
+	public WbDiggingComponent3 diggingComponent;
+	
+	public string message = "outriggersNotInStartState";
+	
+	public List<WbBlockModeSwitchObject> components = new List<WbBlockModeSwitchObject>();
+
+	public bool isModeSwitchPossible()
+	{
+		foreach (WbBlockModeSwitchObject modeSwitchObject in this.components)
+		{
+			// Exact type comparisons are used, so subclasses of these components are silently
+			// ignored.
+			if ((object)((object)modeSwitchObject.blockComponent).GetType() == (object)typeof(WbRotationLimitComponent))
+			{
+				WbRotationLimitComponent blockComponent = (WbRotationLimitComponent)(object)modeSwitchObject.blockComponent;
+				// With useEndPosition the window is mirrored to 1 minus start. For example, start
+				// 0.1 and threshold 0.05 gives a window from 0.85 to 0.95.
+				float minState = this.useEndPosition ? 1f - (blockComponent.startRotationState + modeSwitchObject.stateThreshold) : blockComponent.startRotationState - modeSwitchObject.stateThreshold;
+				float maxState = this.useEndPosition ? 1f - (blockComponent.startRotationState - modeSwitchObject.stateThreshold) : blockComponent.startRotationState + modeSwitchObject.stateThreshold;
+				if ((double)blockComponent.rotationState < (double)minState || (double)blockComponent.rotationState > (double)maxState)
+					return false;
+			}
+			else if ((object)((object)modeSwitchObject.blockComponent).GetType() == (object)typeof(WbRotationFreeComponent))
+			{
+				WbRotationFreeComponent modelRotationBlock2 = (WbRotationFreeComponent)(object)modeSwitchObject.blockComponent;
+				// The threshold is a fraction of a full turn; 0.05 allows 18 degrees.
+				if ((double)Quaternion.Angle(modelRotationBlock2.getStartRotation(), modelRotationBlock2.transform.localRotation) > 360.0 * (double)modeSwitchObject.stateThreshold)
+					return false;
+			}
+			else if ((object)((object)modeSwitchObject.blockComponent).GetType() == (object)typeof(WbTranslationComponent))
+			{
+				WbTranslationComponent blockComponent = (WbTranslationComponent)(object)modeSwitchObject.blockComponent;
+				float minState = this.useEndPosition ? 1f - (blockComponent.startTranslationState + modeSwitchObject.stateThreshold) : blockComponent.startTranslationState - modeSwitchObject.stateThreshold;
+				float maxState = this.useEndPosition ? 1f - (blockComponent.startTranslationState - modeSwitchObject.stateThreshold) : blockComponent.startTranslationState + modeSwitchObject.stateThreshold;
+				if ((double)blockComponent.translationState < (double)minState || (double)blockComponent.translationState > (double)maxState)
+					return false;
+			}
+		}
+		// Also refuses while a digging component is present and underEarth.
+		return !(bool)(UnityEngine.Object)this.diggingComponent || !this.diggingComponent.underEarth;
+	}
+
+	public override void enableComponent(bool enabled)
+	{
+		// Ignored unless the current group is this component's group.
+		if (this.vehicle.getCurrentComponentGroupName() != this.functionGroup)
+			return;
+		this.switchVehicleMode(enabled);
+	}
+
+	public override void switchVehicleMode(bool enabled)
+	{
+		if (enabled)
+			this.vehicle.setBlockModeSwitchComponent(this);
+		else
+			this.vehicle.removeBlockModeSwitchComponent(this);
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Members are numbered by position, with Music as 0.
+/// </summary>
+public enum WbAudioType
+{
+	Music,
+	SFX,
+	Speech,
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty MonoBehaviour with no fields or behaviour.
+/// </summary>
+public class WbEditorScript : MonoBehaviour 
+{
+}

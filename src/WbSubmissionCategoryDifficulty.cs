@@ -1,0 +1,9 @@
+using System;
+[Serializable]
+public class WbSubmissionCategoryDifficulty {
+	public WbSubmissionCategory
+		submissionCategory;
+
+	public int
+		difficulty;
+}

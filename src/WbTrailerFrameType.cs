@@ -1,0 +1,8 @@
+/// <summary>
+/// None is 0, so a default frame type is None.
+/// </summary>
+public enum WbTrailerFrameType
+{
+	None,
+	Walls
+}

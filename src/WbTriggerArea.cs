@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// A parking spot that tracks which vehicle and trailer ids are inside its box collider.
+/// </summary>
+public class WbTriggerArea : MonoBehaviour
+{
+	public bool trailerArea;
+	public bool isOccupied;
+	
+	public Transform triggerLocation;
+	
+	[HideInInspector]
+	public BoxCollider triggerCollider;
+	
+	/// <summary>
+	/// Ids of vehicles or trailers inside or assigned; isOccupied stays true while it holds any.
+	/// </summary>
+	private List<string> vehicleIds;
+
+	public void Awake()
+	{
+		triggerCollider = GetComponent<BoxCollider>();
+		vehicleIds = new List<string>();
+	}
+
+	public void OnTriggerEnter(Collider col)
+	{
+		if(col.attachedRigidbody.GetComponent<WbVehicle>() != null)
+		{
+			// Several colliders of one rigidbody can enter, so ids are kept unique.
+			if(!vehicleIds.Contains(col.attachedRigidbody.GetComponent<WbVehicle>().vehicleID))
+			{
+				vehicleIds.Add(col.attachedRigidbody.GetComponent<WbVehicle>().vehicleID);
+			}
+		}
+		else if(col.attachedRigidbody.GetComponent<WbTrailer>() != null)
+		{
+			if(!vehicleIds.Contains(col.attachedRigidbody.GetComponent<WbTrailer>().vehicleID))
+			{
+				vehicleIds.Add(col.attachedRigidbody.GetComponent<WbTrailer>().vehicleID);
+			}
+		}
+		
+		if(vehicleIds.Count > 0)
+		{
+			isOccupied = true;
+		}
+	}
+	
+	public void OnTriggerExit(Collider col)
+	{
+		if(col.attachedRigidbody.GetComponent<WbVehicle>() != null)
+		{
+			if(vehicleIds.Contains(col.attachedRigidbody.GetComponent<WbVehicle>().vehicleID))
+			{
+				vehicleIds.Remove(col.attachedRigidbody.GetComponent<WbVehicle>().vehicleID);
+			}
+		}
+		else if(col.attachedRigidbody.GetComponent<WbTrailer>() != null)
+		{
+			if(vehicleIds.Contains(col.attachedRigidbody.GetComponent<WbTrailer>().vehicleID))
+			{
+				vehicleIds.Remove(col.attachedRigidbody.GetComponent<WbTrailer>().vehicleID);
+			}
+		}
+		
+		if(vehicleIds.Count == 0)
+		{
+			isOccupied = false;
+		}
+	}
+	
+	public Transform getLocation()
+	{
+		return (triggerLocation != null ? triggerLocation : this.transform);
+	}
+	
+	public void setOccupied(string vehicleId)
+	{
+		if(!vehicleIds.Contains(vehicleId))
+		{
+			vehicleIds.Add(vehicleId);
+		}
+		
+		isOccupied = true;
+	}
+	
+	/// <summary>
+	/// Ignores ids it does not hold; only clears the flag once the last id is gone.
+	/// </summary>
+	public void setClear(string checkVehicleId)
+	{
+		if(!vehicleIds.Contains(checkVehicleId))
+		{
+			return;
+		}
+		
+		vehicleIds.Remove(checkVehicleId);
+		if(vehicleIds.Count == 0)
+		{
+			isOccupied = false;
+		}
+	}
+	
+	public bool containsVehicle(string vehicleId)
+	{
+		return vehicleIds.Contains(vehicleId);
+	}
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+//! \brief Component for showing input groups in the pause menu key def screens
+public class WbUIInputGroupVisualization : MonoBehaviour
+{
+	public WbUILabel groupLabel;
+	private WbInputGroup inputGroup;
+
+	private bool initialized;
+
+	private void Update()
+	{
+		if(initialized)
+		{
+			// Text is reapplied every frame from the group's name ID.
+			groupLabel.setText(inputGroup.groupNameId);
+		}
+	}
+
+	/// <summary>
+	/// A null group is ignored, and the label then never updates.
+	/// </summary>
+	public void setGroupDefinition(WbInputGroup inputGroup)
+	{
+		if(inputGroup != null)
+		{
+			this.inputGroup = inputGroup;
+			initialized = true;
+		}
+	}
+}
