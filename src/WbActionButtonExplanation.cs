@@ -148,7 +148,7 @@ public class WbActionButtonExplanation : WbMissionAction
 				// unsubscribes along the same branches.
 				if(registerButton)
 				{
-					WbConditionButtonPressedHelper helper = button.AddComponent<WbConditionButtonPressedHelper>() as WbConditionButtonPressedHelper;
+					WbActionButtonExplanationHelper helper = button.AddComponent<WbActionButtonExplanationHelper>() as WbActionButtonExplanationHelper;
 					helper.action = this;
 				}
 				else if(waitOnScreenOpend)

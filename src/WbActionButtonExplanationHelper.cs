@@ -1,11 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// Marker component with no behaviour; endAction removes it from the button when registerButton is
-/// set.
+/// Added to the explained button when registerButton is set: a click on the button ends the
+/// explanation through action.buttonPressed. endAction removes it again.
 /// </summary>
 public class WbActionButtonExplanationHelper : MonoBehaviour
 {
+	public WbActionButtonExplanation action;
+
 	void Start ()
 	{
 	
@@ -14,5 +16,13 @@ public class WbActionButtonExplanationHelper : MonoBehaviour
 	void Update ()
 	{
 	
+	}
+
+	/// <summary>
+	/// NGUI sends OnClick to the clicked button's GameObject.
+	/// </summary>
+	void OnClick ()
+	{
+		action.buttonPressed(gameObject);
 	}
 }

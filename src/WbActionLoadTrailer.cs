@@ -192,7 +192,7 @@ public class WbActionLoadTrailer : WbMissionAction
 		
 		// On reset the hint flag is cleared as well, so the message shows again after the action
 		// reruns.
-		if ( resetOnRestore && subMission.state == WbMissionState.Active && state != WbMissionActionState.None )
+		if ( resetOnRestore && subMission.state == WbMissionState.Active && state != WbMissionActionState.Wait )
 		{
 			state = resetState;
 			messageShown = false;

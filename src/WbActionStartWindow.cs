@@ -81,7 +81,7 @@ public class WbActionStartWindow : WbMissionAction
         startData.subMissionHeadline = subMission.headline;
         startData.dialogueText = startText;
         startData.missionType = mission.type;
-        // Counts the sub missions that are neither Disabled nor NotChoosen. The current step is
+        // Counts the sub missions that are neither NotAvailable nor NotChoosen. The current step is
         // the count reached before this sub mission, plus one. Example: if the entries are active,
         // disabled, then the current one, the count is 1 before the current one, so it is step 2,
         // and the total counts the current one only if it is itself counted.
@@ -91,7 +91,7 @@ public class WbActionStartWindow : WbMissionAction
             {
                 startData.currentMissionStep = startData.maxMissionStep + 1;
             }            
-            if(currentSubMission.state != WbMissionState.Disabled && currentSubMission.state != WbMissionState.NotChoosen)
+            if(currentSubMission.state != WbMissionState.NotAvailable && currentSubMission.state != WbMissionState.NotChoosen)
             {
                 startData.maxMissionStep++;
             }

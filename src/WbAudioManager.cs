@@ -115,9 +115,10 @@ public class WbAudioManager : MonoBehaviour
 
     /// <summary>
     /// Returns the shared source for this clip, creating it on first use. Volume, pitch and the
-    /// component are applied on every call; the other options only take effect on creation.
+    /// component are applied on every call; the other options only take effect on creation. The
+    /// defaults give a one-shot SFX at full volume that keeps playing while the game is paused.
     /// </summary>
-    public static WbAudioSource registerComponentInWbAudioSource(AudioClip clip, Object component, WbAudioType type, bool pause, float volume, float pitch, bool loop, AudioClip precedingClip = null, AudioClip endClip = null, bool startPlaying = true, float maxVolume = 1, float offsetBetweenSounds = 0, bool fadeOut = false, float fadeOutTime = 1)
+    public static WbAudioSource registerComponentInWbAudioSource(AudioClip clip, Object component, WbAudioType type = WbAudioType.SFX, bool pause = false, float volume = 1, float pitch = 1, bool loop = false, AudioClip precedingClip = null, AudioClip endClip = null, bool startPlaying = true, float maxVolume = 1, float offsetBetweenSounds = 0, bool fadeOut = false, float fadeOutTime = 1)
     {
         if (clip == null)
         {

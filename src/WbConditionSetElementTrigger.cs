@@ -24,7 +24,7 @@ public class WbConditionSetElementTrigger : WbMissionCondition
         this.nrOfElements = this.targetObjects.Count;
         WbEventManager.subscribeEvent("disconnectFromHook", new WbEventManager.WbOnEventTrigger(this.onHookDisconnectEvent));
         WbEventManager.subscribeEvent("connectToHook", new WbEventManager.WbOnEventTrigger(this.onHookConnectEvent));
-        if (this.priority == WbMissionConditionPriority.Primary)
+        if (this.priority == WbMissionConditionPriority.Important)
         {
             WbGUIManager.showMissionProgress(true, base.mission.type);
             // Always 0 at this point, since no placeholder is removed yet.
@@ -151,7 +151,7 @@ public class WbConditionSetElementTrigger : WbMissionCondition
     {
         if (this.targetObjects.Count == 0)
         {
-            if (this.priority == WbMissionConditionPriority.Primary)
+            if (this.priority == WbMissionConditionPriority.Important)
             {
                 WbGUIManager.showMissionProgress(false, base.mission.type);
             }
@@ -168,7 +168,7 @@ public class WbConditionSetElementTrigger : WbMissionCondition
 
     public override void onEndSubMission()
     {
-        if (this.priority == WbMissionConditionPriority.Primary)
+        if (this.priority == WbMissionConditionPriority.Important)
         {
             WbGUIManager.showMissionProgress(false, base.mission.type);
         }

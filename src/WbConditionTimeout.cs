@@ -27,8 +27,8 @@ public class WbConditionTimeout : WbMissionCondition
         this.state = this.getParameter<WbMissionConditionState>("state");
         this.seconds = this.getParameter<float>("seconds");
         // With resetOnRestore, an active sub-mission falls back to resetState unless the condition
-        // is in Prefail.
-        if (this.resetOnRestore && base.subMission.state == WbMissionState.Active && this.state != WbMissionConditionState.Prefail)
+        // is still Inactive.
+        if (this.resetOnRestore && base.subMission.state == WbMissionState.Active && this.state != WbMissionConditionState.Inactive)
         {
             this.state = this.resetState;
         }

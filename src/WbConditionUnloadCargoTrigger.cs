@@ -109,7 +109,7 @@ public class WbConditionUnloadCargoTrigger : WbMissionCondition
         this.bc.isTrigger = true;
         base.gameObject.layer = LayerMask.NameToLayer("CargoTrigger");
         // A progress bar is shown only for primary conditions needing more than one piece.
-        if (this.priority == WbMissionConditionPriority.Primary && this.count > 1)
+        if (this.priority == WbMissionConditionPriority.Important && this.count > 1)
         {
             this.setMissionProgress((float)this.cargoCount / (float)this.count);
             WbGUIManager.showMissionProgress(true, base.mission.type);
@@ -120,7 +120,7 @@ public class WbConditionUnloadCargoTrigger : WbMissionCondition
     {
         if (this.cargoCount >= this.count)
         {
-            if (this.priority == WbMissionConditionPriority.Primary)
+            if (this.priority == WbMissionConditionPriority.Important)
             {
                 WbGUIManager.showMissionProgress(false, base.mission.type);
             }
@@ -150,7 +150,7 @@ public class WbConditionUnloadCargoTrigger : WbMissionCondition
         {
             UnityEngine.Object.Destroy(this.bc);
         }
-        if (this.priority == WbMissionConditionPriority.Primary)
+        if (this.priority == WbMissionConditionPriority.Important)
         {
             WbGUIManager.showMissionProgress(false, base.mission.type);
         }

@@ -46,8 +46,8 @@ public class WbConstructionMissionManager : WbMissionManager
             this.currentMission = missionData.createMission(this, null);
             for (int i = 0; i < missionData.subMissions.Count; i++)
             {
-                // Each sub-mission starts Active or Idle depending on its activateSubMission flag.
-                this.currentMission.subMissions[i].state = ((!missionData.subMissions[i].activateSubMission) ? WbMissionState.Idle : WbMissionState.Active);
+                // Each sub-mission starts Active or NotChoosen depending on its activateSubMission flag.
+                this.currentMission.subMissions[i].state = ((!missionData.subMissions[i].activateSubMission) ? WbMissionState.NotChoosen : WbMissionState.Active);
             }
             // A mission with no preset site gets a random site and is flagged non-builder; a
             // preset site is flagged builder.

@@ -47,6 +47,13 @@ public class WbDialogueManager : MonoBehaviour
     public static WbDialogueManager instance;
     bool isDialogueWindowOpen;
 
+    /// <summary>
+    /// Negative message window ids, so a repeated vehicle or forbidden message is dropped while one
+    /// is showing or queued.
+    /// </summary>
+    public const int titleVehicle = -11;
+    public const int titleForbidden = -12;
+
     public void Awake()
     {
         instance = this;
@@ -239,7 +246,7 @@ public class WbDialogueManager : MonoBehaviour
     /// Callbacks are set before setupWindow and initWindow so the window has them before it can be
     /// shown.
     /// </summary>
-    public static void showConfirmWindow(string header, string text, WbAcceptCallback acceptCallback, WbDeclineCallback declineCallback, bool hideActivePanel = false, float bgAlpha = 0.5f, bool preTranslated = false, string acceptText = null, string declineText = null)
+    public static void showConfirmWindow(string header, string text, WbAcceptCallback acceptCallback, WbDeclineCallback declineCallback = null, bool hideActivePanel = false, float bgAlpha = 0.5f, bool preTranslated = false, string acceptText = null, string declineText = null)
     {
         WbUIConfirmWindow window = Instantiate(instance.confirmWindow) as WbUIConfirmWindow;
         window.acceptCallback = acceptCallback;

@@ -5,7 +5,7 @@ public class WbFinalStageColorComponent : MonoBehaviour
   public WbMeshType meshType;
 
   /// <summary>
-  /// Writes one color to every vertex of the mesh instance; only Walls or Roof types change it, any
+  /// Writes one color to every vertex of the mesh instance; only Wall or Roof types change it, any
   /// other type gets white.
   /// </summary>
   public void SetMeshColor(Color wallColor, Color roofColor)
@@ -16,7 +16,7 @@ public class WbFinalStageColorComponent : MonoBehaviour
     if (mesh != null)
     {
       Color meshColor = new Color(1, 1, 1);
-      if (meshType == WbMeshType.Walls)
+      if (meshType == WbMeshType.Wall)
       {
         meshColor = wallColor;
       }

@@ -42,6 +42,25 @@ public class WbInputManager: MonoBehaviour
 		init();
 	}
 
+	public void Update()
+	{
+		// A bound key held, or a bound axis past 0.55, sets the input to 1 and letting go sets it to
+		// 0. axisActive remembers what keys and axes hold, so the HUD widgets' values are otherwise
+		// left alone.
+		foreach (WbInputDefinition definition in inputDefinitions.Values)
+		{
+			bool held = Input.GetKey(definition.getKeyCode()) || Input.GetKey(definition.getAltKeyCode())
+				|| (definition.currentKeyAxis && Input.GetAxis(definition.currentKeyCodeName) > 0.55f)
+				|| (definition.currentAltKeyAxis && Input.GetAxis(definition.currentAltKeyCodeName) > 0.55f);
+			if (held != definition.axisActive)
+			{
+				definition.axisActive = held;
+				definition.lastUIValue = definition.uiValue;
+				definition.uiValue = held ? 1f : 0f;
+			}
+		}
+	}
+
 	public void LateUpdate()
 	{
 		foreach (KeyValuePair<string, WbInputDefinition> definition in inputDefinitions)
@@ -399,6 +418,19 @@ public class WbInputDefinition
 				WbInputManager.inputDefinitions.Add(inputDescriptionId, this);
 			}
 		}
+		defaultKeyCode = convertToKeyCode(defaultKeyCodeName);
+		defaultAltKeyCode = convertToKeyCode(defaultAltKeyCodeName);
+		// Restores the bindings that setKeyCode, setAltKeyCode, setAxis and setAltAxis saved.
+		string saved = PlayerPrefs.GetString("input_" + inputDescriptionId, string.Empty);
+		if (saved.StartsWith("axis_"))
+			setAxis(saved.Substring(5));
+		else if (saved != string.Empty)
+			setKeyCode(convertToKeyCode(saved));
+		saved = PlayerPrefs.GetString("inputAlt_" + inputDescriptionId, string.Empty);
+		if (saved.StartsWith("axis_"))
+			setAltAxis(saved.Substring(5));
+		else if (saved != string.Empty)
+			setAltKeyCode(convertToKeyCode(saved));
 	}
 
 	public KeyCode getKeyCode()

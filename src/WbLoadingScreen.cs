@@ -174,7 +174,7 @@ public class WbLoadingScreen: MonoBehaviour
 	/// Resets the time-out on every call. When the screen is Off, hiding it runs the callback at
 	/// once; when it is On, showing it does the same.
 	/// </summary>
-	public static void showLoadingScreen(bool showScreen, WbLoadingScreenCallback loadingCallback, bool fadeScreen = false, bool showIndicator = true, bool ignoreEmergencyCounter = false)
+	public static void showLoadingScreen(bool showScreen, WbLoadingScreenCallback loadingCallback = null, bool fadeScreen = false, bool showIndicator = true, bool ignoreEmergencyCounter = false)
 	{
 		instance.emergencyCounter = 0;
 		instance.ignoreEmergencyCounter = ignoreEmergencyCounter;

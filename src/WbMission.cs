@@ -61,7 +61,7 @@ public class WbMission : WbRestorableObject {
         setConstructionSiteMarker(type);
         // A mission that is already Active, Done or Aborted only gets its marker and sound here
         // and keeps its current sub-mission.
-        if (state == WbMissionState.Inactive || state == WbMissionState.New) {
+        if (state == WbMissionState.Inactive || state == WbMissionState.NotAvailable) {
             state = WbMissionState.Active;
             startNextSubmission();
         }
@@ -384,13 +384,13 @@ public class WbMission : WbRestorableObject {
     }
 
     /// <summary>
-    /// A sub-mission counts as chosen when it is neither New nor NotChoosen.
+    /// A sub-mission counts as chosen when it is neither NotAvailable nor NotChoosen.
     /// </summary>
     public int getChosenSubMissions() {
         int count = 0;
 
         foreach (WbSubMission subMission in subMissions) {
-            if (subMission.state != WbMissionState.New && subMission.state != WbMissionState.NotChoosen) {
+            if (subMission.state != WbMissionState.NotAvailable && subMission.state != WbMissionState.NotChoosen) {
                 count++;
             }
         }

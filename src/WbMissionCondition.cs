@@ -76,7 +76,7 @@ public abstract class WbMissionCondition : WbRestorableObject {
 
             condition.updateCondition();
 
-            if (condition.priority == WbMissionConditionPriority.Required) {
+            if (condition.priority == WbMissionConditionPriority.Important) {
                 // Optional child conditions are updated but never hold back completion.
                 finishedRequiredConditions += (condition.state == WbMissionConditionState.Done ? 0 : 1);
             }
@@ -124,7 +124,7 @@ public abstract class WbMissionCondition : WbRestorableObject {
     // Sets the porgress of the submission.
     protected void setMissionProgress(float progress) {
         // Only Required conditions report progress; the value is clamped to 0..1.
-        if (priority == WbMissionConditionPriority.Required) {
+        if (priority == WbMissionConditionPriority.Important) {
             subMission.subMissionProgress = Mathf.Clamp01(progress);
             WbGUIManager.setMissionProgress(Mathf.Clamp01(progress), mission.type);
         }

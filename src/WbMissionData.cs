@@ -45,7 +45,7 @@ public class WbMissionData {
         if (availability != WbMissionAvailability.Available && startCondition == null) {
             availability = WbMissionAvailability.New;
         }
-        else if (availability == WbMissionAvailability.Locked) {
+        else if (availability == WbMissionAvailability.Unavailable) {
             startCondition.missionData = this;
             startCondition.initStartCondition();
         }

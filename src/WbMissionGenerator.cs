@@ -543,7 +543,7 @@ public class WbMissionGenerator : WbMissionManager
 			if(itSubMission == null) {
 				break;
 			} else {
-				if(itSubMission.getSubmissionCategory() == WbSubmissionCategory.none) {
+				if(itSubMission.getSubmissionCategory() == WbSubmissionCategory.Unknown) {
 					Debug.Log(savedMission.missionId + " - Submission " + savedMission.subMissions.IndexOf(itSubMission) + ": Submission Category is not defined correctly!");
 				}
 				
@@ -690,9 +690,9 @@ public class WbMissionGenerator : WbMissionManager
 				if(missionData.missionType == WbMissionType.Event || missionData.missionType == WbMissionType.Hero || missionData.missionType == WbMissionType.Tutorial) {
 					currentMission.subMissions[subMissionIndex].state = WbMissionState.Inactive;
 				} else if(generatedMission != null) {
-					currentMission.subMissions[subMissionIndex].state = generatedMission.submissionIndicies.Contains(subMissionIndex) ? WbMissionState.Active : WbMissionState.Available;
+					currentMission.subMissions[subMissionIndex].state = generatedMission.submissionIndicies.Contains(subMissionIndex) ? WbMissionState.Active : WbMissionState.NotChoosen;
 				} else {
-					currentMission.subMissions[subMissionIndex].state = missionData.subMissions[subMissionIndex].activateSubMission ? WbMissionState.Active : WbMissionState.Available;
+					currentMission.subMissions[subMissionIndex].state = missionData.subMissions[subMissionIndex].activateSubMission ? WbMissionState.Active : WbMissionState.NotChoosen;
 				}
 			}
 			

@@ -224,9 +224,8 @@ public class WbProfileManager
 	
 	private static string generateFilename()
 	{
-        // Editor and mobile builds use ".xml", other builds ".pro"; loadProfiles only scans
-        // "*.xml".
-        return WbSystemSettings.getSavegamePath() + Guid.NewGuid() + ((Application.isEditor || WbSystemSettings.wbPlatform.isMobile) ? ".xml" : ".pro");
+        // Every build uses ".xml", the pattern loadProfiles scans.
+        return WbSystemSettings.getSavegamePath() + Guid.NewGuid() + ".xml";
 	}
 
 	private static string getFilename(WbProfile profile)

@@ -63,7 +63,7 @@ public class WbSubMission : WbRestorableObject {
 			foreach (WbMissionCondition mc in conditions) {
 				mc.updateCondition ();
 
-				if (mc.priority == WbMissionConditionPriority.High) {
+				if (mc.priority == WbMissionConditionPriority.Important) {
 					hardConditions += mc.state == WbMissionConditionState.Done ? 0 : 1;
 				}
 			}
@@ -79,7 +79,7 @@ public class WbSubMission : WbRestorableObject {
 				// Hidden submissions count toward neither the completed count nor the
 				// achievements, and only common and hero missions add to the completed count.
 				if (subMissionData.displaySubMission) {
-					if (mission.type == WbMissionType.Common || mission.type == WbMissionType.Hero) {
+					if (mission.type == WbMissionType.Construction || mission.type == WbMissionType.Hero) {
 						WbPlayerManager.addCompletedSubMission ();
 					}
 

@@ -79,7 +79,7 @@ public class WbUIContractInfo : MonoBehaviour
 		}
 				
 		// Sub mission head
-		if(currentMissionData.missionType == WbMissionType.Normal)
+		if(currentMissionData.missionType == WbMissionType.Construction)
 		{
 			spriteContractType.spriteName = "TabletContractIcons02_NormalContract01";
 			

@@ -66,7 +66,7 @@ public class WbUIMissionStartWindow : WbUIWindow
 		labelDialogueText.setText(WbTextManager.getText(missionData.dialogueText, false));
 		// Showcase and Hero missions show the step counter, for example "subMission: 2 / 5"; the
 		// headline itself is used untranslated.
-		if (missionData.missionType == WbMissionType.Showcase || missionData.missionType == WbMissionType.Hero) {
+		if (missionData.missionType == WbMissionType.Construction || missionData.missionType == WbMissionType.Hero) {
 			labelMissionHeadline.setText(missionData.missionHeadline);
 			labelSubMissionHeadline.setText(WbTextManager.getText(missionData.subMissionHeadline, false));
 			labelMissionStep.gameObject.SetActive(true);

@@ -111,7 +111,7 @@ public class WbUIPlayerInfoBox : MonoBehaviour {
 		if (WbMissionGenerator.instance.getMissionInfo () != null) {
 			WbDialogueManager.showMissionStartWindow (WbMissionGenerator.instance.getMissionInfo ());
 		} else {
-			WbDialogueManager.showMessageWindow ("noActiveMission", 2f, false, false, WbAudioManager.Clips.Error);
+			WbDialogueManager.showMessageWindow ("noActiveMission", 2f, false, false, -16);
 		}
 	}
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ralnerel.rubberbandsports.building;
 
 /// <summary>
 /// Simple joystick behavior. Attach to a panel. Make sure the panel has "Anchor" property set to "Left/Bottom"

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ralnerel.rubberbandsports.building;
 
 public class WbUITopBar : MonoBehaviour 
 {

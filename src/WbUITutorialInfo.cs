@@ -85,7 +85,7 @@ public class WbUITutorialInfo : MonoBehaviour
 
 		// Locked cards show overlay and lock icon; when another mission is running the card shows
 		// the overlay without the lock, and only details can be opened.
-		if(currentMissionData.availability == WbMissionAvailability.Locked)
+		if(currentMissionData.availability == WbMissionAvailability.Unavailable)
 		{
 			highlight.setEnabled(false);
 			
@@ -172,7 +172,7 @@ public class WbUITutorialInfo : MonoBehaviour
 	{
 		// Details on an unlocked card only appear while another mission runs, hence the "complete
 		// current mission first" popup.
-		if(currentMissionData.availability == WbMissionAvailability.Locked)
+		if(currentMissionData.availability == WbMissionAvailability.Unavailable)
 			WbDialogueManager.showRequirementsWindow(currentMissionData);
 		else
 			WbDialogueManager.showPopupWindow("completeCurrentMissionFirstHeader", "completeCurrentMissionFirstText");

@@ -179,7 +179,7 @@ public class WbVehicle : WbRestorableObject
 		initialized = true;
     }
 
-    public void enableVehicle(bool enable)
+    public void enableVehicle(bool enable = true)
     {
 		if (initialized == false && enable == true)
 			initVehicle();

@@ -1,0 +1,44 @@
+// Stand-in for the engine's Input and GUI Event: keys, axes and mouse are set by the start or a test through the stand-in calls below.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public static class Input
+	{
+		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
+		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+
+		public static Vector3 mousePosition;
+
+		public static bool GetKey(KeyCode key) { return held.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
+		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
+		public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
+		public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
+
+		/// <summary>Stand-in call: presses (true) or releases (false) a key from the next frame on; a press also arrives as a GUI KeyDown event.</summary>
+		public static void setKey(KeyCode key, bool pressed)
+		{
+			if (pressed && held.Add(key)) { down.Add(key); Event.current = new Event { type = EventType.KeyDown, keyCode = key }; }
+			if (!pressed && held.Remove(key)) up.Add(key);
+		}
+
+		/// <summary>Stand-in call: sets an axis (as named in the game's input settings) until it is set again.</summary>
+		public static void setAxis(string axisName, float value) { axes[axisName] = value; }
+
+		internal static void endFrame() { down.Clear(); up.Clear(); }
+
+		internal static void reset() { held.Clear(); down.Clear(); up.Clear(); axes.Clear(); }
+	}
+
+	public enum EventType { MouseDown = 0, MouseUp = 1, KeyDown = 4, KeyUp = 5, Repaint = 7, Layout = 8 }
+
+	public class Event
+	{
+		public static Event current = new Event();
+		public EventType type = EventType.Layout;
+		public KeyCode keyCode = KeyCode.None;
+	}
+}
