@@ -12,10 +12,14 @@ public static class Frames
 	public static void fresh()
 	{
 		string root = Path.Combine(Path.GetTempPath(), "wbtest-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(Path.Combine(root, "home"));
+		// The desktop player saves beside the Documents folder, which .NET finds only where it exists.
+		Directory.CreateDirectory(Path.Combine(root, "home", "Documents"));
 		Environment.SetEnvironmentVariable("HOME", Path.Combine(root, "home"));
 		StandIn.persistentDataPath = Path.Combine(root, "persistent");
 		StandIn.reset();
+		// The game's own restart clears these lists too.
+		WbConstructionSite.clearData();
+		WbEventManager.clearData();
 	}
 
 	/// <summary>Steps n frames of dt seconds.</summary>

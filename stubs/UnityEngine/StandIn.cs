@@ -62,6 +62,11 @@ namespace UnityEngine
 		/// <summary>Forgets every object, registration and pending work, as at a fresh start of the player.</summary>
 		public static void reset()
 		{
+			foreach (GameObject go in objects)
+			{
+				go.destroyed = true;
+				foreach (Component c in go.components) c.destroyed = true;
+			}
 			objects.Clear(); pendingDestroy.Clear(); awoken.Clear(); started.Clear(); timed.Clear();
 			pendingLevel = null; pendingOperation = null; loadedLevel = string.Empty;
 			Time.reset(); Input.reset(); PlayerPrefs.reload();
@@ -156,13 +161,12 @@ namespace UnityEngine
 
 		internal static void activationChanged(GameObject go, bool nowActive)
 		{
-			if (!go.activeSelf) return;
 			foreach (Component c in go.components.ToArray())
 			{
 				if (nowActive) wake(c);
 				else if (c is Behaviour b && b.enabled && awoken.Contains(c)) call(c, "OnDisable", null);
 			}
-			foreach (Transform child in go.transform.children.ToArray()) activationChanged(child.gameObject, nowActive);
+			foreach (Transform child in go.transform.children.ToArray()) if (child.gameObject.activeSelf) activationChanged(child.gameObject, nowActive);
 		}
 
 		internal static void destroyNow(Object obj)
@@ -272,7 +276,7 @@ namespace UnityEngine
 		{
 			for (Type t = target.GetType(); t != null && t != typeof(Component) && t != typeof(object); t = t.BaseType)
 			{
-				if (t.Assembly == typeof(StandIn).Assembly) continue;
+				if (t.Namespace == "UnityEngine") continue;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (!serialized(f) || f.GetValue(target) != null) continue;

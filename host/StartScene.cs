@@ -1,0 +1,231 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// Builds the start scene ("StartScene"): the administration, the managers it and the GUI read
+/// (audio, input, quality, loading screen, events, dialogues) and the GUI itself (start screen,
+/// HUD, tablet with each screen), wired as the inspector wires them. All of it hangs under the
+/// administration's object, which the administration keeps when the terrain scene loads. Art is
+/// left blank.
+/// </summary>
+public static class StartScene
+{
+	/// <summary>The fields the code clones with Instantiate: they get templates, not scene objects.</summary>
+	static readonly HashSet<string> prefabFields = new HashSet<string> {
+		"dialogueWindow", "popupWindow", "messageWindow", "confirmWindow", "missionStartWindow", "missionResultsWindow",
+		"achievementWindow", "ratingWindow", "requirementsWindow", "levelUpWindow", "prefabMissionItem",
+		"taskInfoPrefab", "constructionSiteInfoPrefab", "subMissionVisualPrefab", "taskVisualizationPrefab",
+		"missionVisualizationPrefab", "eventVisualizationPrefab", "spriteIndexPoint", "contractInfoPrefab",
+		"inputGroupVisualization", "inputVisualization", "markerButtonPrefab", "achievementVisualizationPrefab",
+		"tutorialInfoPrefab", "vehicleVisualization", "vehicleQuickVisualization" };
+
+	/// <summary>The tablet screens by type, in the order they hang under the tablet.</summary>
+	static readonly (Type type, WbScreenType screenType)[] screenTypes = {
+		(typeof(WbHomeScreen), WbScreenType.Home), (typeof(WbMissionOverviewScreen), WbScreenType.MissionOverview),
+		(typeof(WbTutorialSelectionScreen), WbScreenType.TutorialSelection), (typeof(WbContractSelectionScreen), WbScreenType.ContractSelection),
+		(typeof(WbContractDetailsScreen), WbScreenType.ContractDetails), (typeof(WbBuilderMissionMapScreen), WbScreenType.BuilderMissionMap),
+		(typeof(WbBuilderMissionSelectionScreen), WbScreenType.BuilderMissionSelection), (typeof(WbBuilderMissionDetailsScreen), WbScreenType.BuilderMissionDetails),
+		(typeof(WbVehicleOverviewScreen), WbScreenType.VehicleOverview), (typeof(WbVehicleDetailsScreen), WbScreenType.VehicleDetails),
+		(typeof(WbMapScreen), WbScreenType.Map), (typeof(WbProfileScreen), WbScreenType.Profile), (typeof(WbOptionsScreen), WbScreenType.Options),
+		(typeof(WbSupportScreen), WbScreenType.Support), (typeof(WbShopScreen), WbScreenType.Shop),
+		(typeof(WbContractOverviewScreen), WbScreenType.OldContractOverview), (typeof(WbContractDetailsScreenOld), WbScreenType.OldContractDetails),
+		(typeof(WbEventOverviewScreen), WbScreenType.OldEventOverview), (typeof(WbEventDetailsScreen), WbScreenType.OldEventDetails),
+		(typeof(WbBuilderMissionLicenseScreen), WbScreenType.BuilderMissionLicense) };
+
+	static List<WbScreen> screens;
+
+	public static void build()
+	{
+		// Nothing wakes before the whole scene is wired, as when the engine loads a scene.
+		GameObject root = new GameObject("Administration");
+		root.SetActive(false);
+		root.AddComponent<WbAdministration>();
+		root.AddComponent<WbEventManager>();
+		root.AddComponent<WbHapeTipps>();
+
+		WbAudioManager audio = add<WbAudioManager>(root, "AudioManager");
+		audio.constructionSiteAmbient = StandIn.prefab("constructionSiteAmbient");
+		audio.constructionSiteAmbient.AddComponent<AudioSource>().loop = true;
+		audio.constructionSiteAmbient.AddComponent<WbAudioSource>();
+
+		WbInputManager input = add<WbInputManager>(root, "InputManager");
+		input.inputGroups = new WbInputGroup[] { new WbInputGroup { groupNameId = "general", inputDefinitions = new WbInputDefinition[] {
+			key("showTablet", "Tab"), key("showVehicleSelection", "V"), key("nextCamera", "C"), key("previousCamera", "X"),
+			key("resetVehicle", "R"), key("switchVehicleMode", "E"), key("specialVehicleFunction", "F") } } };
+
+		add<WbQualityManager>(root, "QualityManager");
+		WbLoadingScreen loading = add<WbLoadingScreen>(root, "LoadingScreen");
+		loading.loadingScreenPanel = add<WbUILoadingScreen>(loading.gameObject, "loadingScreenPanel", false);
+		fill(loading.loadingScreenPanel);
+
+		WbGUIManager gui = add<WbGUIManager>(root, "GUI");
+		gui.restorableObjectId = "guiManager";
+		gui.guiCamera = add<UICamera>(gui.gameObject, "guiCamera");
+		gui.guiCamera.gameObject.AddComponent<Camera>();
+		gui.startScreen = buildStartScreen(gui.gameObject);
+		buildHUD(gui);
+		buildTablet(gui);
+		buildDialogues(gui);
+
+		// The rest of what the GUI manager holds is the HUD's.
+		fill(gui, gui.hudPanel.gameObject);
+		WbConditionGUIHelper helper = gui.gameObject.AddComponent<WbConditionGUIHelper>();
+		helper.buttons.Add(new WbConditionGUIButton { id = "buttonTablet", button = gui.buttonShowTablet.gameObject });
+		helper.buttons.Add(new WbConditionGUIButton { id = "buttonMinimap", button = gui.buttonShowMinimap.gameObject });
+		helper.screens.Add(new WbConditionGUIScreen { id = "screenHome", screen = screens[0].gameObject });
+
+		root.SetActive(true);
+	}
+
+	static WbUIStartScreen buildStartScreen(GameObject gui)
+	{
+		WbUIStartScreen start = add<WbUIStartScreen>(gui, "startScreen");
+		GameObject go = start.gameObject;
+		start.spriteLogoDE = child(go, "spriteLogoDE", false);
+		start.spriteLogoEN = child(go, "spriteLogoEN", false);
+		start.anchorGooglePlus = child(go, "anchorGooglePlus", false);
+		start.buttonGooglePlus = add<UIButton>(start.anchorGooglePlus, "buttonGooglePlus");
+
+		start.profileSelectionGroup = child(go, "profileSelectionGroup");
+		start.buttonProfile0 = add<UIButton>(start.profileSelectionGroup, "buttonProfile0");
+		start.labelProfile0 = add<WbUILabel>(start.buttonProfile0.gameObject, "labelProfile0");
+		start.buttonProfile1 = add<UIButton>(start.profileSelectionGroup, "buttonProfile1");
+		start.labelProfile1 = add<WbUILabel>(start.buttonProfile1.gameObject, "labelProfile1");
+		start.buttonProfile2 = add<UIButton>(start.profileSelectionGroup, "buttonProfile2");
+		start.labelProfile2 = add<WbUILabel>(start.buttonProfile2.gameObject, "labelProfile2");
+		start.buttonDeleteProfile0 = add<UIButton>(start.profileSelectionGroup, "buttonDeleteProfile0");
+		start.buttonDeleteProfile1 = add<UIButton>(start.profileSelectionGroup, "buttonDeleteProfile1");
+		start.buttonDeleteProfile2 = add<UIButton>(start.profileSelectionGroup, "buttonDeleteProfile2");
+
+		start.profileInputGroup = child(go, "profileInputGroup");
+		start.labelEnterProfileName = add<WbUILabel>(start.profileInputGroup, "labelEnterProfileName");
+		start.inputProfileName = add<UIInput>(start.profileInputGroup, "inputProfileName");
+		start.inputProfileName.label = add<UILabel>(start.inputProfileName.gameObject, "labelProfileName");
+		start.buttonAcceptInput = add<UIButton>(start.profileInputGroup, "buttonAcceptInput");
+		start.buttonCancelInput = add<UIButton>(start.profileInputGroup, "buttonCancelInput");
+
+		start.aniCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+		fill(start);
+		return start;
+	}
+
+	static void buildHUD(WbGUIManager gui)
+	{
+		gui.hudPanel = add<UIPanel>(gui.gameObject, "hudPanel");
+		GameObject hud = gui.hudPanel.gameObject;
+		gui.buttonShowTablet = add<UIButton>(hud, "buttonTablet");
+		gui.minimap = add<WbUIMinimap>(hud, "minimap", false);
+		gui.buttonCloseMinimap = add<UIButton>(gui.minimap.gameObject, "buttonCloseMinimap").gameObject;
+		gui.buttonResizeMinimap = add<UIButton>(gui.minimap.gameObject, "buttonResizeMinimap").gameObject;
+		gui.radarTrapFlash = add<WbUIRadarTrapFlash>(hud, "radarTrapFlash", false);
+		gui.vehicleQuickSelection = add<WbUIVehicleQuickSelection>(hud, "vehicleQuickSelection");
+		gui.vehicleQuickSelection.vehicleMenu = child(gui.vehicleQuickSelection.gameObject, "vehicleMenu", false);
+		gui.vehicleQuickSelection.vehicleButtonsParent = gui.vehicleQuickSelection.vehicleMenu.transform;
+
+		// The touch controls are for phones and tablets; the code switches them on there.
+		gui.steeringSlider = add<WbUISlider>(hud, "steeringSlider", false);
+		gui.steeringSlider.inputLeftOrDown = WbVehicleInput.STEER_LEFT;
+		gui.steeringSlider.inputRightOrUp = WbVehicleInput.STEER_RIGHT;
+		gui.acceleratingSlider = add<WbUISlider>(hud, "acceleratingSlider", false);
+		gui.acceleratingSlider.inputLeftOrDown = WbVehicleInput.BRAKE;
+		gui.acceleratingSlider.inputRightOrUp = WbVehicleInput.ACCELERATE;
+		gui.acceleratingButton = add<UIButton>(hud, "acceleratingButton", false);
+		fill(gui.minimap);
+		fill(gui.radarTrapFlash);
+		fill(gui.vehicleQuickSelection);
+		fill(gui.steeringSlider);
+		fill(gui.acceleratingSlider);
+	}
+
+	static void buildTablet(WbGUIManager gui)
+	{
+		gui.tabletPanel = add<UIPanel>(gui.gameObject, "tabletPanel");
+		gui.tabletPanel.gameObject.AddComponent<Animation>();
+		gui.tabletAnchor = child(gui.tabletPanel.gameObject, "tabletAnchor");
+		gui.tabletAnchor.AddComponent<UIAnchor>();
+		gui.tabletBackground = child(gui.tabletAnchor, "tabletBackground");
+		gui.tabletBackgroundSimple = child(gui.tabletAnchor, "tabletBackgroundSimple", false);
+		gui.tabletController = add<WbUITabletController>(gui.tabletAnchor, "tablet");
+		gui.tabletController.tabletButton = add<UIButton>(gui.tabletController.gameObject, "buttonTabletHome");
+
+		screens = new List<WbScreen>();
+		foreach ((Type type, WbScreenType screenType) s in screenTypes)
+			screens.Add(screen(gui.tabletController.gameObject, s.type, s.screenType));
+		// The graphics and key settings are parts of the options screen.
+		GameObject options = screens.Find(s => s is WbOptionsScreen).gameObject;
+		screens.Add(screen(options, typeof(WbSettingsScreen), WbScreenType.Options));
+		screens.Add(screen(options, typeof(WbInputScreen), WbScreenType.Options));
+		foreach (WbScreen s in screens) fill(s);
+	}
+
+	static WbScreen screen(GameObject parent, Type type, WbScreenType screenType)
+	{
+		WbScreen s = (WbScreen)add(child(parent, "screen" + type.Name.Substring(2).Replace("Screen", string.Empty)), type);
+		s.screenType = screenType;
+		return s;
+	}
+
+	static void buildDialogues(WbGUIManager gui)
+	{
+		gui.dialoguePanel = add<UIPanel>(gui.gameObject, "dialoguePanel");
+		WbDialogueManager dialogues = add<WbDialogueManager>(gui.dialoguePanel.gameObject, "DialogueManager");
+		dialogues.queueParent = child(gui.dialoguePanel.gameObject, "windows").transform;
+		dialogues.explanationWindow = add<WbUIExplanationWindow>(gui.dialoguePanel.gameObject, "explanationWindow", false);
+		fill(dialogues.explanationWindow);
+		fill(dialogues);
+	}
+
+	static WbInputDefinition key(string id, string keyName)
+	{
+		return new WbInputDefinition { inputDescriptionId = id, defaultKeyCodeName = keyName, defaultAltKeyCodeName = string.Empty };
+	}
+
+	static GameObject child(GameObject parent, string name, bool active = true)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		if (!active) go.SetActive(false);
+		return go;
+	}
+
+	static T add<T>(GameObject parent, string name, bool active = true) where T : Component
+	{
+		return (T)add(child(parent, name, active), typeof(T));
+	}
+
+	/// <summary>Adds a part with what it needs: a label's text widget, a button's collider (which takes the clicks), a slider's thumb.</summary>
+	static Component add(GameObject go, Type type)
+	{
+		if (typeof(WbUILabel).IsAssignableFrom(type) && go.GetComponent<UILabel>() == null) go.AddComponent<UILabel>();
+		if (typeof(UIButton).IsAssignableFrom(type) && go.GetComponent<Collider>() == null) go.AddComponent<BoxCollider>();
+		Component c = go.GetComponent(type);
+		if (c == null) c = go.AddComponent(type);
+		if (c is UISlider slider) slider.thumb = child(go, "thumb").transform;
+		return c;
+	}
+
+	/// <summary>
+	/// Wires a game component's empty inspector fields of object types, as the scene holds them:
+	/// a child named after the field with the field's type (a template where the code clones it;
+	/// a button's own UIButton on its object), screens to the tablet's screens. The game's parts
+	/// made so are wired in turn. New children hang under the given object, else the component's.
+	/// </summary>
+	static void fill(Component c, GameObject under = null, int depth = 0)
+	{
+		if (under == null) under = c.gameObject;
+		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+		{
+			Type t = f.FieldType;
+			if (!typeof(UnityEngine.Object).IsAssignableFrom(t) || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsDefined(typeof(HideInInspector), true) || (UnityEngine.Object)f.GetValue(c) != null) continue;
+			if (typeof(WbScreen).IsAssignableFrom(t)) { f.SetValue(c, screens.Find(s => t.IsInstanceOfType(s))); continue; }
+			if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t) || t.IsAbstract) continue;
+			GameObject go = f.Name == "button" ? c.gameObject : prefabFields.Contains(f.Name) ? StandIn.prefab(f.Name) : child(under, f.Name);
+			if (t == typeof(GameObject)) { f.SetValue(c, go); continue; }
+			Component part = t == typeof(Transform) ? go.transform : add(go, t);
+			f.SetValue(c, part);
+			if (t.Name.StartsWith("Wb") && depth < 4) fill(part, null, depth + 1);
+		}
+	}
+}
