@@ -93,12 +93,13 @@ public static class Program
 		return found;
 	}
 
-	/// <summary>A touch on the named active object: press, release, click. A disabled button's collider takes no touch.</summary>
+	/// <summary>A touch on the named active object: press, held for a frame, release, click. A disabled button's collider takes no touch.</summary>
 	static void click(string name)
 	{
 		GameObject go = active().Find(o => o.name == name && (o.collider == null || o.collider.enabled));
 		if (go == null) { Console.WriteLine("no active object to click: " + name); return; }
 		go.SendMessage("OnPress", true);
+		frames(1);
 		go.SendMessage("OnPress", false);
 		go.SendMessage("OnClick");
 	}

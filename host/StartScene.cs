@@ -43,7 +43,10 @@ public static class StartScene
 		root.SetActive(false);
 		root.AddComponent<WbAdministration>();
 		root.AddComponent<WbEventManager>();
-		root.AddComponent<WbHapeTipps>();
+		// Hape's tips on the home screen: one for everybody, one once a new vehicle is affordable.
+		WbHapeTipps tips = root.AddComponent<WbHapeTipps>();
+		tips.tipps.Add(new WbHapeTipp { textId = "hapeTipContracts" });
+		tips.tipps.Add(new WbHapeTipp { textId = "hapeTipNewVehicle", enoughtMoneyForVehicle = true });
 
 		WbAudioManager audio = add<WbAudioManager>(root, "AudioManager");
 		audio.constructionSiteAmbient = StandIn.prefab("constructionSiteAmbient");
@@ -158,6 +161,17 @@ public static class StartScene
 		screens.Add(screen(options, typeof(WbSettingsScreen), WbScreenType.Options));
 		screens.Add(screen(options, typeof(WbInputScreen), WbScreenType.Options));
 		foreach (WbScreen s in screens) fill(s);
+		// The active mission's button shows only with its group; a contract card has five task rows.
+		WbMissionOverviewScreen overview = (WbMissionOverviewScreen)screens.Find(s => s is WbMissionOverviewScreen);
+		overview.wbButtonActiveMission.transform.parent = overview.groupActiveMission.transform;
+		WbUIContractInfo card = ((WbContractSelectionScreen)screens.Find(s => s is WbContractSelectionScreen)).contractInfoPrefab;
+		card.taskGroups = new GameObject[5];
+		card.taskLabels = new WbUILabel[5];
+		for (int i = 0; i < 5; i++)
+		{
+			card.taskGroups[i] = child(card.tasksParent.gameObject, "taskGroup" + i);
+			card.taskLabels[i] = add<WbUILabel>(card.taskGroups[i], "labelTask");
+		}
 	}
 
 	static WbScreen screen(GameObject parent, Type type, WbScreenType screenType)
@@ -209,8 +223,9 @@ public static class StartScene
 	/// <summary>
 	/// Wires a game component's empty inspector fields of object types, as the scene holds them:
 	/// a child named after the field with the field's type (a template where the code clones it;
-	/// a button's own UIButton on its object), screens to the tablet's screens. The game's parts
-	/// made so are wired in turn. New children hang under the given object, else the component's.
+	/// a button's own UIButton on its object; a sprite's transform), screens to the tablet's
+	/// screens. The game's parts made so are wired in turn. New children hang under the given
+	/// object, else the component's.
 	/// </summary>
 	static void fill(Component c, GameObject under = null, int depth = 0)
 	{
@@ -220,10 +235,11 @@ public static class StartScene
 			Type t = f.FieldType;
 			if (!typeof(UnityEngine.Object).IsAssignableFrom(t) || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsDefined(typeof(HideInInspector), true) || (UnityEngine.Object)f.GetValue(c) != null) continue;
 			if (typeof(WbScreen).IsAssignableFrom(t)) { f.SetValue(c, screens.Find(s => t.IsInstanceOfType(s))); continue; }
-			if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t) || t.IsAbstract) continue;
+			// Map markers are the game scene's; the GUI is handed them.
+			if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t == typeof(WbMapMarker)) continue;
 			GameObject go = f.Name == "button" ? c.gameObject : prefabFields.Contains(f.Name) ? StandIn.prefab(f.Name) : child(under, f.Name);
 			if (t == typeof(GameObject)) { f.SetValue(c, go); continue; }
-			Component part = t == typeof(Transform) ? go.transform : add(go, t);
+			Component part = t == typeof(Transform) ? (f.Name.StartsWith("sprite") ? add(go, typeof(UISprite)).transform : go.transform) : add(go, t);
 			f.SetValue(c, part);
 			if (t.Name.StartsWith("Wb") && depth < 4) fill(part, null, depth + 1);
 		}

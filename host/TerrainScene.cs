@@ -88,7 +88,7 @@ public static class TerrainScene
 
 		// Achievements are ordered by the number their object names start with.
 		GameObject achievements = new GameObject("AchievementManager");
-		achievement(achievements, "001-firstVehicle", "vehiclesBought", 1f, 0f, 10, 0);
+		achievement(achievements, "001-firstVehicle", "vehiclesBought", 1f, 0f, 10, 10000);
 		achievement(achievements, "002-vehicleJump", "vehicleJump", 10f, 0f, 10, 0);
 		achievement(achievements, "003-tutorials", "tutorial-finished", 16f, 0f, 50, 10000);
 		achievement(achievements, "004-moneyEarned", "money-earned", 0f, 1000000f, 50, 0);
@@ -124,20 +124,27 @@ public static class TerrainScene
 		spawner.network = network;
 		spawner.cars = new List<GameObject> { car };
 
-		// One deformable ground tile on a flat 4 x 4 grid.
+		// One deformable ground tile in reach of the parked mini excavator's bucket: a flat 6 x 6
+		// grid a unit apart (inner vertices have eight neighbours, the outer ring is its border),
+		// to be dug 2 deep.
 		GameObject digging = new GameObject("DiggingTerrain");
-		digging.transform.position = new Vector3(-60f, 0f, 40f);
+		digging.transform.position = new Vector3(-62.5f, 0f, 1f);
 		GameObject tile = child("DiggingTerrainTile", digging.transform, Vector3.zero);
 		tile.layer = LayerMask.NameToLayer("DiggingTerrain");
 		tile.AddComponent<MeshFilter>();
 		tile.AddComponent<MeshCollider>();
-		tile.AddComponent<WbDiggingTerrain>().restorableObjectId = "diggingTerrain01";
-		digging.AddComponent<WbDiggingTerrainParent>().defaultPlane = grid(4, 1.5f);
+		WbDiggingTerrain pit = tile.AddComponent<WbDiggingTerrain>();
+		pit.restorableObjectId = "diggingTerrain01";
+		pit.currentPosition = new float[36];
+		pit.setTargetPosition(new float[36]);
+		for (int i = 0; i < 36; i++) pit.setSpecificTargetPosition(i, -2f);
+		digging.AddComponent<WbDiggingTerrainParent>().defaultPlane = grid(6, 1f);
 	}
 
 	/// <summary>
 	/// A vehicle template: body, trigger, four wheels (eight on tracks), camera targets and the
-	/// driving components in the "drive" group; a work mode adds an arm and its hydraulic ram.
+	/// driving components in the "drive" group; a work mode adds an arm with its hydraulic ram and
+	/// sound, and on the excavators a digging bucket.
 	/// </summary>
 	static WbVehicle vehicle(string id, WbVehicleType type, int price, string mode, Vector3 start)
 	{
@@ -210,10 +217,12 @@ public static class TerrainScene
 			WbCameraTarget orbit = child("CameraTarget-" + cameraMode, go.transform, new Vector3(0f, 2f, 0f)).AddComponent<WbCameraTarget>();
 			orbit.vehicleMode = cameraMode;
 			orbit.defaultTargetForVehicleMode = true;
+			orbit.cameraName = "cameraOrbit";
 		}
 		WbCameraTarget cockpit = child("CameraCockpit", go.transform, new Vector3(0f, 2.5f, 1f)).AddComponent<WbCameraTarget>();
 		cockpit.cameraType = WbCameraType.CockpitCamera;
 		cockpit.vehicleMode = WbVehicle.DEFAULT_VEHICLE_MODE;
+		cockpit.cameraName = "cameraCockpit";
 
 		if (mode != null)
 		{
@@ -231,6 +240,18 @@ public static class TerrainScene
 			WbHydraulicComponent hydraulic = ram.AddComponent<WbHydraulicComponent>();
 			hydraulic.functionGroup = mode;
 			hydraulic.target = arm.transform;
+			WbSoundComponent hydraulicSound = arm.AddComponent<WbSoundComponent>();
+			hydraulicSound.mainAudioClip = new AudioClip { name = mode + "Hydraulic", length = 2f };
+			hydraulicSound.audioLoop = true;
+			// The excavators' bucket hangs under the arm with its teeth turned back to the cab:
+			// lowering the arm into the ground digs.
+			if (type == WbVehicleType.TrackDrive)
+			{
+				WbDiggingComponent3 bucket = child("Bucket", arm.transform, new Vector3(0f, -3.5f, 2f)).AddComponent<WbDiggingComponent3>();
+				bucket.functionGroup = mode;
+				bucket.LocalFrontOfShovelOffset = new Vector3(0f, -0.94f, -0.34f);
+				bucket.loadLeftRight = bucket.loadFrontBack = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1.5f, -1f));
+			}
 		}
 		return v;
 	}

@@ -1,0 +1,88 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Profiles on disk through WbProfileManager: a restorable object's values saved and read back, an unreadable file, a deleted profile.</summary>
+public class SaveTests
+{
+	/// <summary>A start of the player: the administration's Awake (settings; fakeDebug saves plain XML) and the profiles its Start loads from disk.</summary>
+	static void boot(bool debug = false)
+	{
+		GameObject go = new GameObject("Administration");
+		go.SetActive(false);
+		go.AddComponent<WbAdministration>().fakeDebug = debug;
+		go.SetActive(true);
+		WbProfileManager.loadProfiles();
+	}
+
+	/// <summary>A new profile in a slot, as the start screen makes one.</summary>
+	static void create(int slot, string name)
+	{
+		WbProfileManager.setProfile(slot, WbProfileManager.createProfile(slot, name));
+	}
+
+	static WbPlayerManager player()
+	{
+		WbPlayerManager player = new GameObject("PlayerManager").AddComponent<WbPlayerManager>();
+		player.restorableObjectId = "playerManager";
+		return player;
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void playerMoneyComesBackFromTheSavedProfile(bool debug)
+	{
+		Frames.fresh();
+		boot(debug);
+		create(0, "Bob");
+		WbProfileManager.loadProfileData(0);
+		WbPlayerManager first = player();
+		Assert.False(first.registerObject());
+		first.playerMoney = 1234;
+		WbAdministration.gameStarted = true;
+		WbProfileManager.saveProfile();
+
+		// The next start reads the profile from disk; the slot's player manager gets its money back.
+		StandIn.reset();
+		boot(debug);
+		WbProfileManager.loadProfileData(0);
+		Assert.True(player().registerObject());
+		Assert.Equal(1234, WbPlayerManager.getPlayerMoney());
+		// The plain form is XML to read; the shipped form is encrypted.
+		string file = Assert.Single(Directory.GetFiles(WbSystemSettings.getSavegamePath()));
+		Assert.Equal(debug, File.ReadAllText(file).Contains("playerManager"));
+	}
+
+	[Fact]
+	public void unreadableFileIsSkippedAndTheOthersLoad()
+	{
+		Frames.fresh();
+		boot();
+		create(0, "Bob");
+		create(2, "Ann");
+		// An empty file and a plain XML profile (as a debug build saves it); the folder's order decides which is read first.
+		File.WriteAllText(WbSystemSettings.getSavegamePath() + "empty.xml", "");
+		File.WriteAllText(WbSystemSettings.getSavegamePath() + "plain.xml", "<profile><slot>1</slot></profile>");
+		WbProfileManager.loadProfiles();
+		Assert.Equal("Bob", WbProfileManager.getProfile(0).getProfileName());
+		Assert.Null(WbProfileManager.getProfile(1));
+		Assert.Equal("Ann", WbProfileManager.getProfile(2).getProfileName());
+	}
+
+	[Fact]
+	public void deletedProfileIsGoneFromDiskAndSlot()
+	{
+		Frames.fresh();
+		boot();
+		create(0, "Bob");
+		create(1, "Ann");
+		WbProfileManager.deleteProfile(0);
+		Assert.Null(WbProfileManager.getProfile(0));
+		Assert.Single(Directory.GetFiles(WbSystemSettings.getSavegamePath()));
+
+		WbProfileManager.loadProfiles();
+		Assert.Null(WbProfileManager.getProfile(0));
+		Assert.Equal("Ann", WbProfileManager.getProfile(1).getProfileName());
+	}
+}
