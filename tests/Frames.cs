@@ -16,8 +16,13 @@ public static class Frames
 		Directory.CreateDirectory(Path.Combine(root, "home", "Documents"));
 		Environment.SetEnvironmentVariable("HOME", Path.Combine(root, "home"));
 		StandIn.persistentDataPath = Path.Combine(root, "persistent");
+		restart();
+	}
+
+	/// <summary>A new start of the player on the same machine: the game's static lists start empty as in a new process.</summary>
+	public static void restart()
+	{
 		StandIn.reset();
-		// The game's own restart clears these lists too.
 		WbConstructionSite.clearData();
 		WbEventManager.clearData();
 	}

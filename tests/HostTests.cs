@@ -49,7 +49,7 @@ public class HostTests
 		Assert.False(WbAdministration.gamePaused);
 
 		StandIn.quit();
-		StandIn.reset();
+		Frames.restart();
 		Assert.Equal("Bob", start().labelProfile0.GetComponent<UILabel>().text);
 	}
 }

@@ -69,7 +69,7 @@ public class InputTests
 		Assert.Equal("T", WbInputManager.getKeyName("showTablet"));
 
 		StandIn.quit();
-		StandIn.reset();
+		Frames.restart();
 		scene();
 		Assert.Equal("T", WbInputManager.getKeyName("showTablet"));
 	}

@@ -52,9 +52,7 @@ public class JobTests : IDisposable
 	static void restart()
 	{
 		StandIn.quit();
-		StandIn.reset();
-		WbConstructionSite.clearData();
-		WbEventManager.clearData();
+		Frames.restart();
 		start();
 	}
 

@@ -44,7 +44,7 @@ public class SaveTests
 		WbProfileManager.saveProfile();
 
 		// The next start reads the profile from disk; the slot's player manager gets its money back.
-		StandIn.reset();
+		Frames.restart();
 		boot(debug);
 		WbProfileManager.loadProfileData(0);
 		Assert.True(player().registerObject());

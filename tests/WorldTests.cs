@@ -18,8 +18,6 @@ public class WorldTests : IDisposable
 	/// the administration's Awake (not its Start, which loads the terrain scene) and what that Start loads: texts and profiles.</summary>
 	static WbAdministration boot(bool fullVersion = false)
 	{
-		WbEventManager.clearData();
-		WbConstructionSite.clearData();
 		WbShopManager.instance = null;
 		GameObject go = new GameObject("Administration");
 		go.SetActive(false);
@@ -135,7 +133,7 @@ public class WorldTests : IDisposable
 		Assert.Equal(4900000, WbPlayerManager.getPlayerMoney());
 
 		// A new start of the player on the same machine.
-		StandIn.reset();
+		Frames.restart();
 		boot();
 		builderMap();
 		Frames.run();
@@ -168,7 +166,7 @@ public class WorldTests : IDisposable
 		// The player quits; the next start opens at the desktop's resolution and applies the kept one.
 		StandIn.quit();
 		Screen.SetResolution(1280, 720, false);
-		StandIn.reset();
+		Frames.restart();
 		boot();
 		new GameObject("QualityManager").AddComponent<WbQualityManager>();
 		Frames.run();
