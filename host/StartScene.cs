@@ -204,16 +204,17 @@ public static class StartScene
 		return go;
 	}
 
-	static T add<T>(GameObject parent, string name, bool active = true) where T : Component
+	public static T add<T>(GameObject parent, string name, bool active = true) where T : Component
 	{
 		return (T)add(child(parent, name, active), typeof(T));
 	}
 
-	/// <summary>Adds a part with what it needs: a label's text widget, a button's collider (which takes the clicks), a slider's thumb.</summary>
+	/// <summary>Adds a part with what it needs: a label's text widget, a button's collider (which takes the clicks), a draggable panel's panel, a slider's thumb.</summary>
 	static Component add(GameObject go, Type type)
 	{
 		if (typeof(WbUILabel).IsAssignableFrom(type) && go.GetComponent<UILabel>() == null) go.AddComponent<UILabel>();
 		if (typeof(UIButton).IsAssignableFrom(type) && go.GetComponent<Collider>() == null) go.AddComponent<BoxCollider>();
+		if (typeof(UIDraggablePanel).IsAssignableFrom(type) && go.GetComponent<UIPanel>() == null) go.AddComponent<UIPanel>();
 		Component c = go.GetComponent(type);
 		if (c == null) c = go.AddComponent(type);
 		if (c is UISlider slider) slider.thumb = child(go, "thumb").transform;
@@ -227,7 +228,7 @@ public static class StartScene
 	/// screens. The game's parts made so are wired in turn. New children hang under the given
 	/// object, else the component's.
 	/// </summary>
-	static void fill(Component c, GameObject under = null, int depth = 0)
+	public static void fill(Component c, GameObject under = null, int depth = 0)
 	{
 		if (under == null) under = c.gameObject;
 		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))

@@ -83,7 +83,7 @@ public class WbActionStartWindow : WbMissionAction
         startData.missionType = mission.type;
         // Counts the sub missions that are neither NotAvailable nor NotChoosen. The current step is
         // the count reached before this sub mission, plus one. Example: if the entries are active,
-        // disabled, then the current one, the count is 1 before the current one, so it is step 2,
+        // not available, then the current one, the count is 1 before the current one, so it is step 2,
         // and the total counts the current one only if it is itself counted.
         foreach (WbSubMission currentSubMission in mission.subMissions)
         {

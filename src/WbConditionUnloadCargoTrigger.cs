@@ -108,7 +108,7 @@ public class WbConditionUnloadCargoTrigger : WbMissionCondition
         this.bc.size = this.scale;
         this.bc.isTrigger = true;
         base.gameObject.layer = LayerMask.NameToLayer("CargoTrigger");
-        // A progress bar is shown only for primary conditions needing more than one piece.
+        // A progress bar is shown only for important conditions needing more than one piece.
         if (this.priority == WbMissionConditionPriority.Important && this.count > 1)
         {
             this.setMissionProgress((float)this.cargoCount / (float)this.count);

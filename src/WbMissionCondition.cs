@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// A condition is checked while Active. Once triggered, it starts its actions and child conditions,
-/// and it is Done when all actions have ended and all Required children are Done.
+/// and it is Done when all actions have ended and all Important children are Done.
 /// </summary>
 public abstract class WbMissionCondition : WbRestorableObject {
     public WbMission mission;
@@ -123,7 +123,7 @@ public abstract class WbMissionCondition : WbRestorableObject {
 
     // Sets the porgress of the submission.
     protected void setMissionProgress(float progress) {
-        // Only Required conditions report progress; the value is clamped to 0..1.
+        // Only Important conditions report progress; the value is clamped to 0..1.
         if (priority == WbMissionConditionPriority.Important) {
             subMission.subMissionProgress = Mathf.Clamp01(progress);
             WbGUIManager.setMissionProgress(Mathf.Clamp01(progress), mission.type);

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 public class WbRestorableObject : MonoBehaviour
 {
 	/// <summary>
-	/// Key of this object in the profile; objects with the same id share saved state.
+	/// Key of this object in the profile.
 	/// </summary>
 	public string restorableObjectId = string.Empty;
 

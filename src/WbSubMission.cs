@@ -77,7 +77,7 @@ public class WbSubMission : WbRestorableObject {
 				endLogSubMissionEvent ("finished", endSubMissionTime);
 
 				// Hidden submissions count toward neither the completed count nor the
-				// achievements, and only common and hero missions add to the completed count.
+				// achievements, and only construction and hero missions add to the completed count.
 				if (subMissionData.displaySubMission) {
 					if (mission.type == WbMissionType.Construction || mission.type == WbMissionType.Hero) {
 						WbPlayerManager.addCompletedSubMission ();

@@ -64,7 +64,7 @@ public class WbUIMissionStartWindow : WbUIWindow
 		UIEventListener.Get(buttonCloseWindow.gameObject).onClick += onCloseWindow;
 		currentMissionData = missionData;
 		labelDialogueText.setText(WbTextManager.getText(missionData.dialogueText, false));
-		// Showcase and Hero missions show the step counter, for example "subMission: 2 / 5"; the
+		// Construction and Hero missions show the step counter, for example "subMission: 2 / 5"; the
 		// headline itself is used untranslated.
 		if (missionData.missionType == WbMissionType.Construction || missionData.missionType == WbMissionType.Hero) {
 			labelMissionHeadline.setText(missionData.missionHeadline);

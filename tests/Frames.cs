@@ -5,7 +5,8 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>A fresh player for each test: objects, statics of the stand-in and a temporary persistent-data folder.</summary>
+/// <summary>A fresh player for each test: objects, statics of the stand-in and a temporary persistent-data folder;
+/// the start's scene builders, and the player's clicks and keys.</summary>
 public static class Frames
 {
 	/// <summary>Forgets every object and points the persistent-data folder and the home folder (where the desktop player saves) at new temporary ones.</summary>
@@ -31,5 +32,78 @@ public static class Frames
 	public static void run(int n = 1, float dt = 0.02f)
 	{
 		for (int i = 0; i < n; i++) StandIn.step(dt);
+	}
+
+	/// <summary>The player starts the program as the start does: a new process, where the game has not started yet; the start screen shows.</summary>
+	public static WbUIStartScreen start()
+	{
+		WbAdministration.gameStarted = false;
+		StandIn.registerScene("StartScene", StartScene.build);
+		StandIn.registerScene("01-Mobile-Terrain", TerrainScene.build);
+		StandIn.registerScene("01-Mobile-TerrainPhone", TerrainScene.build);
+		StandIn.loadScene("StartScene");
+		run(10, 0.05f);
+		return WbGUIManager.instance.startScreen;
+	}
+
+	/// <summary>The player quits and starts again; the game's static lists start empty in the new process.</summary>
+	public static WbUIStartScreen startAgain()
+	{
+		StandIn.quit();
+		restart();
+		return start();
+	}
+
+	/// <summary>A new player makes profile 0 on the start screen and plays it until the game has started.</summary>
+	public static void play()
+	{
+		fresh();
+		create(start(), "Bob");
+		choose();
+	}
+
+	/// <summary>Profile 0 made on the start screen: its button clicked, a name typed and accepted.</summary>
+	public static void create(WbUIStartScreen screen, string name)
+	{
+		click(screen.buttonProfile0.gameObject);
+		screen.inputProfileName.text = name;
+		click(screen.buttonAcceptInput.gameObject);
+	}
+
+	/// <summary>Profile 0 chosen on the start screen: it loads, the camera flies in, then the game runs.</summary>
+	public static void choose()
+	{
+		click(WbGUIManager.instance.startScreen.buttonProfile0.gameObject);
+		for (int i = 0; i < 200 && (!WbAdministration.gameStarted || WbAdministration.gamePaused); i++) run(1, 0.05f);
+		run(1, 0.05f);
+	}
+
+	public static void click(GameObject go) { go.SendMessage("OnClick"); }
+
+	public static void hold(KeyCode key, int frames)
+	{
+		Input.setKey(key, true);
+		run(frames, 0.05f);
+		Input.setKey(key, false);
+		run(1, 0.05f);
+	}
+
+	/// <summary>The tablet opened on its home screen, and one of its buttons clicked.</summary>
+	public static void tablet(Func<WbHomeScreen, WbUIButton> button)
+	{
+		click(WbGUIManager.instance.buttonShowTablet.gameObject);
+		run(2, 0.05f);
+		click(button((WbHomeScreen)WbUITabletController.getScreen(WbScreenType.Home)).getListenerGO());
+		run(2, 0.05f);
+	}
+
+	/// <summary>The vehicle picked in the quick selection (key V) and switched to.</summary>
+	public static WbVehicle pick(string vehicleId)
+	{
+		hold(KeyCode.V, 1);
+		foreach (WbUIVehicleQuickVisualization entry in UnityEngine.Object.FindObjectsOfType(typeof(WbUIVehicleQuickVisualization)))
+			if (entry.vehicleSprite.spriteName == vehicleId) click(entry.switchVehicleButton.gameObject);
+		run(20, 0.05f);
+		return WbVehicleManager.instance.currentVehicle;
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Frames;
 
 /// <summary>Jobs of the started game, through the start's scene builders and the player's keys and clicks: digging,
 /// traffic, sound at the options' volume, an achievement earned and kept.</summary>
@@ -18,70 +19,10 @@ public class JobTests : IDisposable
 		WbAdministration.gameStarted = WbAdministration.gamePaused = false;
 	}
 
-	/// <summary>The player starts: a new process, where the game has not started yet; the start screen shows.</summary>
-	static void start()
-	{
-		WbAdministration.gameStarted = false;
-		StandIn.registerScene("StartScene", StartScene.build);
-		StandIn.registerScene("01-Mobile-Terrain", TerrainScene.build);
-		StandIn.loadScene("StartScene");
-		Frames.run(10, 0.05f);
-	}
-
-	/// <summary>A new player makes profile 0 on the start screen and plays it until the game has started.</summary>
-	static void play()
-	{
-		Frames.fresh();
-		start();
-		WbUIStartScreen screen = WbGUIManager.instance.startScreen;
-		click(screen.buttonProfile0.gameObject);
-		screen.inputProfileName.text = "Bob";
-		click(screen.buttonAcceptInput.gameObject);
-		choose();
-	}
-
-	/// <summary>Profile 0 chosen on the start screen: it loads, the camera flies in, then the game runs.</summary>
-	static void choose()
-	{
-		click(WbGUIManager.instance.startScreen.buttonProfile0.gameObject);
-		for (int i = 0; i < 200 && (!WbAdministration.gameStarted || WbAdministration.gamePaused); i++) Frames.run(1, 0.05f);
-		Frames.run(1, 0.05f);
-	}
-
-	/// <summary>The player quits and starts again; the game's static lists start empty in the new process.</summary>
-	static void restart()
-	{
-		StandIn.quit();
-		Frames.restart();
-		start();
-	}
-
-	static void click(GameObject go) { go.SendMessage("OnClick"); }
-
-	static void hold(KeyCode key, int frames)
-	{
-		Input.setKey(key, true);
-		Frames.run(frames, 0.05f);
-		Input.setKey(key, false);
-		Frames.run(1, 0.05f);
-	}
-
-	/// <summary>The tablet opened on its home screen, and one of its buttons clicked.</summary>
-	static void tablet(Func<WbHomeScreen, WbUIButton> button)
-	{
-		click(WbGUIManager.instance.buttonShowTablet.gameObject);
-		Frames.run(2, 0.05f);
-		click(button((WbHomeScreen)WbUITabletController.getScreen(WbScreenType.Home)).getListenerGO());
-		Frames.run(2, 0.05f);
-	}
-
-	/// <summary>The vehicle picked in the quick selection (key V), switched to and put in its work mode (key E).</summary>
+	/// <summary>The vehicle picked in the quick selection and put in its work mode (key E).</summary>
 	static WbVehicle work(string vehicleId)
 	{
-		hold(KeyCode.V, 1);
-		foreach (WbUIVehicleQuickVisualization entry in UnityEngine.Object.FindObjectsOfType(typeof(WbUIVehicleQuickVisualization)))
-			if (entry.vehicleSprite.spriteName == vehicleId) click(entry.switchVehicleButton.gameObject);
-		Frames.run(20, 0.05f);
+		pick(vehicleId);
 		hold(KeyCode.E, 1);
 		return WbVehicleManager.instance.currentVehicle;
 	}
@@ -118,13 +59,13 @@ public class JobTests : IDisposable
 	{
 		play();
 		// A car comes within the first second and speeds up for another.
-		Frames.run(40, 0.05f);
+		run(40, 0.05f);
 		WbCarController car = WbCarSpawner.instance.spawnedCars[0].GetComponent<WbCarController>();
 		WbRoadNetwork.Edge edge = car.currentEdge;
 		float progress = car.edgeProgress, along = Vector3.Distance(edge.originPos, car.transform.position);
 
 		// A second at its top speed of 4: 4 further along its edge, on the road between the edge's ends.
-		Frames.run(20, 0.05f);
+		run(20, 0.05f);
 		Assert.Same(edge, car.currentEdge);
 		Assert.Equal(progress + 4f, car.edgeProgress, 2);
 		Vector3 at = car.transform.position;
@@ -139,20 +80,20 @@ public class JobTests : IDisposable
 		tablet(home => home.wbButtonOptions);
 		((WbOptionsScreen)UnityEngine.Object.FindObjectOfType(typeof(WbOptionsScreen))).soundVolumeSlider.sliderValue = 0.5f;
 		click(WbGUIManager.instance.tabletController.tabletButton.gameObject);
-		Frames.run(2, 0.05f);
+		run(2, 0.05f);
 
 		// The mini excavator's arm sounds its hydraulics at half volume while its key is held; let go, the sound is gone.
 		work("miniExcavator_IOS");
 		Input.setKey(KeyCode.W, true);
-		Frames.run(3, 0.05f);
+		run(3, 0.05f);
 		AudioSource hydraulic = WbAudioManager.instance.transform.Find("miniExcavatorHydraulic").GetComponent<AudioSource>();
 		Assert.True(hydraulic.isPlaying);
 		Assert.Equal(0.5f, hydraulic.volume);
 		Input.setKey(KeyCode.W, false);
-		Frames.run(2, 0.05f);
+		run(2, 0.05f);
 		Assert.True(hydraulic == null);
 
-		restart();
+		startAgain();
 		Assert.Equal(0.5f, WbGUIManager.getSoundVolume());
 	}
 
@@ -165,11 +106,11 @@ public class JobTests : IDisposable
 		tablet(home => home.wbButtonVehicles);
 		foreach (WbUIVehicleVisualization entry in UnityEngine.Object.FindObjectsOfType(typeof(WbUIVehicleVisualization)))
 			if (entry.spriteVehicle.spriteName == "forklift_IOS") click(entry.wbButtonSelectVehicle.getListenerGO());
-		Frames.run(2, 0.05f);
+		run(2, 0.05f);
 		click(((WbVehicleDetailsScreen)UnityEngine.Object.FindObjectOfType(typeof(WbVehicleDetailsScreen))).buttonBuyVehicle.gameObject);
-		Frames.run(2, 0.05f);
+		run(2, 0.05f);
 		click(((WbUIConfirmWindow)UnityEngine.Object.FindObjectOfType(typeof(WbUIConfirmWindow))).wbButtonAccept.getListenerGO());
-		Frames.run(2, 0.05f);
+		run(2, 0.05f);
 
 		// "First vehicle" is done: its 10 points and its reward of 10 000 (earning points of its own) are paid and its window shows.
 		Assert.True(WbAchievementManager.instance.achievements[0].completed);
@@ -178,7 +119,7 @@ public class JobTests : IDisposable
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(WbUIAchievementWindow)));
 
 		// Started again, the profile plays on.
-		restart();
+		startAgain();
 		choose();
 		Assert.True(WbAchievementManager.instance.achievements[0].completed);
 		Assert.Equal(money - 30000, WbPlayerManager.getPlayerMoney());

@@ -4,8 +4,8 @@ using UnityEngine;
 namespace AnimationOrTween
 {
 	public enum Direction { Reverse = -1, Forward = 1 }
-	public enum EnableCondition { DoNothing, EnableThenPlay }
-	public enum DisableCondition { DisableAfterReverse = -1, DoNotDisable = 0, DisableAfterForward = 1 }
+	public enum EnableCondition { EnableThenPlay }
+	public enum DisableCondition { DisableAfterReverse = -1 }
 }
 
 public class ActiveAnimation : MonoBehaviour

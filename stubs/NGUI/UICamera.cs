@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class UICamera : MonoBehaviour
 {
-	public enum ClickNotification { None, Always, BasedOnDelta }
+	public enum ClickNotification { Always, BasedOnDelta }
 
 	/// <summary>A touch (or the mouse): where it is, how far it moved since the last frame, and the object it pressed.</summary>
 	public class MouseOrTouch

@@ -5,13 +5,13 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
 
-	public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Korean = 23, Portuguese = 28, Russian = 30, Spanish = 34, Unknown = 42 }
+	public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Korean = 23, Portuguese = 28, Russian = 30, Spanish = 34 }
 
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
-	public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+	public enum ThreadPriority { Normal = 2, High = 4 }
 
 	public static class Application
 	{
@@ -25,7 +25,6 @@ namespace UnityEngine
 		public static NetworkReachability internetReachability = NetworkReachability.NotReachable;
 		public static ThreadPriority backgroundLoadingPriority = ThreadPriority.Normal;
 		public static int targetFrameRate = -1;
-		public static string loadedLevelName { get { return StandIn.loadedLevel; } }
 
 		/// <summary>The level is loaded at the end of the current frame.</summary>
 		public static void LoadLevel(string name) { StandIn.requestLevel(name, null); }
@@ -77,8 +76,8 @@ namespace UnityEngine
 		public static void Log(object message) { output(Convert.ToString(message)); }
 		public static void LogWarning(object message) { output("Warning: " + message); }
 		public static void LogError(object message) { output("Error: " + message); }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color)) { }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color)) { }
 	}
 
 	public static class Handheld

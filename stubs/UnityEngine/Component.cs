@@ -1,4 +1,4 @@
-// Stand-ins for the engine's Component, Behaviour and MonoBehaviour: scripts on a GameObject, with messages, coroutines and Invoke run by StandIn's frame loop.
+// Stand-ins for the engine's Component, Behaviour and MonoBehaviour: scripts on a GameObject, with messages and coroutines run by StandIn's frame loop.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,16 +19,11 @@ namespace UnityEngine
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
 
-		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
-		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { owner.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { owner.BroadcastMessage(methodName, value, options); }
+		public void SendMessage(string methodName, object value = null) { owner.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component
@@ -51,27 +46,12 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal readonly List<IEnumerator> routines = new List<IEnumerator>();
-		internal readonly List<(string method, float at, float repeat)> invokes = new List<(string, float, float)>();
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (StandIn.advance(routine)) routines.Add(routine);
 			return new Coroutine();
 		}
-
-		public void StopAllCoroutines() { routines.Clear(); }
-
-		public void Invoke(string methodName, float time) { invokes.Add((methodName, Time.time + time, -1f)); }
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { invokes.Add((methodName, Time.time + time, repeatRate)); }
-
-		public void CancelInvoke() { invokes.Clear(); }
-
-		public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
-
-		public bool IsInvoking(string methodName) { return invokes.Exists(i => i.method == methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class YieldInstruction { }
@@ -83,8 +63,4 @@ namespace UnityEngine
 		internal float until;
 		public WaitForSeconds(float seconds) { until = Time.time + seconds; }
 	}
-
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 }

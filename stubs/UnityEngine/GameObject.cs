@@ -73,11 +73,7 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type) { return components.Find(c => type.IsInstanceOfType(c)); }
 
-		public Component GetComponent(string type) { return components.Find(c => c.GetType().Name == type); }
-
 		public T GetComponent<T>() { foreach (Component c in components) if (c is T t) return t; return default(T); }
-
-		public T[] GetComponents<T>() { List<T> l = new List<T>(); foreach (Component c in components) if (c is T t) l.Add(t); return l.ToArray(); }
 
 		public T GetComponentInChildren<T>()
 		{
@@ -100,18 +96,9 @@ namespace UnityEngine
 		}
 
 		/// <summary>Calls every method of that name on this object's components.</summary>
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		public void SendMessage(string methodName, object value = null)
 		{
 			foreach (Component c in components.ToArray()) if (c is Behaviour) StandIn.call(c, methodName, value);
 		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			if (!activeInHierarchy) return;
-			SendMessage(methodName, value, options);
-			foreach (Transform child in transform.children.ToArray()) child.gameObject.BroadcastMessage(methodName, value, options);
-		}
 	}
-
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 }

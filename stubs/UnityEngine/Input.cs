@@ -7,14 +7,12 @@ namespace UnityEngine
 	{
 		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
-		static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
 		public static Vector3 mousePosition;
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 		public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
 		public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
 
@@ -22,18 +20,18 @@ namespace UnityEngine
 		public static void setKey(KeyCode key, bool pressed)
 		{
 			if (pressed && held.Add(key)) { down.Add(key); Event.current = new Event { type = EventType.KeyDown, keyCode = key }; }
-			if (!pressed && held.Remove(key)) up.Add(key);
+			if (!pressed) held.Remove(key);
 		}
 
 		/// <summary>Stand-in call: sets an axis (as named in the game's input settings) until it is set again.</summary>
 		public static void setAxis(string axisName, float value) { axes[axisName] = value; }
 
-		internal static void endFrame() { down.Clear(); up.Clear(); }
+		internal static void endFrame() { down.Clear(); }
 
-		internal static void reset() { held.Clear(); down.Clear(); up.Clear(); axes.Clear(); }
+		internal static void reset() { held.Clear(); down.Clear(); axes.Clear(); }
 	}
 
-	public enum EventType { MouseDown = 0, MouseUp = 1, KeyDown = 4, KeyUp = 5, Repaint = 7, Layout = 8 }
+	public enum EventType { KeyDown = 4, Layout = 8 }
 
 	public class Event
 	{

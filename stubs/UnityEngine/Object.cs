@@ -33,13 +33,8 @@ namespace UnityEngine
 
 		public override int GetHashCode() { return GetInstanceID(); }
 
-		/// <summary>Marks the object for destruction at the end of the frame (or after t seconds).</summary>
-		public static void Destroy(Object obj, float t = 0f)
-		{
-			if (ReferenceEquals(obj, null)) return;
-			if (t > 0f) StandIn.later(t, () => StandIn.pendingDestroy.Add(obj));
-			else StandIn.pendingDestroy.Add(obj);
-		}
+		/// <summary>Marks the object for destruction at the end of the frame.</summary>
+		public static void Destroy(Object obj) { if (!ReferenceEquals(obj, null)) StandIn.pendingDestroy.Add(obj); }
 
 		public static void DestroyImmediate(Object obj) { StandIn.destroyNow(obj); }
 

@@ -39,13 +39,6 @@ namespace UnityEngine
 		internal override Bounds localBounds() { return new Bounds(center, size); }
 	}
 
-	public class SphereCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
-		internal override Bounds localBounds() { return new Bounds(center, Vector3.one * (radius * 2f)); }
-	}
-
 	public class MeshCollider : Collider
 	{
 		public Mesh sharedMesh;
@@ -121,9 +114,9 @@ namespace UnityEngine
 			return hits.Count > 0;
 		}
 
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction)
 		{
-			return cast(new Ray(origin, direction), distance, layerMask, null).ToArray();
+			return cast(new Ray(origin, direction), Mathf.Infinity, DefaultRaycastLayers, null).ToArray();
 		}
 
 		/// <summary>One fixed step of trigger messages: Enter for new overlaps of a trigger's world box with another collider, Stay for lasting ones, Exit for ended ones; at least one side needs a Rigidbody.</summary>

@@ -50,7 +50,7 @@ namespace UnityEngine
 		public static void SetFloat(string key, float value) { set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string value) { set(key, value); }
 		public static int GetInt(string key, int defaultValue = 0) { string v; int r; return all.TryGetValue(key, out v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out r) ? r : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { string v; float r; return all.TryGetValue(key, out v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out r) ? r : defaultValue; }
+		public static float GetFloat(string key) { string v; float r; return all.TryGetValue(key, out v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out r) ? r : 0f; }
 		public static string GetString(string key, string defaultValue = "") { string v; return all.TryGetValue(key, out v) ? v : defaultValue; }
 	}
 }

@@ -87,12 +87,11 @@ namespace UnityEngine
 	public class Shader : Object
 	{
 		public static int globalMaximumLOD = int.MaxValue;
-		internal static readonly HashSet<string> keywords = new HashSet<string>();
 
 		public int maximumLOD = int.MaxValue;
 
-		public static void EnableKeyword(string keyword) { keywords.Add(keyword); }
-		public static void DisableKeyword(string keyword) { keywords.Remove(keyword); }
+		public static void EnableKeyword(string keyword) { }
+		public static void DisableKeyword(string keyword) { }
 		public static void WarmupAllShaders() { }
 	}
 
@@ -217,16 +216,14 @@ namespace UnityEngine
 			else playing = value;
 		}
 
-		public void Play(bool withChildren = true) { set(withChildren, true); }
-		public void Stop(bool withChildren = true) { set(withChildren, false); }
+		public void Play() { set(true, true); }
+		public void Stop() { set(true, false); }
 		public void Clear(bool withChildren = true) { }
 		/// <summary>Runs the particles ahead and pauses the system.</summary>
 		public void Simulate(float t, bool withChildren = true) { set(withChildren, false); }
 	}
 
 	public class Animation : Behaviour { }
-
-	public class Light : Behaviour { }
 
 	public class LODGroup : Component { }
 

@@ -4,7 +4,7 @@ using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
 {
-	public enum UserState { Online, Offline }
+	public enum UserState { Offline }
 
 	public interface IAchievement { }
 

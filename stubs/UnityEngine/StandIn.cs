@@ -13,7 +13,6 @@ namespace UnityEngine
 		internal static readonly List<Object> pendingDestroy = new List<Object>();
 		internal static readonly HashSet<Component> awoken = new HashSet<Component>();
 		static readonly HashSet<Component> started = new HashSet<Component>();
-		static readonly List<(float at, Action act)> timed = new List<(float, Action)>();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		static string pendingLevel;
@@ -25,7 +24,6 @@ namespace UnityEngine
 		public static string dataPath = findAssets();
 		public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".wbgame");
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
-		public static string loadedLevel = string.Empty;
 
 		static string findAssets()
 		{
@@ -41,7 +39,6 @@ namespace UnityEngine
 		public static void loadScene(string name)
 		{
 			foreach (GameObject go in liveObjects()) if (go.transform.parent == null && !go.keepOnLoad) destroyNow(go);
-			loadedLevel = name;
 			Time.levelLoadTime = Time.time;
 			Action builder;
 			if (!scenes.TryGetValue(name, out builder)) throw new InvalidOperationException("No scene builder for " + name);
@@ -67,14 +64,12 @@ namespace UnityEngine
 				go.destroyed = true;
 				foreach (Component c in go.components) c.destroyed = true;
 			}
-			objects.Clear(); pendingDestroy.Clear(); awoken.Clear(); started.Clear(); timed.Clear();
-			pendingLevel = null; pendingOperation = null; loadedLevel = string.Empty;
+			objects.Clear(); pendingDestroy.Clear(); awoken.Clear(); started.Clear();
+			pendingLevel = null; pendingOperation = null;
 			Time.reset(); Input.reset(); PlayerPrefs.reload();
 		}
 
 		internal static List<GameObject> liveObjects() { return objects.FindAll(o => !o.destroyed); }
-
-		internal static void later(float seconds, Action act) { timed.Add((Time.time + seconds, act)); }
 
 		static IEnumerable<Behaviour> behaviours()
 		{
@@ -86,7 +81,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Runs one frame of dt seconds: Start, FixedUpdate with triggers, Update, Invoke, coroutines, OnGUI, LateUpdate, then destruction and level loading.</summary>
+		/// <summary>Runs one frame of dt seconds: Start, FixedUpdate with triggers, Update, coroutines, OnGUI, LateUpdate, then destruction and level loading.</summary>
 		public static void step(float dt)
 		{
 			Time.advance(dt);
@@ -101,19 +96,8 @@ namespace UnityEngine
 				Time.inFixedStep = false;
 			}
 			each("Update");
-			foreach ((float at, Action act) t in timed.ToArray()) if (t.at <= Time.time) { timed.Remove(t); t.act(); }
 			foreach (Behaviour b in new List<Behaviour>(behaviours()))
-			{
-				if (!(b is MonoBehaviour m)) continue;
-				foreach (var i in m.invokes.ToArray())
-				{
-					if (i.at > Time.time || !m.invokes.Contains(i)) continue;
-					m.invokes.Remove(i);
-					if (i.repeat > 0f) m.invokes.Add((i.method, i.at + i.repeat, i.repeat));
-					call(m, i.method, null);
-				}
-				foreach (IEnumerator r in m.routines.ToArray()) if (m.routines.Contains(r) && !advance(r)) m.routines.Remove(r);
-			}
+				if (b is MonoBehaviour m) foreach (IEnumerator r in m.routines.ToArray()) if (m.routines.Contains(r) && !advance(r)) m.routines.Remove(r);
 			each("OnGUI");
 			Event.current = new Event();
 			each("LateUpdate");
