@@ -78,6 +78,11 @@ public static class StartScene
 		helper.buttons.Add(new WbConditionGUIButton { id = "buttonTablet", button = gui.buttonShowTablet.gameObject });
 		helper.buttons.Add(new WbConditionGUIButton { id = "buttonMinimap", button = gui.buttonShowMinimap.gameObject });
 		helper.screens.Add(new WbConditionGUIScreen { id = "screenHome", screen = screens[0].gameObject });
+		// The HUD's buttons feed the inputs their keys feed.
+		gui.buttonNextCamera.gameObject.AddComponent<WbUIInputDefinition>().inputID = "nextCamera";
+		gui.vehicleInfoBox.buttonVehicleMode.gameObject.AddComponent<WbUIInputDefinition>().inputID = "switchVehicleMode";
+		gui.vehicleInfoBox.buttonSpecialVehicleFunction.gameObject.AddComponent<WbUIInputDefinition>().inputID = "specialVehicleFunction";
+		gui.acceleratingButton.gameObject.AddComponent<WbUIInputDefinition>().inputID = WbVehicleInput.ACCELERATE;
 
 		root.SetActive(true);
 	}
@@ -164,6 +169,23 @@ public static class StartScene
 		// The active mission's button shows only with its group; a contract card has five task rows.
 		WbMissionOverviewScreen overview = (WbMissionOverviewScreen)screens.Find(s => s is WbMissionOverviewScreen);
 		overview.wbButtonActiveMission.transform.parent = overview.groupActiveMission.transform;
+		// So do the other parts the code shows and hides by group.
+		WbVehicleDetailsScreen details = (WbVehicleDetailsScreen)screens.Find(s => s is WbVehicleDetailsScreen);
+		under(details.optionParent01, details.buttonBuyFullversion);
+		under(details.optionParent02, details.buttonBuyCoins);
+		under(details.optionParent03, details.buttonBuyVehicle);
+		under(details.optionParent04, details.labelSwitchToVehicle, details.buttonSwitchToVehicle, details.labelResetToHomebase, details.buttonResetToHomebase);
+		WbShopScreen shop = (WbShopScreen)screens.Find(s => s is WbShopScreen);
+		under(shop.optionBuyFullversion, shop.buttonBuyFullversion);
+		under(shop.optionBuyCoins, shop.buttonBuyCoins01, shop.buttonBuyCoins02, shop.buttonBuyCoins03, shop.buttonBuyCoins04, shop.buttonBuyCoins05,
+			shop.wbLabelCoins01, shop.wbLabelCoins02, shop.wbLabelCoins03, shop.wbLabelCoins04, shop.wbLabelCoins05);
+		WbSupportScreen support = (WbSupportScreen)screens.Find(s => s is WbSupportScreen);
+		under(support.groupDebug, support.buttonUnlockAllAchievements, support.buttonGetRich, support.buttonCrashGame, support.buttonSetPlayerLevel0,
+			support.buttonSetPlayerLevel1, support.buttonSetPlayerLevel2, support.buttonSetPlayerLevel3, support.buttonSetPlayerLevel4);
+		WbBuilderMissionLicenseScreen license = (WbBuilderMissionLicenseScreen)screens.Find(s => s is WbBuilderMissionLicenseScreen);
+		under(license.groupLevelRequirement, license.labelLevelRequirement, license.labelLevelRequirementIndex);
+		WbBuilderMissionMapScreen builderMap = (WbBuilderMissionMapScreen)screens.Find(s => s is WbBuilderMissionMapScreen);
+		under(builderMap.groupUnlockMapDistrict, builderMap.wbButtonUnlockDistrict, builderMap.labelConstructionSiteCountText, builderMap.labelDistrictCostText, builderMap.labelPlayerBalanceText);
 		WbUIContractInfo card = ((WbContractSelectionScreen)screens.Find(s => s is WbContractSelectionScreen)).contractInfoPrefab;
 		card.taskGroups = new GameObject[5];
 		card.taskLabels = new WbUILabel[5];
@@ -189,11 +211,24 @@ public static class StartScene
 		dialogues.explanationWindow = add<WbUIExplanationWindow>(gui.dialoguePanel.gameObject, "explanationWindow", false);
 		fill(dialogues.explanationWindow);
 		fill(dialogues);
+		// The windows' parts the code shows and hides by group hang under their groups.
+		WbUIRequirementsWindow requirements = dialogues.requirementsWindow;
+		under(requirements.groupVehicle, requirements.wbButtonVehicle01, requirements.wbButtonVehicle02, requirements.wbButtonVehicle03, requirements.labelMoreVehicles);
+		under(requirements.groupLevel, requirements.labelRequiredLevelName, requirements.labelRequiredLevelIndex, requirements.groupUnlockMission.transform);
+		under(requirements.groupUnlockMission, requirements.wbButtonUnlockMission);
+		WbUIMessageWindow message = dialogues.messageWindow;
+		under(message.groupNormal, message.labelInfoText, message.buttonCloseInfoBox.transform);
+		under(message.groupSmall, message.labelInfoTextSmall, message.buttonCloseInfoBoxSmall.transform);
 	}
 
 	static WbInputDefinition key(string id, string keyName)
 	{
 		return new WbInputDefinition { inputDescriptionId = id, defaultKeyCodeName = keyName, defaultAltKeyCodeName = string.Empty };
+	}
+
+	static void under(GameObject group, params Component[] parts)
+	{
+		foreach (Component part in parts) part.transform.parent = group.transform;
 	}
 
 	static GameObject child(GameObject parent, string name, bool active = true)

@@ -53,6 +53,8 @@ public class WbVehicleDetailsScreen : WbScreen
         UIEventListener.Get(buttonBuyFullversion.gameObject).onClick += onBuyFullVersion;
         UIEventListener.Get(buttonBuyCoins.gameObject).onClick += onBuyCoins;
         UIEventListener.Get(buttonBuyVehicle.gameObject).onClick += onPurchaseVehicle;
+        UIEventListener.Get(buttonSwitchToVehicle.gameObject).onClick += onSwitchToVehicle;
+        UIEventListener.Get(buttonResetToHomebase.gameObject).onClick += onResetToHomebase;
     }
 
     public override void enableScreen()

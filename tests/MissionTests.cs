@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static Frames;
 
-/// <summary>Missions read from the mission XML: loading, start condition, conditions, sub-missions and payout.</summary>
+/// <summary>Missions read from the mission XML: loading, start condition, conditions, sub-missions and payout; a contract taken and aborted on the tablet.</summary>
 public class MissionTests
 {
 	[Fact]
@@ -115,5 +115,61 @@ public class MissionTests
 		run(2);
 		Assert.True(WbLocationManager.containsVehcile("truck", "parking"));
 		Assert.True(condition.checkCondition());
+	}
+
+	/// <summary>The tablet's contract list opened (Missions, then Contracts) and the offer's card clicked: its details show.</summary>
+	static WbContractDetailsScreen openContract(WbGeneratedMission offer)
+	{
+		tablet(home => home.wbButtonMissions);
+		click(((WbMissionOverviewScreen)WbUITabletController.getScreen(WbScreenType.MissionOverview)).wbButtonContracts.getListenerGO());
+		run(2, 0.05f);
+		// The cards lie in the offers' order.
+		Transform cards = ((WbContractSelectionScreen)WbUITabletController.getScreen(WbScreenType.ContractSelection)).selectionGridAnchor.transform;
+		click(cards.GetChild(WbMissionGenerator.instance.getGeneratedMissions().IndexOf(offer)).GetComponent<WbUIContractInfo>().buttonContractDetails.gameObject);
+		run(2, 0.05f);
+		return (WbContractDetailsScreen)WbUITabletController.getScreen(WbScreenType.ContractDetails);
+	}
+
+	[Fact]
+	public void contractAcceptedOnTheTabletRunsOnASiteOfItsTypeAndAbortedEndsThereAndRenewsTheOffers()
+	{
+		play();
+		WbMissionGenerator generator = WbMissionGenerator.instance;
+		// The short offer is a construction contract open to a new player.
+		WbGeneratedMission offer = generator.getGeneratedMissions().Find(g => g.missionType == WbGeneratedMissionType.ShortMission);
+		int money = WbPlayerManager.getPlayerMoney();
+
+		click(openContract(offer).buttonAcceptContract.gameObject);
+		run(20, 0.05f);
+		// The tablet closes on the offer's mission with its chosen tasks; the first one's start window closed, the site is under construction.
+		WbMission mission = generator.currentMission;
+		Assert.Same(offer, mission.generatedMission);
+		Assert.False(WbGUIManager.instance.isTabletActive());
+		for (int i = 0; i < mission.subMissions.Count; i++)
+			Assert.Equal(offer.submissionIndicies.Contains(i), mission.subMissions[i].state != WbMissionState.NotChoosen);
+		click(((WbUIMissionStartWindow)UnityEngine.Object.FindObjectOfType(typeof(WbUIMissionStartWindow))).buttonCloseWindow.gameObject);
+		run(20, 0.05f);
+		WbConstructionSite site = mission.connectedSite;
+		Assert.Equal(offer.missionData.siteType, site.type);
+		Assert.Equal(WbSiteState.Construction, site.state);
+
+		// Aborted from the running contract's card and confirmed, once the tablet has closed.
+		WbContractDetailsScreen details = openContract(offer);
+		Assert.True(details.buttonAbortContract.gameObject.activeSelf);
+		click(details.buttonAbortContract.gameObject);
+		click(((WbUIConfirmWindow)UnityEngine.Object.FindObjectOfType(typeof(WbUIConfirmWindow))).wbButtonAccept.getListenerGO());
+		run(40, 0.05f);
+		Assert.Equal(WbMissionState.Aborted, mission.state);
+		Assert.Null(generator.currentMission);
+		Assert.DoesNotContain(offer, generator.getGeneratedMissions());
+		// A construction contract leaves its site finished even when aborted; with no work done it pays nothing.
+		Assert.Equal(WbSiteState.Final, site.state);
+		Assert.Equal(money, WbPlayerManager.getPlayerMoney());
+
+		// The results window closed, the mission and its offer are gone and the offers are drawn anew.
+		click(((WbUIMissionResultsWindow)UnityEngine.Object.FindObjectOfType(typeof(WbUIMissionResultsWindow))).closeButton.gameObject);
+		run(40, 0.05f);
+		Assert.True(mission == null && offer == null);
+		Assert.Contains(generator.getGeneratedMissions(), g => g.missionType == WbGeneratedMissionType.ShortMission);
 	}
 }
