@@ -107,3 +107,17 @@ public static class Frames
 		return WbVehicleManager.instance.currentVehicle;
 	}
 }
+
+/// <summary>A test class in which an error the frame loop logs (an exception in a script) fails the test.</summary>
+public abstract class ErrorsFail : IDisposable
+{
+	readonly Action<string> log = Debug.output;
+
+	protected ErrorsFail() { Debug.output = line => { Assert.False(line.StartsWith("Error"), line); log(line); }; }
+
+	public void Dispose()
+	{
+		Debug.output = log;
+		WbAdministration.gameStarted = WbAdministration.gamePaused = false;
+	}
+}

@@ -6,19 +6,8 @@ using static Frames;
 
 /// <summary>Jobs of the started game, through the start's scene builders and the player's keys and clicks: digging,
 /// traffic, sound at the options' volume, an achievement earned and kept.</summary>
-public class JobTests : IDisposable
+public class JobTests : ErrorsFail
 {
-	readonly Action<string> log = Debug.output;
-
-	/// <summary>An error the frame loop logs (an exception in a script) fails the test.</summary>
-	public JobTests() { Debug.output = line => { Assert.False(line.StartsWith("Error"), line); log(line); }; }
-
-	public void Dispose()
-	{
-		Debug.output = log;
-		WbAdministration.gameStarted = WbAdministration.gamePaused = false;
-	}
-
 	/// <summary>The vehicle picked in the quick selection and put in its work mode (key E).</summary>
 	static WbVehicle work(string vehicleId)
 	{

@@ -5,19 +5,8 @@ using static Frames;
 
 /// <summary>The started game's vehicles, through the start's scene builders, driven by keys: the truck a new profile
 /// starts in, and the mini excavator with its work mode (a hydraulic arm).</summary>
-public class VehicleTests : IDisposable
+public class VehicleTests : ErrorsFail
 {
-	readonly Action<string> log = Debug.output;
-
-	/// <summary>An error the frame loop logs (an exception in a script) fails the test.</summary>
-	public VehicleTests() { Debug.output = line => { Assert.False(line.StartsWith("Error"), line); log(line); }; }
-
-	public void Dispose()
-	{
-		Debug.output = log;
-		WbAdministration.gameStarted = WbAdministration.gamePaused = false;
-	}
-
 	[Fact]
 	public void steeringAndThrottleKeysSteerTheFrontWheelsAndDriveAllFour()
 	{
