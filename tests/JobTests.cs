@@ -27,7 +27,7 @@ public class JobTests : ErrorsFail
 		float before = excavator.getFillState();
 		hold(KeyCode.S, 25);
 
-		WbDiggingTerrainParent ground = (WbDiggingTerrainParent)UnityEngine.Object.FindObjectOfType(typeof(WbDiggingTerrainParent));
+		WbDiggingTerrainParent ground = (WbDiggingTerrainParent)UnityEngine.Object.FindObjectsOfType(typeof(WbDiggingTerrainParent))[0];
 		float dug = 0f;
 		foreach (WbDiggingVertex v in ground.vertices)
 		{
@@ -67,7 +67,7 @@ public class JobTests : ErrorsFail
 	{
 		play();
 		tablet(home => home.wbButtonOptions);
-		((WbOptionsScreen)UnityEngine.Object.FindObjectOfType(typeof(WbOptionsScreen))).soundVolumeSlider.sliderValue = 0.5f;
+		((WbOptionsScreen)UnityEngine.Object.FindObjectsOfType(typeof(WbOptionsScreen))[0]).soundVolumeSlider.sliderValue = 0.5f;
 		click(WbGUIManager.instance.tabletController.tabletButton.gameObject);
 		run(2, 0.05f);
 
@@ -75,7 +75,7 @@ public class JobTests : ErrorsFail
 		work("miniExcavator_IOS");
 		Input.setKey(KeyCode.W, true);
 		run(3, 0.05f);
-		AudioSource hydraulic = WbAudioManager.instance.transform.Find("miniExcavatorHydraulic").GetComponent<AudioSource>();
+		AudioSource hydraulic = Array.Find(WbAudioManager.instance.GetComponentsInChildren<AudioSource>(), a => a.name == "miniExcavatorHydraulic");
 		Assert.True(hydraulic.isPlaying);
 		Assert.Equal(0.5f, hydraulic.volume);
 		Input.setKey(KeyCode.W, false);
@@ -96,16 +96,16 @@ public class JobTests : ErrorsFail
 		foreach (WbUIVehicleVisualization entry in UnityEngine.Object.FindObjectsOfType(typeof(WbUIVehicleVisualization)))
 			if (entry.spriteVehicle.spriteName == "forklift_IOS") click(entry.wbButtonSelectVehicle.getListenerGO());
 		run(2, 0.05f);
-		click(((WbVehicleDetailsScreen)UnityEngine.Object.FindObjectOfType(typeof(WbVehicleDetailsScreen))).buttonBuyVehicle.gameObject);
+		click(((WbVehicleDetailsScreen)UnityEngine.Object.FindObjectsOfType(typeof(WbVehicleDetailsScreen))[0]).buttonBuyVehicle.gameObject);
 		run(2, 0.05f);
-		click(((WbUIConfirmWindow)UnityEngine.Object.FindObjectOfType(typeof(WbUIConfirmWindow))).wbButtonAccept.getListenerGO());
+		click(((WbUIConfirmWindow)UnityEngine.Object.FindObjectsOfType(typeof(WbUIConfirmWindow))[0]).wbButtonAccept.getListenerGO());
 		run(2, 0.05f);
 
 		// "First vehicle" is done: its 10 points and its reward of 10 000 (earning points of its own) are paid and its window shows.
 		Assert.True(WbAchievementManager.instance.achievements[0].completed);
 		Assert.Equal(money - 40000 + 10000, WbPlayerManager.getPlayerMoney());
 		Assert.Equal(points + 10 + 10000, WbPlayerManager.getPlayerPoints());
-		Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(WbUIAchievementWindow)));
+		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType(typeof(WbUIAchievementWindow)));
 
 		// Started again, the profile plays on.
 		startAgain();

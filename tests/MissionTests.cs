@@ -147,7 +147,7 @@ public class MissionTests
 		Assert.False(WbGUIManager.instance.isTabletActive());
 		for (int i = 0; i < mission.subMissions.Count; i++)
 			Assert.Equal(offer.submissionIndicies.Contains(i), mission.subMissions[i].state != WbMissionState.NotChoosen);
-		click(((WbUIMissionStartWindow)UnityEngine.Object.FindObjectOfType(typeof(WbUIMissionStartWindow))).buttonCloseWindow.gameObject);
+		click(((WbUIMissionStartWindow)UnityEngine.Object.FindObjectsOfType(typeof(WbUIMissionStartWindow))[0]).buttonCloseWindow.gameObject);
 		run(20, 0.05f);
 		WbConstructionSite site = mission.connectedSite;
 		Assert.Equal(offer.missionData.siteType, site.type);
@@ -157,7 +157,7 @@ public class MissionTests
 		WbContractDetailsScreen details = openContract(offer);
 		Assert.True(details.buttonAbortContract.gameObject.activeSelf);
 		click(details.buttonAbortContract.gameObject);
-		click(((WbUIConfirmWindow)UnityEngine.Object.FindObjectOfType(typeof(WbUIConfirmWindow))).wbButtonAccept.getListenerGO());
+		click(((WbUIConfirmWindow)UnityEngine.Object.FindObjectsOfType(typeof(WbUIConfirmWindow))[0]).wbButtonAccept.getListenerGO());
 		run(40, 0.05f);
 		Assert.Equal(WbMissionState.Aborted, mission.state);
 		Assert.Null(generator.currentMission);
@@ -167,7 +167,7 @@ public class MissionTests
 		Assert.Equal(money, WbPlayerManager.getPlayerMoney());
 
 		// The results window closed, the mission and its offer are gone and the offers are drawn anew.
-		click(((WbUIMissionResultsWindow)UnityEngine.Object.FindObjectOfType(typeof(WbUIMissionResultsWindow))).closeButton.gameObject);
+		click(((WbUIMissionResultsWindow)UnityEngine.Object.FindObjectsOfType(typeof(WbUIMissionResultsWindow))[0]).closeButton.gameObject);
 		run(40, 0.05f);
 		Assert.True(mission == null && offer == null);
 		Assert.Contains(generator.getGeneratedMissions(), g => g.missionType == WbGeneratedMissionType.ShortMission);

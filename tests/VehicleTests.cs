@@ -45,7 +45,7 @@ public class VehicleTests : ErrorsFail
 		run();
 		hold(KeyCode.E, 1);
 		Assert.Equal("drive", excavator.getCurrentComponentGroupName());
-		WbUIMessageWindow shown = (WbUIMessageWindow)UnityEngine.Object.FindObjectOfType(typeof(WbUIMessageWindow));
+		WbUIMessageWindow shown = (WbUIMessageWindow)UnityEngine.Object.FindObjectsOfType(typeof(WbUIMessageWindow))[0];
 		Assert.Equal("tooFastToChangeMode", shown.infoTextData.text);
 
 		excavator.rigidbody.velocity = Vector3.zero;

@@ -31,7 +31,7 @@ public class WorldTests : IDisposable
 
 		click(map.GetComponentInChildren<WbUIMapDistrictButton>().wbButtonSelectDistrict.getListenerGO());
 		click(map.wbButtonUnlockDistrict.getListenerGO());
-		click(((WbUIConfirmWindow)UnityEngine.Object.FindObjectOfType(typeof(WbUIConfirmWindow))).wbButtonAccept.getListenerGO());
+		click(((WbUIConfirmWindow)UnityEngine.Object.FindObjectsOfType(typeof(WbUIConfirmWindow))[0]).wbButtonAccept.getListenerGO());
 		Assert.Equal(money - 100000, WbPlayerManager.getPlayerMoney());
 
 		// A new start of the player on the same machine, the last one not quit: the unlock was saved at once.
@@ -47,14 +47,14 @@ public class WorldTests : IDisposable
 	{
 		play();
 		tablet(home => home.wbButtonOptions);
-		WbSettingsScreen settings = (WbSettingsScreen)UnityEngine.Object.FindObjectOfType(typeof(WbSettingsScreen));
+		WbSettingsScreen settings = (WbSettingsScreen)UnityEngine.Object.FindObjectsOfType(typeof(WbSettingsScreen))[0];
 		Transform thumb = settings.resolutionSlider.thumb;
 
 		// The thumb dragged to the first resolution, 1024 x 768, and released.
-		thumb.SendMessage("OnPress", true);
+		thumb.gameObject.SendMessage("OnPress", true);
 		settings.resolutionSlider.sliderValue = 0f;
 		run();
-		thumb.SendMessage("OnPress", false);
+		thumb.gameObject.SendMessage("OnPress", false);
 		Assert.Equal(1024, Screen.width);
 		Assert.Equal(768, Screen.height);
 
@@ -80,7 +80,7 @@ public class WorldTests : IDisposable
 		choose();
 		int money = WbPlayerManager.getPlayerMoney();
 		tablet(home => home.wbButtonShop);
-		WbShopScreen shop = (WbShopScreen)UnityEngine.Object.FindObjectOfType(typeof(WbShopScreen));
+		WbShopScreen shop = (WbShopScreen)UnityEngine.Object.FindObjectsOfType(typeof(WbShopScreen))[0];
 
 		click(shop.buttonBuyCoins01.gameObject);
 		Assert.True(WbShopManager.isPurchaseWaiting());
