@@ -50,8 +50,15 @@ public static class StartScene
 
 		WbAudioManager audio = add<WbAudioManager>(root, "AudioManager");
 		audio.constructionSiteAmbient = StandIn.prefab("constructionSiteAmbient");
-		audio.constructionSiteAmbient.AddComponent<AudioSource>().loop = true;
-		audio.constructionSiteAmbient.AddComponent<WbAudioSource>();
+		AudioSource ambient = audio.constructionSiteAmbient.AddComponent<AudioSource>();
+		ambient.loop = true;
+		ambient.clip = clip("constructionSiteAmbient");
+		audio.constructionSiteAmbient.AddComponent<WbAudioSource>().source = ambient;
+		// The music player plays its library once its flag is on.
+		WbMusicPlayer music = add<WbMusicPlayer>(root, "MusicPlayer");
+		music.musicEnabled = true;
+		music.mobileMusicLibrary = music.gameObject.AddComponent<WbMobileMusicLibrary>();
+		music.mobileMusicLibrary.library = new AudioClip[] { clip("music01"), clip("music02"), clip("music03") };
 
 		WbInputManager input = add<WbInputManager>(root, "InputManager");
 		input.inputGroups = new WbInputGroup[] { new WbInputGroup { groupNameId = "general", inputDefinitions = new WbInputDefinition[] {
@@ -107,8 +114,9 @@ public static class StartScene
 		start.buttonDeleteProfile1 = add<UIButton>(start.profileSelectionGroup, "buttonDeleteProfile1");
 		start.buttonDeleteProfile2 = add<UIButton>(start.profileSelectionGroup, "buttonDeleteProfile2");
 
-		start.profileInputGroup = child(go, "profileInputGroup");
+		start.profileInputGroup = child(go, "profileInputGroup", false);
 		start.labelEnterProfileName = add<WbUILabel>(start.profileInputGroup, "labelEnterProfileName");
+		start.labelEnterProfileName.textId = "enterProfileName";
 		start.inputProfileName = add<UIInput>(start.profileInputGroup, "inputProfileName");
 		start.inputProfileName.label = add<UILabel>(start.inputProfileName.gameObject, "labelProfileName");
 		start.buttonAcceptInput = add<UIButton>(start.profileInputGroup, "buttonAcceptInput");
@@ -194,6 +202,74 @@ public static class StartScene
 			card.taskGroups[i] = child(card.tasksParent.gameObject, "taskGroup" + i);
 			card.taskLabels[i] = add<WbUILabel>(card.taskGroups[i], "labelTask");
 		}
+		WbMapScreen mapScreen = (WbMapScreen)screens.Find(s => s is WbMapScreen);
+		mapScreen.markerInfoWindow.gameObject.SetActive(false);
+		backButtons();
+		districts(builderMap);
+		colorPicker(((WbBuilderMissionSelectionScreen)screens.Find(s => s is WbBuilderMissionSelectionScreen)).colorPicker);
+	}
+
+	/// <summary>
+	/// A back button on each screen that has none of its own: the screen it was opened from, else home.
+	/// </summary>
+	static void backButtons()
+	{
+		Dictionary<WbScreenType, WbScreenType> backTo = new Dictionary<WbScreenType, WbScreenType> {
+			{ WbScreenType.TutorialSelection, WbScreenType.MissionOverview }, { WbScreenType.ContractSelection, WbScreenType.MissionOverview },
+			{ WbScreenType.BuilderMissionLicense, WbScreenType.MissionOverview }, { WbScreenType.ContractDetails, WbScreenType.ContractSelection },
+			{ WbScreenType.BuilderMissionSelection, WbScreenType.BuilderMissionMap }, { WbScreenType.VehicleDetails, WbScreenType.VehicleOverview } };
+		foreach ((Type type, WbScreenType screenType) s in screenTypes)
+		{
+			WbScreen screen = screens.Find(x => x.GetType() == s.type);
+			if (s.screenType == WbScreenType.Home || screen.GetType().GetField("buttonTopBarBack") != null) continue;
+			WbScreenType target;
+			add<UIButton>(screen.gameObject, "buttonBack").gameObject.AddComponent<WbUIButtonActivate>().screenToOpen = backTo.TryGetValue(s.screenType, out target) ? target : WbScreenType.Home;
+		}
+	}
+
+	/// <summary>
+	/// A select button and an info panel with a row per site for each of the game scene's three map
+	/// districts (mapDistrict00 to 02, sites site01 to site09).
+	/// </summary>
+	static void districts(WbBuilderMissionMapScreen map)
+	{
+		for (int d = 0; d < 3; d++)
+		{
+			WbUIMapDistrictButton button = add<WbUIMapDistrictButton>(map.groupDistrictButtons, "mapDistrictButton0" + d);
+			button.mapDistrictId = "mapDistrict0" + d;
+			fill(button);
+			button.wbButtonSelectDistrict.name = "buttonDistrict0" + d;
+			WbUIMapDistrictInfo info = add<WbUIMapDistrictInfo>(map.groupDistrictInfo, "mapDistrictInfo0" + d);
+			info.mapDistrictId = button.mapDistrictId;
+			fill(info);
+			info.districtSiteIndicators = new List<WbUIMapDistrictInfoItem>();
+			for (int s = 1; s <= 3; s++)
+				info.districtSiteIndicators.Add(new WbUIMapDistrictInfoItem { siteId = "site0" + (3 * d + s), spriteSiteIndicator = add<UISprite>(info.gameObject, "spriteSite0" + (3 * d + s)) });
+		}
+	}
+
+	/// <summary>
+	/// Colour swatches for the roof and the walls, white first (the colour the site starts with).
+	/// </summary>
+	static void colorPicker(WbUIColorPicker picker)
+	{
+		Color[] colors = { Color.white, new Color(0.7f, 0.2f, 0.15f), new Color(0.5f, 0.5f, 0.5f), new Color(0.95f, 0.85f, 0.55f) };
+		foreach (WbColorPickerElementType type in new WbColorPickerElementType[] { WbColorPickerElementType.Roof, WbColorPickerElementType.Walls })
+			for (int i = 0; i < colors.Length; i++)
+			{
+				WbUIColorPickerElement element = add<WbUIColorPickerElement>(picker.gameObject, "color" + type + i);
+				element.elementType = type;
+				element.spriteColor = add<UISprite>(element.gameObject, "spriteColor");
+				element.spriteColor.color = colors[i];
+				element.buttonSelectColor = add<UIButton>(element.gameObject, "buttonColor" + type + i).gameObject;
+				element.selectionBorder = child(element.gameObject, "selectionBorder");
+			}
+	}
+
+	/// <summary>A blank clip a few seconds long: the placeholder for the sound art.</summary>
+	public static AudioClip clip(string name)
+	{
+		return new AudioClip { name = name, length = 3f };
 	}
 
 	static WbScreen screen(GameObject parent, Type type, WbScreenType screenType)
@@ -279,5 +355,7 @@ public static class StartScene
 			f.SetValue(c, part);
 			if (t.Name.StartsWith("Wb") && depth < 4) fill(part, null, depth + 1);
 		}
+		// A button's count shows and hides with its indicator group.
+		if (c is WbUIButton b && b.indicatorGroup != null) StartScene.under(b.indicatorGroup, b.indicatorIcon, b.indicatorLabel);
 	}
 }

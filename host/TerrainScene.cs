@@ -45,7 +45,7 @@ public static class TerrainScene
 		WbMapManager map = new GameObject("MapManager").AddComponent<WbMapManager>();
 		map.mapMarkerPrefab = StandIn.prefab("MapMarker").AddComponent<WbMapMarker>();
 		place("homebase", WbMapMarkerType.Homebase, new Vector3(0f, 0f, -12f), true, locations.transform, map.transform);
-		place("materialsTrader", WbMapMarkerType.MaterialsTrader, new Vector3(244f, 3.3f, -136f), false, locations.transform, map.transform);
+		WbLocation trader = place("materialsTrader", WbMapMarkerType.MaterialsTrader, new Vector3(244f, 3.3f, -136f), false, locations.transform, map.transform);
 		locations.AddComponent<WbLocationManager>();
 
 		// Construction sites with the types the mission files ask for, three to a map district.
@@ -139,6 +139,58 @@ public static class TerrainScene
 		pit.setTargetPosition(new float[36]);
 		for (int i = 0; i < 36; i++) pit.setSpecificTargetPosition(i, -2f);
 		digging.AddComponent<WbDiggingTerrainParent>().defaultPlane = grid(6, 1f);
+
+		sounds(player, achievements.GetComponent<WbAchievementManager>(), vehicleManager.vehicles);
+		cameraManager.activeCamera.cutSceneAnimation = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
+		foreach (WbVehicle v in vehicleManager.vehicles) cockpitView(v);
+		locationAchievement(achievements, trader);
+		speedTrap(new Vector3(-70f, 0f, 60f));
+	}
+
+	/// <summary>
+	/// The sound art, blank clips: cash, level-up and achievement jingles, each vehicle's engine
+	/// and the excavator buckets' unloading.
+	/// </summary>
+	static void sounds(WbPlayerManager player, WbAchievementManager achievements, WbVehicle[] vehicles)
+	{
+		player.cashSound = StartScene.clip("cash");
+		player.levelUpSound = StartScene.clip("levelUp");
+		achievements.achievedSound = StartScene.clip("achieved");
+		foreach (WbVehicle v in vehicles)
+		{
+			v.GetComponent<WbVehicleSound>().engineAudio.clip = StartScene.clip(v.vehicleID + "Engine");
+			foreach (WbDiggingComponent3 bucket in v.GetComponentsInChildren<WbDiggingComponent3>(true)) bucket.unloadSound = StartScene.clip("unload");
+		}
+	}
+
+	/// <summary>
+	/// The cockpit view is a view fixed to the vehicle, the camera's static type.
+	/// </summary>
+	static void cockpitView(WbVehicle v)
+	{
+		foreach (WbCameraTarget target in v.GetComponentsInChildren<WbCameraTarget>(true))
+			if (target.cameraType == WbCameraType.CockpitCamera) target.cameraType = WbCameraType.StaticCamera;
+	}
+
+	/// <summary>
+	/// An achievement met when a vehicle reaches the given location.
+	/// </summary>
+	static void locationAchievement(GameObject manager, WbLocation location)
+	{
+		WbAchievement a = achievement(manager, "007-" + location.locationName, "reach-" + location.locationName, 0f, 0f, 10, 5000);
+		WbAchConditionVehicleTrigger condition = child("ConditionReach", a.transform, Vector3.zero).AddComponent<WbAchConditionVehicleTrigger>();
+		condition.location = location;
+		a.conditions.Add(condition);
+	}
+
+	/// <summary>
+	/// A speed trap across the road ahead of the parked vehicles.
+	/// </summary>
+	static void speedTrap(Vector3 at)
+	{
+		GameObject trap = child("SpeedTrap", null, at);
+		box(trap, new Vector3(0f, 1.5f, 0f), new Vector3(12f, 3f, 4f), true);
+		trap.AddComponent<WbSpeedTrap>();
 	}
 
 	/// <summary>
@@ -301,14 +353,15 @@ public static class TerrainScene
 	}
 
 	/// <summary>
-	/// A named place: the location that tracks the vehicles on it and the jumpable map marker with
-	/// its parking spots.
+	/// A named place: the location that tracks the vehicles on it (returned) and the jumpable map
+	/// marker with its parking spots.
 	/// </summary>
-	static void place(string id, WbMapMarkerType type, Vector3 at, bool freeOfCharge, Transform locations, Transform map)
+	static WbLocation place(string id, WbMapMarkerType type, Vector3 at, bool freeOfCharge, Transform locations, Transform map)
 	{
 		GameObject location = child(id, locations, at);
 		box(location, new Vector3(0f, 2f, 0f), new Vector3(160f, 4f, 36f), true);
-		location.AddComponent<WbLocation>().locationName = id;
+		WbLocation l = location.AddComponent<WbLocation>();
+		l.locationName = id;
 		WbMapMarker marker = child(id, map, at).AddComponent<WbMapMarker>();
 		marker.markerId = id;
 		marker.markerType = type;
@@ -317,6 +370,7 @@ public static class TerrainScene
 		marker.isJumpable = true;
 		marker.freeOfCharge = freeOfCharge;
 		spots(marker.transform, 5, true);
+		return l;
 	}
 
 	/// <summary>
@@ -337,15 +391,17 @@ public static class TerrainScene
 		return new WbGeneratedMissionSettings { generatedMissionType = type, missionAvailability = availability, minSubmissionCount = minSubmissions, maxSubmissionCount = maxSubmissions, maxRepetition = 2, maxDifficultySum = 4 * maxSubmissions };
 	}
 
-	static void achievement(GameObject manager, string name, string id, float quantity, float value, int points, int reward)
+	static WbAchievement achievement(GameObject manager, string name, string id, float quantity, float value, int points, int reward)
 	{
 		WbAchievement a = child(name, manager.transform, Vector3.zero).AddComponent<WbAchievement>();
 		a.id = a.restorableObjectId = a.achievementName = id;
 		a.title = "achievement-" + id;
+		a.unachievedDescription = a.achievedDescription = a.title + "-text";
 		a.targetQuantity = quantity;
 		a.targetValue = value;
 		a.points = points;
 		a.reward = reward;
+		return a;
 	}
 
 	/// <summary>

@@ -49,6 +49,10 @@ public class WbAchievement : WbRestorableObject {
 		currentquantity = 0;
 		currentValue = 0;
 		percentCompleted = 0;
+		foreach(WbAchievementCondition condition in conditions) {
+			condition.achievement = this;
+			condition.startCondition();
+		}
 		
 		registerObject();
 	}

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Base for achievement conditions; the owning achievement is assigned elsewhere and may be null.
+/// Base for achievement conditions; the owning achievement sets itself and starts them when it inits.
 /// </summary>
 public abstract class WbAchievementCondition : MonoBehaviour {
 	[HideInInspector]

@@ -41,6 +41,7 @@ public class WbMusicPlayer : MonoBehaviour
 		// The source is created in Start, so Update and enableMusicPlayer must not run before
 		// Start has registered it.
 		musicAudioSource = WbAudioManager.registerAudioSource(src, WbAudioType.Music, true, 1f);
+		enableMusicPlayer(musicEnabled);
 	}
 	
 	public void Update()

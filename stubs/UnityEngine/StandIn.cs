@@ -81,7 +81,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Runs one frame of dt seconds: Start, FixedUpdate with triggers, Update, coroutines, OnGUI, LateUpdate, then destruction and level loading.</summary>
+		/// <summary>Runs one frame of dt seconds: Start, FixedUpdate with triggers, Update, coroutines, OnGUI, LateUpdate, OnPreCull on cameras, then destruction and level loading.</summary>
 		public static void step(float dt)
 		{
 			Time.advance(dt);
@@ -101,6 +101,9 @@ namespace UnityEngine
 			each("OnGUI");
 			Event.current = new Event();
 			each("LateUpdate");
+			// Each enabled camera's behaviours hear OnPreCull before it would draw.
+			foreach (Behaviour b in new List<Behaviour>(behaviours()))
+				if (b.enabled && !b.destroyed && b.GetComponent<Camera>() is Camera cam && cam.enabled) call(b, "OnPreCull", null);
 			endFrame();
 		}
 
