@@ -249,11 +249,13 @@ public static class StartScene
 	}
 
 	/// <summary>
-	/// Colour swatches for the roof and the walls, white first (the colour the site starts with).
+	/// Colour swatches for the roof and the walls, white first: the colour a site starts with and the
+	/// picker's first choice.
 	/// </summary>
 	static void colorPicker(WbUIColorPicker picker)
 	{
 		Color[] colors = { Color.white, new Color(0.7f, 0.2f, 0.15f), new Color(0.5f, 0.5f, 0.5f), new Color(0.95f, 0.85f, 0.55f) };
+		picker.selectedColorRoof = picker.selectedColorWalls = colors[0];
 		foreach (WbColorPickerElementType type in new WbColorPickerElementType[] { WbColorPickerElementType.Roof, WbColorPickerElementType.Walls })
 			for (int i = 0; i < colors.Length; i++)
 			{

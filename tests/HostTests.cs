@@ -2,7 +2,8 @@ using UnityEngine;
 using Xunit;
 using static Frames;
 
-/// <summary>The start's jobs, through its own scene builders: the start screen, and a new profile loaded into a started game.</summary>
+/// <summary>The start's jobs, through its own scene builders: the start screen, a new profile loaded into a started game,
+/// the tablet's screens.</summary>
 public class HostTests
 {
 	[Fact]
@@ -34,5 +35,42 @@ public class HostTests
 		Assert.False(WbAdministration.gamePaused);
 
 		Assert.Equal("Bob", startAgain().labelProfile0.GetComponent<UILabel>().text);
+	}
+
+	[Fact]
+	public void tabletScreensLeadBackAndShowWindowsAndCountsOnlyWhenAsked()
+	{
+		fresh();
+		WbUIStartScreen start = Frames.start();
+		click(start.buttonProfile0.gameObject);
+		run(1, 0.05f);
+		Assert.Equal("Enter your name", start.labelEnterProfileName.GetComponent<UILabel>().text);
+		start.inputProfileName.text = "Bob";
+		click(start.buttonAcceptInput.gameObject);
+		choose();
+
+		// Missions, then Contracts; each screen's back button leads one step back towards home.
+		tablet(home => home.wbButtonMissions);
+		WbMissionOverviewScreen missions = (WbMissionOverviewScreen)WbUITabletController.getScreen(WbScreenType.MissionOverview);
+		// The builder menu's count is hidden with its group.
+		Assert.False(missions.wbButtonBuilderMenu.indicatorLabel.gameObject.activeInHierarchy);
+		click(missions.wbButtonContracts.getListenerGO());
+		run(2, 0.05f);
+		click(WbUITabletController.getScreen(WbScreenType.ContractSelection).GetComponentInChildren<WbUIButtonActivate>().gameObject);
+		run(2, 0.05f);
+		Assert.True(missions.gameObject.activeInHierarchy);
+		click(missions.GetComponentInChildren<WbUIButtonActivate>().gameObject);
+		run(2, 0.05f);
+		Assert.True(WbUITabletController.getScreen(WbScreenType.Home).gameObject.activeInHierarchy);
+
+		// The map's info window shows once a marker is chosen, with that marker's texts.
+		click(((WbHomeScreen)WbUITabletController.getScreen(WbScreenType.Home)).wbButtonMap.getListenerGO());
+		run(2, 0.05f);
+		WbMapScreen map = (WbMapScreen)WbUITabletController.getScreen(WbScreenType.Map);
+		Assert.False(map.markerInfoWindow.gameObject.activeInHierarchy);
+		click(map.GetComponentsInChildren<WbUIMarkerButton>()[0].button.gameObject);
+		run(2, 0.05f);
+		Assert.True(map.markerInfoWindow.gameObject.activeInHierarchy);
+		Assert.Equal("Homebase", map.markerInfoWindow.infoName.GetComponent<UILabel>().text);
 	}
 }

@@ -18,21 +18,47 @@ public class WorldTests : IDisposable
 	public void districtUnlockedWithItsCostStaysUnlockedAfterSaveAndReload()
 	{
 		play();
-		int money = WbPlayerManager.getPlayerMoney();
-		// The builder map as a licensed builder of level 3 opens it (a state a new player is far from), with
-		// district 01's button and info, wired as the start scene wires the tablet's screens.
-		GameObject tablet = new GameObject("Tablet");
-		tablet.SetActive(false);
-		WbBuilderMissionMapScreen map = StartScene.add<WbBuilderMissionMapScreen>(tablet, "screenBuilderMissionMap");
-		StartScene.add<WbUIMapDistrictButton>(map.gameObject, "mapDistrictButton01").mapDistrictId = "mapDistrict01";
-		StartScene.add<WbUIMapDistrictInfo>(map.gameObject, "mapDistrictInfo01").mapDistrictId = "mapDistrict01";
-		foreach (Component c in map.GetComponentsInChildren<MonoBehaviour>(true)) StartScene.fill(c);
-		tablet.SetActive(true);
+		// The builder map as a licensed builder of level 3 opens it (a state a new player is far from), on the tablet.
+		click(WbGUIManager.instance.buttonShowTablet.gameObject);
+		run(2, 0.05f);
+		WbUITabletController.openScreen(WbScreenType.BuilderMissionMap);
+		run(2, 0.05f);
+		WbBuilderMissionMapScreen map = (WbBuilderMissionMapScreen)WbUITabletController.getScreen(WbScreenType.BuilderMissionMap);
+		WbUIMapDistrictButton district = Array.Find(map.GetComponentsInChildren<WbUIMapDistrictButton>(), d => d.mapDistrictId == "mapDistrict01");
+		click(district.wbButtonSelectDistrict.getListenerGO());
+		run(2, 0.05f);
+		Assert.Equal("Industrial park", Array.Find(map.GetComponentsInChildren<WbUIMapDistrictInfo>(), i => i.mapDistrictId == "mapDistrict01").labelDistrictName.GetComponent<UILabel>().text);
 
-		click(map.GetComponentInChildren<WbUIMapDistrictButton>().wbButtonSelectDistrict.getListenerGO());
+		// Short of its 100 000, the unlock offers the shop and takes nothing.
+		WbPlayerManager.addPlayerMoney(90000 - WbPlayerManager.getPlayerMoney(), false, "test", false);
 		click(map.wbButtonUnlockDistrict.getListenerGO());
+		run(2, 0.05f);
+		Assert.Equal(90000, WbPlayerManager.getPlayerMoney());
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(WbUIConfirmWindow)));
+
+		WbPlayerManager.addPlayerMoney(100000, false, "test", false);
+		int money = WbPlayerManager.getPlayerMoney();
+		click(map.wbButtonUnlockDistrict.getListenerGO());
+		run(2, 0.05f);
 		click(((WbUIConfirmWindow)UnityEngine.Object.FindObjectsOfType(typeof(WbUIConfirmWindow))[0]).wbButtonAccept.getListenerGO());
+		run(2, 0.05f);
 		Assert.Equal(money - 100000, WbPlayerManager.getPlayerMoney());
+		Assert.True(map.groupConstructionSitesFrame.activeInHierarchy);
+
+		// A site of the district with a building on offer: its roof takes the second swatch, the walls keep white.
+		WbUIConstructionSiteInfo site = Array.Find(map.GetComponentsInChildren<WbUIConstructionSiteInfo>(), i => !i.buttonShowLockedInfo.gameObject.activeSelf);
+		click(site.wbButtonSelectSite.getListenerGO());
+		run(2, 0.05f);
+		WbBuilderMissionSelectionScreen selection = (WbBuilderMissionSelectionScreen)WbUITabletController.getScreen(WbScreenType.BuilderMissionSelection);
+		click(selection.buttonOpenColorPicker);
+		run(2, 0.05f);
+		WbUIColorPickerElement[] swatches = selection.colorPicker.GetComponentsInChildren<WbUIColorPickerElement>();
+		click(swatches[1].buttonSelectColor);
+		click(selection.colorPicker.buttonAcceptColors.gameObject);
+		run(2, 0.05f);
+		Assert.Equal(swatches[1].spriteColor.color, selection.spriteRoofColor.color);
+		Assert.Equal(Color.white, selection.spriteWallColor.color);
+		Assert.False(selection.colorPicker.gameObject.activeInHierarchy);
 
 		// A new start of the player on the same machine, the last one not quit: the unlock was saved at once.
 		restart();
