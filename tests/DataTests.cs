@@ -21,7 +21,7 @@ public class DataTests
 	}
 
 	[Fact]
-	public void roadGraphLoadsAsALoopWithOneCrossing()
+	public void roadGraphLoadsAsTwoOneWayRoadsThatEndWithoutCrossings()
 	{
 		Frames.fresh();
 		GameObject go = new GameObject("RoadNetwork");
@@ -30,13 +30,10 @@ public class DataTests
 		network.graphDefinition = Resources.Load("DefaultRoadNetwork") as TextAsset;
 		go.SetActive(true);
 
-		List<WbRoadNetwork.Edge> edges = network.getEdges();
-		Assert.Equal(4, network.getNodeCount());
-		Assert.Equal(4, edges.Count);
-		// Every edge leads on to the next one, so cars can drive round.
-		foreach (WbRoadNetwork.Edge e in edges) Assert.Single(network.getAdjacentEdges(e.targetNode));
-		Assert.Equal(new[] { edges[3] }, network.getCrossingEdges(edges[1]));
-		Assert.Equal(new[] { edges[1] }, network.getCrossingEdges(edges[3]));
-		Assert.Equal(2, network.crossings.Count);
+		// Each road runs on from node to node and ends where cars leave.
+		Assert.Equal(14, network.getNodeCount());
+		Assert.Equal(12, network.getEdges().Count);
+		Assert.Equal(2, network.getNodes().FindAll(n => network.getAdjacentEdges(n).Count == 0).Count);
+		Assert.All(network.getEdges(), e => Assert.Equal(0, e.onCrossing));
 	}
 }

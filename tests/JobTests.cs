@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -112,5 +113,18 @@ public class JobTests : ErrorsFail
 		choose();
 		Assert.True(WbAchievementManager.instance.achievements[0].completed);
 		Assert.Equal(money - 30000, WbPlayerManager.getPlayerMoney());
+	}
+
+	[Fact]
+	public void trafficStillFlowsAfterTenMinutes()
+	{
+		play();
+		run(6000, 0.1f);
+		// Every car on the roads is still on its way: each moves on over the next second or has left the road.
+		List<WbCarController> cars = WbCarSpawner.instance.spawnedCars.ConvertAll(c => c.GetComponent<WbCarController>());
+		Dictionary<WbCarController, Vector3> at = cars.ToDictionary(c => c, c => c.transform.position);
+		Assert.NotEmpty(cars);
+		run(10, 0.1f);
+		Assert.All(cars, c => Assert.True(c == null || Vector3.Distance(at[c], c.transform.position) > 1f));
 	}
 }
