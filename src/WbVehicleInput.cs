@@ -19,15 +19,19 @@ public class WbVehicleInput : WbVehicleComponent
 	public float gearChangeSpeed = 0.5f;
 
 	/// <summary>
-	/// Forward speed in m/s, negative while reversing.
+	/// Forward speed in m/s, negative while reversing; measured in every mode.
 	/// </summary>
-	[HideInInspector]
-	public float vehicleSpeed = 0.0f;
+	public float vehicleSpeed
+	{
+		get { return transform.InverseTransformDirection(rigidbody.velocity).z; }
+	}
 	/// <summary>
 	/// Speed shown to the player, in km/h whatever the direction.
 	/// </summary>
-	[HideInInspector]
-	public float vehicleDisplaySpeed = 0.0f;
+	public float vehicleDisplaySpeed
+	{
+		get { return Mathf.Abs(vehicleSpeed) * 3.6f; }
+	}
 
 	private WbVehicleControl vehicleControl;
 
@@ -45,12 +49,6 @@ public class WbVehicleInput : WbVehicleComponent
 	public override void initComponent()
 	{
 		vehicleControl = vehicle.vehicleControl;
-	}
-
-	public override void updateComponent()
-	{
-		vehicleSpeed = transform.InverseTransformDirection(rigidbody.velocity).z;
-		vehicleDisplaySpeed = Mathf.Abs(vehicleSpeed) * 3.6f;
 	}
 
 	public override void processInputs()

@@ -55,8 +55,9 @@ public class WbVehicleWheel : MonoBehaviour
 		float wheelSpeed = Mathf.Abs(wheelCollider.rpm) * wheelCollider.radius * Mathf.PI / 30.0f;
 
 		// A slip becomes torque along the curve's rise: the peak slip gives the peak value at the
-		// tyre's radius. For example, peak (2, 30) on a 0.5 m wheel gives 7.5 per unit of slip.
-		float slipTorque = forwardPeak.y / forwardPeak.x * wheelCollider.radius;
+		// tyre's radius. The friction tables give kN (slope 1000, a tonne's grip, is 9.8 at slip 1),
+		// so the defaults' peak (2.92, 21.2) gives 7260 N per unit of slip, 3630 Nm on a 0.5 m wheel.
+		float slipTorque = forwardPeak.y / forwardPeak.x * 1000.0f * wheelCollider.radius;
 		float motorPerformance = (wheelSpeed > performancePeak) ? performancePeak / wheelSpeed : 1.0f;
 		wheelCollider.motorTorque = motorInput * motorForceFactor * slipTorque * motorPerformance;
 		wheelCollider.brakeTorque = brakeInput * brakeForceFactor * slipTorque;

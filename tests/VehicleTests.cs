@@ -8,31 +8,45 @@ using static Frames;
 public class VehicleTests : ErrorsFail
 {
 	[Fact]
-	public void steeringAndThrottleKeysSteerTheFrontWheelsAndDriveAllFour()
+	public void keysDriveSteerBrakeAndReverseTheTruck()
 	{
 		play();
 		WbVehicle truck = WbVehicleManager.instance.currentVehicle;
 		WheelCollider fl = truck.vehicleControl.wheelFL.getWheelCollider(), fr = truck.vehicleControl.wheelFR.getWheelCollider();
-		WheelCollider rl = truck.vehicleControl.wheelRL.getWheelCollider();
+		Vector3 start = truck.transform.position;
 
+		// The throttle drives all four wheels: the truck gathers speed along its heading, tens of km/h in seconds.
 		Input.setKey(KeyCode.UpArrow, true);
+		run(100);
+		float early = truck.getVehicleSpeed();
+		run(100);
+		Assert.InRange(early, 2f, truck.getVehicleSpeed() - 0.5f);
+		Assert.InRange(truck.getVehicleDisplaySpeed(), 30f, 60f);
+		Assert.True(Vector3.Dot(truck.transform.position - start, Vector3.forward) > 10f);
+		Assert.Equal(start.y, truck.transform.position.y, 3);
+
+		// Right lock: the inner wheel at steerMax01, the outer one by Ackermann (track 2.4, wheelbase 4); the heading turns right.
 		Input.setKey(KeyCode.RightArrow, true);
-		run(3);
-		// Right lock: the inner wheel at steerMax01, the outer one by Ackermann (track 2.4, wheelbase 4).
+		run(25);
 		Assert.Equal(45f, fr.steerAngle, 3);
 		Assert.Equal(32.01f, fl.steerAngle, 1);
-		Assert.Equal(0f, rl.steerAngle);
-		Assert.True(fl.motorTorque > 0 && rl.motorTorque > 0);
-		Assert.Equal(0f, rl.brakeTorque);
+		Assert.InRange(truck.transform.eulerAngles.y, 10f, 180f);
 
-		// Braking at a standstill engages reverse, so the brake key drives the wheels backwards.
+		// The brake pedal slows the truck to a standstill, which engages reverse: then it drives backwards.
 		Input.setKey(KeyCode.UpArrow, false);
 		Input.setKey(KeyCode.RightArrow, false);
 		Input.setKey(KeyCode.DownArrow, true);
-		run(3);
+		run(50);
+		Assert.Equal("D", truck.vehicleControl.getGear());
+		run(100);
 		Assert.Equal("R", truck.vehicleControl.getGear());
-		Assert.True(rl.motorTorque < 0);
-		Assert.Equal(0f, fr.steerAngle);
+		Assert.True(truck.getVehicleSpeed() < -1f);
+
+		// The handbrake stops it.
+		Input.setKey(KeyCode.DownArrow, false);
+		Input.setKey(KeyCode.Space, true);
+		run(50);
+		Assert.Equal(0f, truck.getVehicleSpeed());
 	}
 
 	[Fact]

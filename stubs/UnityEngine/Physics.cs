@@ -1,4 +1,4 @@
-// Stand-in for the engine's physics: colliders, rays and trigger messages from world bounds; rigidbodies, joints and wheel colliders keep what the code sets (nothing moves by itself).
+// Stand-in for the engine's physics: colliders, rays and trigger messages from world bounds; joints keep what the code sets; a non-kinematic rigidbody moves plainly in the fixed step from the forces the code adds and from its grounded wheel colliders.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -122,6 +122,8 @@ namespace UnityEngine
 		/// <summary>One fixed step of trigger messages: Enter for new overlaps of a trigger's world box with another collider, Stay for lasting ones, Exit for ended ones; at least one side needs a Rigidbody.</summary>
 		internal static void fixedStep()
 		{
+			foreach (GameObject go in StandIn.liveObjects())
+				if (go.activeInHierarchy) foreach (Component c in go.components.ToArray()) if (c is Rigidbody body) body.move(Time.fixedDeltaTime);
 			List<Collider> all = colliders();
 			Dictionary<Collider, Rigidbody> bodies = new Dictionary<Collider, Rigidbody>();
 			Dictionary<Collider, Bounds> boxes = new Dictionary<Collider, Bounds>();
@@ -164,13 +166,71 @@ namespace UnityEngine
 		public float mass = 1f, drag, angularDrag = 0.05f, maxAngularVelocity = 7f;
 		public RigidbodyInterpolation interpolation;
 
-		/// <summary>A body at rest counts as asleep; nothing moves it, so waking changes nothing.</summary>
+		/// <summary>A body at rest counts as asleep; waking changes nothing.</summary>
 		public bool IsSleeping() { return velocity == Vector3.zero && angularVelocity == Vector3.zero; }
 		public void WakeUp() { }
 
-		/// <summary>Forces are not integrated: the body keeps the velocity the code sets.</summary>
-		public void AddForce(Vector3 force) { }
-		public void AddForceAtPosition(Vector3 force, Vector3 position) { }
+		/// <summary>Forces (and their turn about the up axis) gathered until the next fixed step moves the body.</summary>
+		Vector3 force;
+		float torque;
+		public void AddForce(Vector3 force) { this.force += force; }
+		public void AddForceAtPosition(Vector3 force, Vector3 position) { this.force += force; torque += Vector3.Cross(position - transform.TransformPoint(centerOfMass), force).y; }
+
+		/// <summary>
+		/// One fixed step: the added forces plus, for each wheel on the ground, its motor torque / radius along the
+		/// steered wheel and its brake torque / radius against the motion; the ground takes the sideways motion, holds
+		/// the body on it and turns the heading by the steered axles (bicycle model) and by the sides' drive difference.
+		/// A body on wheels that none of them touches the ground falls. Kinematic bodies stay where the code puts them.
+		/// </summary>
+		internal void move(float dt)
+		{
+			Vector3 f = force, centre = transform.TransformPoint(centerOfMass);
+			float turn = torque, brake = 0f, inertia = 0f, lift = 0f;
+			force = Vector3.zero;
+			torque = 0f;
+			if (isKinematic) return;
+			WheelCollider[] wheels = System.Array.FindAll(GetComponentsInChildren<WheelCollider>(), w => w.attachedRigidbody == this);
+			// Steer angle and lengthwise position summed for the axles ahead of and behind the centre.
+			Vector2[] axles = { Vector2.zero, Vector2.zero };
+			int[] counts = { 0, 0 };
+			int grounded = 0;
+			foreach (WheelCollider w in wheels)
+			{
+				Vector3 at = w.transform.TransformPoint(w.center), ahead = Quaternion.AngleAxis(w.steerAngle, w.transform.up) * w.transform.forward;
+				float along = Vector3.Dot(velocity, ahead), z = transform.InverseTransformPoint(at).z;
+				w.rpm = along / (2f * Mathf.PI * w.radius) * 60f;
+				int axle = z >= transform.InverseTransformPoint(centre).z ? 0 : 1;
+				axles[axle] += new Vector2(w.steerAngle, z);
+				counts[axle]++;
+				inertia += mass * (at - centre).sqrMagnitude / wheels.Length;
+				WheelHit hit;
+				if (!w.GetGroundHit(out hit)) continue;
+				grounded++;
+				lift += w.radius - Vector3.Distance(at, hit.point);
+				Vector3 drive = ahead * (w.motorTorque / w.radius);
+				f += drive;
+				turn -= transform.InverseTransformPoint(at).x * Vector3.Dot(drive, transform.forward);
+				brake += w.brakeTorque / w.radius;
+			}
+			velocity += f / mass * dt;
+			if (grounded == 0)
+			{
+				if (wheels.Length > 0 && useGravity) velocity += new Vector3(0f, -9.81f * dt, 0f);
+				transform.position += velocity * dt;
+				return;
+			}
+			float speed = Vector3.Dot(velocity, transform.forward);
+			speed -= (speed < 0f ? -1f : 1f) * Mathf.Min(Mathf.Abs(speed), brake / mass * dt);
+			velocity = transform.forward * speed;
+			float steered = 0f;
+			if (counts[0] > 0 && counts[1] > 0 && axles[0].y / counts[0] > axles[1].y / counts[1])
+				steered = speed * (Mathf.Tan(axles[0].x / counts[0] * Mathf.Deg2Rad) - Mathf.Tan(axles[1].x / counts[1] * Mathf.Deg2Rad)) / (axles[0].y / counts[0] - axles[1].y / counts[1]);
+			// The turn from the sides' drive difference fades within about half a second as the ground holds it.
+			float yaw = angularVelocity.y + (inertia > 0f ? turn / inertia * dt : 0f);
+			angularVelocity = new Vector3(0f, steered + (yaw - steered) * Mathf.Max(0f, 1f - 2f * dt), 0f);
+			transform.rotation = Quaternion.AngleAxis(angularVelocity.y * Mathf.Rad2Deg * dt, Vector3.up) * transform.rotation;
+			transform.position += velocity * dt + Vector3.up * (lift / grounded);
+		}
 
 		public Vector3 GetPointVelocity(Vector3 worldPoint) { return velocity + Vector3.Cross(angularVelocity, worldPoint - transform.TransformPoint(centerOfMass)); }
 	}
@@ -208,7 +268,7 @@ namespace UnityEngine
 		public Collider collider;
 	}
 
-	/// <summary>A wheel keeps its settings; its ground contact comes from a ray down from its centre against other solid colliders.</summary>
+	/// <summary>A wheel keeps its settings; its ground contact comes from a ray down from its centre against other solid colliders; the body's fixed step sets its rpm.</summary>
 	public class WheelCollider : Collider
 	{
 		public Vector3 center = Vector3.zero;
