@@ -6,14 +6,15 @@ using UnityEngine;
 /// <summary>
 /// The start: does the engine player's part. It registers the scene builders, loads the start
 /// scene and runs the frame loop, taking typed lines from standard input as the input device:
-/// click NAME, type TEXT, key KEYCODE, hold KEYCODE SECONDS, wait SECONDS, screen, quit.
+/// click NAME [N], slide NAME VALUE [SECONDS], type TEXT, key KEYCODE, hold KEYCODE SECONDS, axis NAME VALUE,
+/// pause on|off, wait SECONDS, screen, quit. A repeated name is told apart by its number: NAME#N (as screen prints it).
 /// Arguments: --persistent-data FOLDER, --platform NAME (a RuntimePlatform, default the desktop player).
 /// </summary>
 public static class Program
 {
 	const float frameTime = 0.05f;
 	const int framesAfterCommand = 10;
-	const string usage = "? click NAME | type TEXT | key KEYCODE | hold KEYCODE SECONDS | wait SECONDS | screen | quit";
+	const string usage = "? click NAME [N] | slide NAME VALUE [SECONDS] | type TEXT | key KEYCODE | hold KEYCODE SECONDS | axis NAME VALUE | pause on|off | wait SECONDS | screen | quit";
 
 	public static int Main(string[] args)
 	{
@@ -56,6 +57,10 @@ public static class Program
 		switch (name)
 		{
 			case "click": click(rest); break;
+			case "slide":
+				string[] slide = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				drag(slide[0], number(slide[1]), slide.Length > 2 ? seconds(slide[2]) : 1);
+				break;
 			case "type": type(rest); break;
 			case "key": Input.setKey(keyCode(rest), true); frames(1); Input.setKey(keyCode(rest), false); break;
 			case "hold":
@@ -64,6 +69,11 @@ public static class Program
 				frames(seconds(hold[1]));
 				Input.setKey(keyCode(hold[0]), false);
 				break;
+			case "axis":
+				string[] axis = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				Input.setAxis(axis[0], number(axis[1]));
+				break;
+			case "pause": StandIn.pause(rest == "on" ? true : rest == "off" ? false : throw new ArgumentException(rest)); break;
 			case "wait": frames(seconds(rest)); break;
 			case "screen": screen(); break;
 			case "quit": StandIn.quitRequested = true; break;
@@ -78,7 +88,12 @@ public static class Program
 
 	static int seconds(string text)
 	{
-		return (int)Math.Ceiling(float.Parse(text, CultureInfo.InvariantCulture) / frameTime);
+		return (int)Math.Ceiling(number(text) / frameTime);
+	}
+
+	static float number(string text)
+	{
+		return float.Parse(text, CultureInfo.InvariantCulture);
 	}
 
 	static KeyCode keyCode(string name)
@@ -93,15 +108,37 @@ public static class Program
 		return found;
 	}
 
-	/// <summary>A touch on the named active object: press, held for a frame, release, click. A disabled button's collider takes no touch.</summary>
-	static void click(string name)
+	/// <summary>The Nth active object of a name, given as NAME, NAME N or NAME#N (default the first); null when there is none.</summary>
+	static GameObject find(string reference)
 	{
-		GameObject go = active().Find(o => o.name == name && (o.collider == null || o.collider.enabled));
-		if (go == null) { Console.WriteLine("no active object to click: " + name); return; }
+		int at = reference.LastIndexOfAny(new[] { ' ', '#' }), n;
+		if (at < 0 || !int.TryParse(reference.Substring(at + 1), out n)) { at = reference.Length; n = 1; }
+		string name = reference.Substring(0, at).Trim();
+		List<GameObject> named = active().FindAll(o => o.name == name);
+		return n >= 1 && n <= named.Count ? named[n - 1] : null;
+	}
+
+	/// <summary>A touch on the named active object: press, held for a frame, release, click. A disabled button's collider takes no touch.</summary>
+	static void click(string reference)
+	{
+		GameObject go = find(reference);
+		if (go == null || go.collider != null && !go.collider.enabled) { Console.WriteLine("no active object to click: " + reference); return; }
 		go.SendMessage("OnPress", true);
 		frames(1);
 		go.SendMessage("OnPress", false);
 		go.SendMessage("OnClick");
+	}
+
+	/// <summary>A drag on the named slider (or the slider under the named object): pressed, moved to the value, held for the frames, released.</summary>
+	static void drag(string reference, float value, int held)
+	{
+		GameObject go = find(reference);
+		UISlider slider = go == null ? null : go.GetComponentInChildren<UISlider>();
+		if (slider == null) { Console.WriteLine("no active slider: " + reference); return; }
+		slider.gameObject.SendMessage("OnPress", true);
+		slider.sliderValue = value;
+		frames(held);
+		slider.gameObject.SendMessage("OnPress", false);
 	}
 
 	/// <summary>Types into the selected input field.</summary>
@@ -115,18 +152,26 @@ public static class Program
 		Console.WriteLine("no input field is selected");
 	}
 
-	/// <summary>The renderer's stand-in: the active labels' text and the active buttons' names.</summary>
+	/// <summary>The renderer's stand-in: the active labels' text, the active sliders' values and the active buttons' and checkboxes' names; a repeated name is numbered (NAME#N).</summary>
 	static void screen()
 	{
+		List<GameObject> all = active();
+		Dictionary<string, int> count = new Dictionary<string, int>(), seen = new Dictionary<string, int>();
+		foreach (GameObject go in all) count[go.name] = count.GetValueOrDefault(go.name) + 1;
 		List<string> buttons = new List<string>();
-		foreach (GameObject go in active())
+		foreach (GameObject go in all)
 		{
+			seen[go.name] = seen.GetValueOrDefault(go.name) + 1;
+			string name = count[go.name] > 1 ? go.name + "#" + seen[go.name] : go.name;
 			UILabel label = go.GetComponent<UILabel>();
 			UISysFontLabel sysLabel = go.GetComponent<UISysFontLabel>();
-			if (label != null && label.enabled && label.text != string.Empty) Console.WriteLine("  " + go.name + ": " + label.text);
-			else if (sysLabel != null && sysLabel.Text != string.Empty) Console.WriteLine("  " + go.name + ": " + sysLabel.Text);
+			UISlider slider = go.GetComponent<UISlider>();
+			if (label != null && label.enabled && label.text != string.Empty) Console.WriteLine("  " + name + ": " + label.text);
+			else if (sysLabel != null && sysLabel.Text != string.Empty) Console.WriteLine("  " + name + ": " + sysLabel.Text);
+			if (slider != null && slider.enabled) Console.WriteLine("  " + name + ": slider " + slider.sliderValue.ToString("0.##", CultureInfo.InvariantCulture));
 			UIButton button = go.GetComponent<UIButton>();
-			if (button != null) buttons.Add(button.isEnabled ? go.name : "(" + go.name + ")");
+			if (button != null) buttons.Add(button.isEnabled ? name : "(" + name + ")");
+			else if (go.GetComponent<UICheckbox>() != null) buttons.Add(name);
 		}
 		Console.WriteLine("  buttons: " + string.Join(" ", buttons));
 	}

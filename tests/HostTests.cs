@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Frames;
 
-/// <summary>The start's jobs, through its own scene builders: the start screen, and a new profile loaded into a started game.</summary>
+/// <summary>The start's jobs, through its own scene builders: the start screen, a new profile loaded into a started game, the save when the player leaves.</summary>
 public class HostTests
 {
 	[Fact]
@@ -34,5 +34,18 @@ public class HostTests
 		Assert.False(WbAdministration.gamePaused);
 
 		Assert.Equal("Bob", startAgain().labelProfile0.GetComponent<UILabel>().text);
+	}
+
+	[Fact]
+	public void leavingTheGameSavesTheProfileWhichTheNextStartLoads()
+	{
+		play();
+		WbPlayerManager.setPlayerMoney(1234);
+		StandIn.pause(true);
+		// The player's process ends while the game is away, without a quit.
+		restart();
+		start();
+		choose();
+		Assert.Equal(1234, WbPlayerManager.getPlayerMoney());
 	}
 }

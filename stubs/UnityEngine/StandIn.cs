@@ -127,6 +127,14 @@ namespace UnityEngine
 		/// <summary>Sends every root object OnApplicationQuit, as the player does when it closes.</summary>
 		public static void quit() { foreach (GameObject go in liveObjects()) if (go.activeInHierarchy) go.SendMessage("OnApplicationQuit"); }
 
+		/// <summary>Sends every active object OnApplicationFocus and OnApplicationPause, as the player does when the player leaves the game (true) or comes back (false).</summary>
+		public static void pause(bool paused)
+		{
+			List<GameObject> active = objects.FindAll(o => o.activeInHierarchy);
+			foreach (GameObject go in active) go.SendMessage("OnApplicationFocus", !paused);
+			foreach (GameObject go in active) go.SendMessage("OnApplicationPause", paused);
+		}
+
 		/// <summary>Runs a coroutine up to its next yield once what it waits for is over; false when it has ended.</summary>
 		internal static bool advance(IEnumerator routine)
 		{
