@@ -6,19 +6,25 @@ using UnityEngine;
 /// <summary>
 /// The start: does the engine player's part. It registers the scene builders, loads the start
 /// scene and runs the frame loop, taking typed lines from standard input as the input device:
-/// click NAME, type TEXT, key KEYCODE, hold KEYCODE SECONDS, wait SECONDS, screen, quit.
-/// Arguments: --persistent-data FOLDER, --platform NAME (a RuntimePlatform, default the desktop player).
+/// click NAME, type TEXT, key KEYCODE, hold KEYCODE SECONDS, wait SECONDS, screen, quit; the editor's
+/// mouse X Y, press [NAME], release [NAME], send NAME METHOD [ARG], set NAME FIELD VALUE, delete NAME,
+/// inspect NAME (NAME:N the Nth active object of that name, from 0).
+/// Arguments: --persistent-data FOLDER, --platform NAME (a RuntimePlatform, default the desktop player),
+/// --data FOLDER (the game's Assets/), --scene NAME (the scene to start from, default StartScene).
 /// </summary>
 public static class Program
 {
 	const float frameTime = 0.05f;
 	const int framesAfterCommand = 10;
-	const string usage = "? click NAME | type TEXT | key KEYCODE | hold KEYCODE SECONDS | wait SECONDS | screen | quit";
+	const string usage = "? click NAME | type TEXT | key KEYCODE | hold KEYCODE SECONDS | wait SECONDS | screen | quit | mouse X Y | press [NAME] | release [NAME] | send NAME METHOD [ARG] | set NAME FIELD VALUE | delete NAME | inspect NAME";
 
 	public static int Main(string[] args)
 	{
+		string scene = "StartScene";
 		for (int i = 0; i + 1 < args.Length; i += 2)
 		{
+			if (args[i] == "--scene") { scene = args[i + 1]; continue; }
+			if (args[i] == "--data") { StandIn.dataPath = args[i + 1]; continue; }
 			if (args[i] == "--persistent-data") StandIn.persistentDataPath = args[i + 1];
 			else if (args[i] == "--platform") StandIn.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), args[i + 1], true);
 			else { Console.Error.WriteLine("unknown argument " + args[i]); return 2; }
@@ -29,7 +35,9 @@ public static class Program
 		StandIn.registerScene("StartScene", StartScene.build);
 		StandIn.registerScene("01-Mobile-Terrain", TerrainScene.build);
 		StandIn.registerScene("01-Mobile-TerrainPhone", TerrainScene.build);
-		StandIn.loadScene("StartScene");
+		StandIn.registerScene("VehicleEditor", EditorScenes.buildVehicleEditor);
+		StandIn.registerScene("RoadEditor", EditorScenes.buildRoadEditor);
+		StandIn.loadScene(scene);
 		frames(framesAfterCommand);
 
 		string line;
@@ -67,6 +75,7 @@ public static class Program
 			case "wait": frames(seconds(rest)); break;
 			case "screen": screen(); break;
 			case "quit": StandIn.quitRequested = true; break;
+			case "mouse": case "press": case "release": case "send": case "set": case "delete": case "inspect": editor(name, rest); break;
 			default: Console.WriteLine(usage); break;
 		}
 	}
@@ -102,6 +111,58 @@ public static class Program
 		frames(1);
 		go.SendMessage("OnPress", false);
 		go.SendMessage("OnClick");
+	}
+
+	/// <summary>
+	/// The editor's input. mouse X Y: the pointer moves there, its move (a tenth of the pixels, as
+	/// the engine's mouse axes) arriving as the MouseX/MouseY axes for a frame. press/release: the
+	/// left button goes down/up on the named active object (OnMouseDown/OnMouseUp), or on nothing.
+	/// send: a message to the named object, as the inspector's buttons send (a vector as x/y/z).
+	/// set: a field of the named object's component, as typed into the inspector. delete: the named object removed, as in the editor's hierarchy. inspect: its transform.
+	/// </summary>
+	static void editor(string name, string rest)
+	{
+		string[] words = rest.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+		string[] at = words.Length > 0 ? words[0].Split(':') : new string[0];
+		List<GameObject> named = at.Length > 0 ? active().FindAll(o => o.name == at[0]) : new List<GameObject>();
+		int index = at.Length > 1 ? int.Parse(at[1]) : 0;
+		GameObject go = index < named.Count ? named[index] : null;
+		if (name == "mouse")
+		{
+			Vector3 to = new Vector3(number(words[0]), number(words[1]), 0f);
+			Input.setAxis("MouseX", (to.x - Input.mousePosition.x) * 0.1f);
+			Input.setAxis("MouseY", (to.y - Input.mousePosition.y) * 0.1f);
+			Input.mousePosition = to;
+			frames(1);
+			Input.setAxis("MouseX", 0f);
+			Input.setAxis("MouseY", 0f);
+			return;
+		}
+		if (words.Length > 0 && go == null) { Console.WriteLine("no active object: " + words[0]); return; }
+		if (name == "press") { Input.setKey(KeyCode.Mouse0, true); if (go != null) go.SendMessage("OnMouseDown"); }
+		else if (name == "release") { Input.setKey(KeyCode.Mouse0, false); if (go != null) go.SendMessage("OnMouseUp"); }
+		else if (name == "send") go.SendMessage(words[1], words.Length < 3 ? null : argument(words[2]));
+		else if (name == "set")
+		{
+			foreach (MonoBehaviour c in go.GetComponentsInChildren<MonoBehaviour>())
+			{
+				System.Reflection.FieldInfo field = c.GetType().GetField(words[1]);
+				if (field != null && c.gameObject == go) field.SetValue(c, field.FieldType == typeof(Vector3) ? argument(words[2]) : Convert.ChangeType(argument(words[2]), field.FieldType, CultureInfo.InvariantCulture));
+			}
+		}
+		else if (name == "delete") UnityEngine.Object.DestroyImmediate(go);
+		else if (name == "inspect") Console.WriteLine("  " + go.name + ": position " + go.transform.position + " local " + go.transform.localPosition + " rotation " + go.transform.eulerAngles);
+	}
+
+	static float number(string text) { return float.Parse(text, CultureInfo.InvariantCulture); }
+
+	/// <summary>A message's argument: x/y/z a vector, else a number, else the text.</summary>
+	static object argument(string text)
+	{
+		string[] parts = text.Split('/');
+		if (parts.Length == 3) return new Vector3(number(parts[0]), number(parts[1]), number(parts[2]));
+		float value;
+		return float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : text;
 	}
 
 	/// <summary>Types into the selected input field.</summary>

@@ -146,7 +146,7 @@ public static class TerrainScene
 	/// driving components in the "drive" group; a work mode adds an arm with its hydraulic ram and
 	/// sound, and on the excavators a digging bucket.
 	/// </summary>
-	static WbVehicle vehicle(string id, WbVehicleType type, int price, string mode, Vector3 start)
+	internal static WbVehicle vehicle(string id, WbVehicleType type, int price, string mode, Vector3 start)
 	{
 		GameObject go = StandIn.prefab(id);
 		go.layer = LayerMask.NameToLayer("Vehicle");

@@ -377,6 +377,8 @@ public class WbRoadNetwork : MonoBehaviour {
 				e.CrossingEdgeIDList = ids;
 			}
 			string xml = Serialization.SerializeObject<Graph<Node,Edge>>(graph);
+			// The file the text asset was read from: Resources/<name>.xml under the data folder.
+			FileIO.writeToFile(xml, System.IO.Path.Combine(Application.dataPath, "Resources", this.graphDefinition.name + ".xml"));
 		}
 		else
 		{
@@ -429,6 +431,11 @@ public class WbRoadNetwork : MonoBehaviour {
 		edit.onCrossing = edit.targetEdge.onCrossing;
 		edit.turn = edit.targetEdge.turn;
 		edit.transform.parent = this.transform;
+		// A new edge gets its end nodes and positions as loadGraph gives them.
+		targetEdge.originPos = targetEdge.getOrigin().getPosition();
+		targetEdge.targetPos = targetEdge.getTarget().getPosition();
+		targetEdge.originNode = targetEdge.getOrigin();
+		targetEdge.targetNode = targetEdge.getTarget();
 		// The handle sits at the chord midpoint, not on the curve.
 		editEdge.transform.position = (targetEdge.getOrigin().getPosition() + targetEdge.getTarget().getPosition())/2;
 		return edit;
@@ -486,6 +493,7 @@ public class WbRoadNetwork : MonoBehaviour {
 			WbRoadNetwork.Edge e = null;
 			if(graph.addEdge(lastSelectedNode.targetNode, closestScript.targetNode, ref e))
 			{
+				e.resetBezierPoints();
 				editScripts.Add(createEditEdge(e));
 			}
 		}

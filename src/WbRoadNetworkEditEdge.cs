@@ -13,8 +13,20 @@ public class WbRoadNetworkEditEdge : WbRoadNetworkComponent
 	public int onCrossing;
 	public int turn;
 
+	/// <summary>
+	/// The values set on the handle carry to its edge.
+	/// </summary>
+	public void Update()
+	{
+		targetEdge.maxSpeed = maxSpeed;
+		targetEdge.onCrossing = onCrossing;
+		targetEdge.turn = turn;
+	}
+
 	public override void removeGraphComponent()
 	{
-		network.getEdges().Remove(targetEdge);
+		// An edge removed with its node has no graph left.
+		if(targetEdge.getGraph() != null)
+			targetEdge.getGraph().removeEdge(targetEdge);
 	}
 }

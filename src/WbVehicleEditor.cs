@@ -10,4 +10,11 @@ public class WbVehicleEditor : MonoBehaviour {
     /// </summary>
     public static GameObject selectedObject = null;
 
+    /// <summary>
+    /// A click on a part that carries this script selects it.
+    /// </summary>
+    public void OnMouseDown() {
+        selectedObject = this.gameObject;
+    }
+
 }
