@@ -1,0 +1,79 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+using static Frames;
+
+/// <summary>The editor's scenes as the start builds them: the vehicle editor's move gizmo and the road editor.</summary>
+public class EditorTests : ErrorsFail
+{
+	static GameObject find(string name, int index = 0)
+	{
+		foreach (GameObject go in Object.FindObjectsOfType(typeof(GameObject))) if (go.name == name && index-- == 0) return go;
+		return null;
+	}
+
+	[Fact]
+	public void dragOnXHandleMovesSelectedPartAlongX()
+	{
+		fresh();
+		StandIn.registerScene("VehicleEditor", EditorScenes.buildVehicleEditor);
+		StandIn.loadScene("VehicleEditor");
+		run(2);
+		GameObject arm = find("Arm"), handle = find("xHandle");
+		Vector3 start = arm.transform.localPosition;
+		arm.SendMessage("OnMouseDown");
+		Input.mousePosition = new Vector3(640f, 300f, 0f);
+		handle.SendMessage("OnMouseDown");
+		Input.mousePosition = new Vector3(740f, 300f, 0f);
+		run(2);
+		handle.SendMessage("OnMouseUp");
+		Vector3 moved = arm.transform.localPosition;
+		Input.mousePosition = new Vector3(900f, 300f, 0f);
+		run(2);
+
+		Assert.True(moved.x > start.x + 1f);
+		Assert.Equal(new Vector3(moved.x, start.y, start.z), arm.transform.localPosition);
+		Assert.Equal(moved, find("Gizmo").transform.position);
+	}
+
+	[Fact]
+	public void editedRoadNetworkIsSavedToItsFileAndLoadsAgain()
+	{
+		fresh();
+		string data = StandIn.dataPath;
+		StandIn.dataPath = Path.Combine(StandIn.persistentDataPath, "Assets");
+		try
+		{
+			Directory.CreateDirectory(Path.Combine(StandIn.dataPath, "Resources"));
+			File.Copy(Path.Combine(data, "Resources", "DefaultRoadNetwork.xml"), Path.Combine(StandIn.dataPath, "Resources", "DefaultRoadNetwork.xml"));
+			StandIn.registerScene("RoadEditor", EditorScenes.buildRoadEditor);
+			StandIn.loadScene("RoadEditor");
+			run(2);
+			// From node 0 a detour of two new nodes to node 1, the direct edge 0 -> 1 deleted, the
+			// detour's second node moved.
+			WbRoadNetwork network = WbRoadNetwork.instance;
+			find("EditNode").SendMessage("OnMouseDown");
+			network.createConnectedNodeAtPosition(new Vector3(-90f, 0f, -20f));
+			network.createConnectedNodeAtPosition(new Vector3(-90f, 0f, 20f));
+			network.createNewEdgeForClosestNode(new Vector3(-41f, 0f, 19f));
+			Object.DestroyImmediate(find("EditEdge"));
+			run(1);
+			find("EditNode", 5).transform.position = new Vector3(-95f, 0f, 20f);
+			run(1);
+			// The new edge knows its end nodes before any reload, as cars read them.
+			Assert.Equal(network.getNodes()[1], network.getEdges()[5].targetNode);
+			network.saveGraph();
+
+			restart();
+			StandIn.loadScene("RoadEditor");
+			network = WbRoadNetwork.instance;
+			Assert.Equal(6, network.getNodeCount());
+			Assert.Equal(6, network.getEdgeCount());
+			Assert.Equal(new Vector3(-95f, 0f, 20f), network.getNodes()[5].position);
+			// Every edge leads on to exactly one other: cars drive round 0, the detour, 1, 2, 3.
+			foreach (WbRoadNetwork.Edge e in network.getEdges()) Assert.Single(network.getAdjacentEdges(e.targetNode));
+			Assert.Equal(network.getNodes()[4], Assert.Single(network.getAdjacentEdges(network.getNodes()[0])).targetNode);
+		}
+		finally { StandIn.dataPath = data; }
+	}
+}
