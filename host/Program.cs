@@ -118,7 +118,8 @@ public static class Program
 	/// the engine's mouse axes) arriving as the MouseX/MouseY axes for a frame. press/release: the
 	/// left button goes down/up on the named active object (OnMouseDown/OnMouseUp), or on nothing.
 	/// send: a message to the named object, as the inspector's buttons send (a vector as x/y/z).
-	/// set: a field of the named object's component, as typed into the inspector. delete: the named object removed, as in the editor's hierarchy. inspect: its transform.
+	/// set: a field of the named object's component, as typed into the inspector. delete: the
+	/// named object removed, as in the editor's hierarchy. inspect: its transform.
 	/// </summary>
 	static void editor(string name, string rest)
 	{
