@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Frames;
 
-/// <summary>The start's jobs, through its own scene builders: the start screen, a new profile loaded into a started game,
+/// <summary>The start's jobs, through its own scene builders: the start screen, a new profile loaded into a started game, the save when the player leaves,
 /// the tablet's screens.</summary>
 public class HostTests
 {
@@ -35,6 +35,19 @@ public class HostTests
 		Assert.False(WbAdministration.gamePaused);
 
 		Assert.Equal("Bob", startAgain().labelProfile0.GetComponent<UILabel>().text);
+	}
+
+	[Fact]
+	public void leavingTheGameSavesTheProfileWhichTheNextStartLoads()
+	{
+		play();
+		WbPlayerManager.setPlayerMoney(1234);
+		StandIn.pause(true);
+		// The player's process ends while the game is away, without a quit.
+		restart();
+		start();
+		choose();
+		Assert.Equal(1234, WbPlayerManager.getPlayerMoney());
 	}
 
 	[Fact]
