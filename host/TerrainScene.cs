@@ -144,7 +144,7 @@ public static class TerrainScene
 		cameraManager.activeCamera.cutSceneAnimation = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
 		foreach (WbVehicle v in vehicleManager.vehicles) cockpitView(v);
 		locationAchievement(achievements, trader);
-		speedTrap(new Vector3(-70f, 0f, 60f));
+		speedTrap(new Vector3(-60f, 0f, 40f));
 	}
 
 	/// <summary>
@@ -184,13 +184,14 @@ public static class TerrainScene
 	}
 
 	/// <summary>
-	/// A speed trap across the road ahead of the parked vehicles.
+	/// A speed trap across the lanes ahead of the three vehicles free from the start, fining above
+	/// 30 km/h.
 	/// </summary>
 	static void speedTrap(Vector3 at)
 	{
 		GameObject trap = child("SpeedTrap", null, at);
-		box(trap, new Vector3(0f, 1.5f, 0f), new Vector3(12f, 3f, 4f), true);
-		trap.AddComponent<WbSpeedTrap>();
+		box(trap, new Vector3(0f, 1.5f, 0f), new Vector3(32f, 3f, 4f), true);
+		trap.AddComponent<WbSpeedTrap>().maxSpeed = 30;
 	}
 
 	/// <summary>
@@ -359,7 +360,8 @@ public static class TerrainScene
 	static WbLocation place(string id, WbMapMarkerType type, Vector3 at, bool freeOfCharge, Transform locations, Transform map)
 	{
 		GameObject location = child(id, locations, at);
-		box(location, new Vector3(0f, 2f, 0f), new Vector3(160f, 4f, 36f), true);
+		// The box reaches down to the flat ground from a place set higher up.
+		box(location, new Vector3(0f, 2f - at.y / 2f, 0f), new Vector3(160f, 4f + at.y, 36f), true);
 		WbLocation l = location.AddComponent<WbLocation>();
 		l.locationName = id;
 		WbMapMarker marker = child(id, map, at).AddComponent<WbMapMarker>();

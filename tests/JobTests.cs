@@ -127,4 +127,41 @@ public class JobTests : ErrorsFail
 		run(10, 0.1f);
 		Assert.All(cars, c => Assert.True(c == null || Vector3.Distance(at[c], c.transform.position) > 1f));
 	}
+
+	[Fact]
+	public void speedTrapFinesAPassAboveItsLimitOnly()
+	{
+		play();
+		int money = WbPlayerManager.getPlayerMoney();
+		// The dumper through the trap 40 ahead in short bursts, below 30 km/h: no fine.
+		for (int i = 0; i < 5; i++) { hold(KeyCode.UpArrow, 10); run(20, 0.05f); }
+		Assert.True(WbVehicleManager.instance.currentVehicle.transform.position.z > 45f);
+		Assert.Equal(money, WbPlayerManager.getPlayerMoney());
+
+		// The flatbed beside it at full speed: fined 50.
+		hold(KeyCode.Space, 40);
+		pick("littleFlatbedTruck_IOS");
+		hold(KeyCode.UpArrow, 100);
+		Assert.Equal(money - 50, WbPlayerManager.getPlayerMoney());
+	}
+
+	[Fact]
+	public void drivenToTheMaterialsTraderTheOrbitCameraFollowsAndTheAchievementIsMet()
+	{
+		play();
+		WbVehicle truck = WbVehicleManager.instance.currentVehicle;
+		Transform view = WbCameraManager.instance.activeCamera.transform;
+		WbAchievement trader = WbAchievementManager.instance.achievements.Find(a => a.id == "reach-materialsTrader");
+		int money = WbPlayerManager.getPlayerMoney();
+		// Off, a turn to the right, then on towards the trader south-east.
+		hold(KeyCode.UpArrow, 20);
+		hold(KeyCode.RightArrow, 30);
+		hold(KeyCode.UpArrow, 60);
+		// The orbit view looks the way the truck drives, from close behind it.
+		Assert.InRange(view.eulerAngles.y, truck.transform.eulerAngles.y - 2f, truck.transform.eulerAngles.y + 2f);
+		Assert.InRange(Vector3.Distance(view.position, truck.transform.position), 5f, 15f);
+		Assert.False(trader.completed);
+		Assert.True(trader.completed);
+		Assert.Equal(money + 5000, WbPlayerManager.getPlayerMoney());
+	}
 }
