@@ -187,6 +187,8 @@ public static class TerrainScene
 		control.antiRollRear = antiRollBar(go, wheels[2].GetComponent<WheelCollider>(), wheels[3].GetComponent<WheelCollider>());
 		if (type == WbVehicleType.TrackDrive)
 		{
+			// Tracked machines crawl: above 12 km/h either way their drive drops to a tenth.
+			control.maxSpeedForward = control.maxSpeedBackward = 12f;
 			control.trackWheelMFL = wheel(go, "WheelMFL", new Vector3(-1.2f, 0.5f, 0.7f));
 			control.trackWheelMFR = wheel(go, "WheelMFR", new Vector3(1.2f, 0.5f, 0.7f));
 			control.trackWheelMRL = wheel(go, "WheelMRL", new Vector3(-1.2f, 0.5f, -0.7f));
@@ -251,6 +253,7 @@ public static class TerrainScene
 				bucket.functionGroup = mode;
 				bucket.LocalFrontOfShovelOffset = new Vector3(0f, -0.94f, -0.34f);
 				bucket.loadLeftRight = bucket.loadFrontBack = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1.5f, -1f));
+				bucket.particles = child("DiggingParticles", bucket.transform, Vector3.zero).AddComponent<ParticleSystem>();
 			}
 		}
 		return v;

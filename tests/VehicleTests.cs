@@ -54,16 +54,23 @@ public class VehicleTests : ErrorsFail
 	{
 		play();
 		WbVehicle excavator = pick("miniExcavator_IOS");
-		// Rolling at 5 m/s, above the 2.5 limit: the switch is refused with a message.
-		excavator.rigidbody.velocity = new Vector3(0, 0, 5);
-		run();
+		Vector3 parked = excavator.transform.position;
+		// Steering alone runs the tracks against each other: the machine turns on the spot.
+		hold(KeyCode.LeftArrow, 20);
+		Assert.InRange(excavator.transform.eulerAngles.y, 180f, 350f);
+		Assert.Equal(0f, Vector3.Distance(parked, excavator.transform.position), 2);
+
+		// Driving at its 12 km/h, above the 2.5 m/s limit: the switch is refused with a message.
+		Input.setKey(KeyCode.UpArrow, true);
+		run(40, 0.05f);
+		Assert.InRange(excavator.getVehicleDisplaySpeed(), 10f, 14f);
+		Input.setKey(KeyCode.UpArrow, false);
 		hold(KeyCode.E, 1);
 		Assert.Equal("drive", excavator.getCurrentComponentGroupName());
 		WbUIMessageWindow shown = (WbUIMessageWindow)UnityEngine.Object.FindObjectsOfType(typeof(WbUIMessageWindow))[0];
 		Assert.Equal("tooFastToChangeMode", shown.infoTextData.text);
 
-		excavator.rigidbody.velocity = Vector3.zero;
-		run();
+		run(40, 0.05f);
 		hold(KeyCode.E, 1);
 		Assert.Equal("miniExcavator", excavator.getCurrentComponentGroupName());
 		// The drive group rests in work mode: the throttle key no longer reaches the control.
@@ -99,5 +106,41 @@ public class VehicleTests : ErrorsFail
 		Input.setKey(KeyCode.S, true);
 		run(10);
 		Assert.InRange(arm.rotationState, 0.75f, 0.85f);
+	}
+
+	[Fact]
+	public void miniExcavatorDrivenOntoTheSiteMeetsItsTaskWhichEndsAndPays()
+	{
+		play();
+		WbVehicle excavator = pick("miniExcavator_IOS");
+		WbMissionGenerator generator = WbMissionGenerator.instance;
+		// The short offer made a contract of mission11's first task: the mini excavator to the site.
+		WbGeneratedMission offer = generator.getGeneratedMissions().Find(g => g.missionType == WbGeneratedMissionType.ShortMission);
+		offer.missionData = generator.completeData["mission11"];
+		offer.submissionIndicies = new System.Collections.Generic.List<int> { 0 };
+		generator.startMission(offer.missionData, offer);
+		run(20, 0.05f);
+		click(((WbUIMissionStartWindow)UnityEngine.Object.FindObjectsOfType(typeof(WbUIMissionStartWindow))[0]).buttonCloseWindow.gameObject);
+		run(20, 0.05f);
+		WbMission mission = generator.currentMission;
+		WbMissionCondition trigger = mission.subMissions[0].conditions[0].childConditions[0].childConditions[0];
+		Assert.IsType<WbConditionVehicleTrigger>(trigger);
+
+		// Jumped to the site's marker, 28 m off its middle: turned right, then straight on, the machine drives in.
+		WbMapManager.instance.jumpToMarker(mission.currentMarker);
+		run(40, 0.05f);
+		Assert.True(Vector3.Distance(excavator.transform.position, mission.connectedSite.transform.position) > 20f);
+		int money = WbPlayerManager.getPlayerMoney();
+		Input.setKey(KeyCode.UpArrow, true);
+		Input.setKey(KeyCode.RightArrow, true);
+		for (int i = 0; i < 100 && excavator.transform.eulerAngles.y < 45f; i++) run(1, 0.05f);
+		Input.setKey(KeyCode.RightArrow, false);
+		for (int i = 0; i < 400 && mission.subMissions[0].state != WbMissionState.Done; i++) run(1, 0.05f);
+		Input.setKey(KeyCode.UpArrow, false);
+
+		Assert.Equal(WbMissionConditionState.Done, trigger.state);
+		Assert.Equal(WbMissionState.Done, mission.subMissions[0].state);
+		run(40, 0.05f);
+		Assert.Equal(money + 1500, WbPlayerManager.getPlayerMoney());
 	}
 }

@@ -172,7 +172,7 @@ namespace UnityEngine
 
 		/// <summary>Forces (and their turn about the up axis) gathered until the next fixed step moves the body.</summary>
 		Vector3 force;
-		float torque;
+		float torque, steeredYaw;
 		public void AddForce(Vector3 force) { this.force += force; }
 		public void AddForceAtPosition(Vector3 force, Vector3 position) { this.force += force; torque += Vector3.Cross(position - transform.TransformPoint(centerOfMass), force).y; }
 
@@ -226,8 +226,9 @@ namespace UnityEngine
 			if (counts[0] > 0 && counts[1] > 0 && axles[0].y / counts[0] > axles[1].y / counts[1])
 				steered = speed * (Mathf.Tan(axles[0].x / counts[0] * Mathf.Deg2Rad) - Mathf.Tan(axles[1].x / counts[1] * Mathf.Deg2Rad)) / (axles[0].y / counts[0] - axles[1].y / counts[1]);
 			// The turn from the sides' drive difference fades within about half a second as the ground holds it.
-			float yaw = angularVelocity.y + (inertia > 0f ? turn / inertia * dt : 0f);
-			angularVelocity = new Vector3(0f, steered + (yaw - steered) * Mathf.Max(0f, 1f - 2f * dt), 0f);
+			float skid = (angularVelocity.y - steeredYaw + (inertia > 0f ? turn / inertia * dt : 0f)) * Mathf.Max(0f, 1f - 2f * dt);
+			steeredYaw = steered;
+			angularVelocity = new Vector3(0f, steered + skid, 0f);
 			transform.rotation = Quaternion.AngleAxis(angularVelocity.y * Mathf.Rad2Deg * dt, Vector3.up) * transform.rotation;
 			transform.position += velocity * dt + Vector3.up * (lift / grounded);
 		}
