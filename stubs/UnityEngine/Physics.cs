@@ -225,8 +225,8 @@ namespace UnityEngine
 			float steered = 0f;
 			if (counts[0] > 0 && counts[1] > 0 && axles[0].y / counts[0] > axles[1].y / counts[1])
 				steered = speed * (Mathf.Tan(axles[0].x / counts[0] * Mathf.Deg2Rad) - Mathf.Tan(axles[1].x / counts[1] * Mathf.Deg2Rad)) / (axles[0].y / counts[0] - axles[1].y / counts[1]);
-			// The turn from the sides' drive difference fades within about half a second as the ground holds it.
-			float skid = (angularVelocity.y - steeredYaw + (inertia > 0f ? turn / inertia * dt : 0f)) * Mathf.Max(0f, 1f - 2f * dt);
+			// The turn from the sides' drive difference fades within a fifth of a second as the ground holds it.
+			float skid = (angularVelocity.y - steeredYaw + (inertia > 0f ? turn / inertia * dt : 0f)) * Mathf.Max(0f, 1f - 5f * dt);
 			steeredYaw = steered;
 			angularVelocity = new Vector3(0f, steered + skid, 0f);
 			transform.rotation = Quaternion.AngleAxis(angularVelocity.y * Mathf.Rad2Deg * dt, Vector3.up) * transform.rotation;
