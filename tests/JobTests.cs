@@ -116,14 +116,18 @@ public class JobTests : ErrorsFail
 	}
 
 	[Fact]
-	public void trafficStillFlowsAfterTenMinutes()
+	public void trafficFlowsOnAsCarsLeaveWhereTheRoadsEnd()
 	{
 		play();
-		run(6000, 0.1f);
-		// Every car on the roads is still on its way: each moves on over the next second or has left the road.
+		run(100, 0.1f);
+		GameObject first = WbCarSpawner.instance.spawnedCars[0];
+		// A car drives its road of six 50-unit stretches at 4 a second and leaves at its end; new cars keep coming.
+		run(700, 0.1f);
+		Assert.True(first == null);
 		List<WbCarController> cars = WbCarSpawner.instance.spawnedCars.ConvertAll(c => c.GetComponent<WbCarController>());
 		Dictionary<WbCarController, Vector3> at = cars.ToDictionary(c => c, c => c.transform.position);
-		Assert.NotEmpty(cars);
+		Assert.True(cars.Count > 2);
+		// Every car on the roads is on its way: each moves on over the next second or has left the road.
 		run(10, 0.1f);
 		Assert.All(cars, c => Assert.True(c == null || Vector3.Distance(at[c], c.transform.position) > 1f));
 	}
@@ -161,7 +165,61 @@ public class JobTests : ErrorsFail
 		Assert.InRange(view.eulerAngles.y, truck.transform.eulerAngles.y - 2f, truck.transform.eulerAngles.y + 2f);
 		Assert.InRange(Vector3.Distance(view.position, truck.transform.position), 5f, 15f);
 		Assert.False(trader.completed);
+		hold(KeyCode.UpArrow, 450);
 		Assert.True(trader.completed);
 		Assert.Equal(money + 5000, WbPlayerManager.getPlayerMoney());
+	}
+
+	[Fact]
+	public void soundsAndMusicPlayPauseWithTheTabletAndTheMusicMovesOnToTheNextClip()
+	{
+		play();
+		AudioSource music = WbMusicPlayer.instance.GetComponent<AudioSource>();
+		AudioSource engine = WbVehicleManager.instance.currentVehicle.GetComponent<WbVehicleSound>().engineAudio;
+		WbAudioManager.registerAmbientSound(Vector3.zero, 30f);
+		AudioSource ambient = Array.Find(WbAudioManager.instance.GetComponentsInChildren<AudioSource>(), a => a.clip.name == "constructionSiteAmbient");
+		WbPlayerManager.addPlayerMoney(100);
+		run(1, 0.05f);
+		Assert.True(Array.Exists(WbAudioManager.instance.GetComponentsInChildren<AudioSource>(), a => a.clip.name == "cash" && a.isPlaying));
+		Assert.True(music.isPlaying && engine.isPlaying && ambient.isPlaying);
+
+		// The tablet pauses the game and its sounds; closed, they play on.
+		click(WbGUIManager.instance.buttonShowTablet.gameObject);
+		run(2, 0.05f);
+		Assert.False(engine.isPlaying || ambient.isPlaying);
+		click(WbGUIManager.instance.tabletController.tabletButton.gameObject);
+		run(2, 0.05f);
+		Assert.True(engine.isPlaying && ambient.isPlaying);
+
+		// A second before a clip ends the next one of the library starts.
+		AudioClip[] library = WbMusicPlayer.instance.mobileMusicLibrary.library;
+		AudioClip clip = music.clip;
+		for (int i = 0; i < 60 && music.clip == clip; i++) run(1, 0.05f);
+		Assert.Same(library[(Array.IndexOf(library, clip) + 1) % library.Length], music.clip);
+		run(1, 0.05f);
+		Assert.True(music.isPlaying);
+	}
+
+	[Fact]
+	public void cockpitViewSitsInTheCabAndTheTutorialsCameraFlightMoves()
+	{
+		play();
+		WbCamera view = WbCameraManager.instance.activeCamera;
+		hold(KeyCode.C, 1);
+		Assert.Equal(WbCameraType.StaticCamera, view.cameraType);
+		Assert.Equal(view.target.position, view.transform.position);
+
+		// The first tutorial's flight, from 0/30/-40 to 40/20/0 at speed 0.5: under way after half a second, then on to its end.
+		WbActionCameraMovement flight = new GameObject("flight").AddComponent<WbActionCameraMovement>();
+		flight.startPosition = new Vector3(0f, 30f, -40f);
+		flight.endPosition = new Vector3(40f, 20f, 0f);
+		flight.startBezier = new Vector3(20f, 30f, -40f);
+		flight.endBezier = new Vector3(40f, 25f, -20f);
+		flight.speed = 0.5f;
+		flight.initAction();
+		for (int i = 0; i < 10; i++) { flight.doAction(); run(1, 0.05f); }
+		Assert.True(Vector3.Distance(flight.startPosition, view.transform.position) > 10f);
+		for (int i = 0; i < 100 && !flight.doAction(); i++) run(1, 0.05f);
+		Assert.True(Vector3.Distance(flight.endPosition, view.transform.position) < 5f);
 	}
 }
