@@ -53,26 +53,26 @@ public class EditorTests : ErrorsFail
 			// detour's second node moved.
 			WbRoadNetwork network = WbRoadNetwork.instance;
 			find("EditNode").SendMessage("OnMouseDown");
-			network.createConnectedNodeAtPosition(new Vector3(-90f, 0f, -20f));
-			network.createConnectedNodeAtPosition(new Vector3(-90f, 0f, 20f));
-			network.createNewEdgeForClosestNode(new Vector3(-41f, 0f, 19f));
+			network.createConnectedNodeAtPosition(new Vector3(-150f, 0f, -250f));
+			network.createConnectedNodeAtPosition(new Vector3(-100f, 0f, -250f));
+			network.createNewEdgeForClosestNode(new Vector3(-101f, 0f, -299f));
 			Object.DestroyImmediate(find("EditEdge"));
 			run(1);
-			find("EditNode", 5).transform.position = new Vector3(-95f, 0f, 20f);
+			find("EditNode", 15).transform.position = new Vector3(-105f, 0f, -250f);
 			run(1);
 			// The new edge knows its end nodes before any reload, as cars read them.
-			Assert.Equal(network.getNodes()[1], network.getEdges()[5].targetNode);
+			Assert.Equal(network.getNodes()[1], network.getEdges()[13].targetNode);
 			network.saveGraph();
 
 			restart();
 			StandIn.loadScene("RoadEditor");
 			network = WbRoadNetwork.instance;
-			Assert.Equal(6, network.getNodeCount());
-			Assert.Equal(6, network.getEdgeCount());
-			Assert.Equal(new Vector3(-95f, 0f, 20f), network.getNodes()[5].position);
-			// Every edge leads on to exactly one other: cars drive round 0, the detour, 1, 2, 3.
-			foreach (WbRoadNetwork.Edge e in network.getEdges()) Assert.Single(network.getAdjacentEdges(e.targetNode));
-			Assert.Equal(network.getNodes()[4], Assert.Single(network.getAdjacentEdges(network.getNodes()[0])).targetNode);
+			Assert.Equal(16, network.getNodeCount());
+			Assert.Equal(14, network.getEdgeCount());
+			Assert.Equal(new Vector3(-105f, 0f, -250f), network.getNodes()[15].position);
+			// Cars drive from 0 over the detour to 1 and on.
+			WbRoadNetwork.Node at = network.getNodes()[0];
+			foreach (int next in new int[] { 14, 15, 1, 2 }) Assert.Equal(network.getNodes()[next], at = Assert.Single(network.getAdjacentEdges(at)).targetNode);
 		}
 		finally { StandIn.dataPath = data; }
 	}
