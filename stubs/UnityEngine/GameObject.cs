@@ -24,6 +24,7 @@ namespace UnityEngine
 			transformComponent.owner = this;
 			components.Add(transformComponent);
 			StandIn.objects.Add(this);
+			StandIn.version++;
 		}
 
 		public Transform transform { get { return transformComponent; } }
@@ -31,7 +32,7 @@ namespace UnityEngine
 		public bool activeSelf { get { return activeSelfFlag; } }
 		public bool activeInHierarchy
 		{
-			get { return !destroyed && !asset && activeSelfFlag && (transformComponent.parent == null || transformComponent.parent.gameObject.activeInHierarchy); }
+			get { return !destroyed && transformComponent.active; }
 		}
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
@@ -43,6 +44,8 @@ namespace UnityEngine
 			if (activeSelfFlag == value) return;
 			bool before = activeInHierarchy;
 			activeSelfFlag = value;
+			transformComponent.changed();
+			StandIn.version++;
 			if (before != activeInHierarchy) StandIn.activationChanged(this, !before);
 		}
 

@@ -75,8 +75,8 @@ namespace UnityEngine
 		internal static List<Collider> colliders()
 		{
 			List<Collider> all = new List<Collider>();
-			foreach (GameObject go in StandIn.liveObjects())
-				if (go.activeInHierarchy) foreach (Component c in go.components) if (c is Collider col && col.enabled) all.Add(col);
+			foreach (GameObject go in StandIn.activeObjects())
+				foreach (Component c in go.components) if (c is Collider col && col.enabled) all.Add(col);
 			return all;
 		}
 

@@ -15,6 +15,10 @@ namespace UnityEngine
 		static readonly HashSet<Component> started = new HashSet<Component>();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+		static List<GameObject> active = new List<GameObject>();
+		static int activeVersion = -1;
+		/// <summary>Counts the changes to which objects are active: one made, destroyed, switched on or off, or moved to another parent.</summary>
+		internal static int version;
 		static string pendingLevel;
 		public static bool quitRequested;
 		static AsyncOperation pendingOperation;
@@ -53,6 +57,7 @@ namespace UnityEngine
 			GameObject go = new GameObject(name);
 			go.asset = true;
 			objects.Remove(go);
+			version++;
 			return go;
 		}
 
@@ -64,19 +69,25 @@ namespace UnityEngine
 				go.destroyed = true;
 				foreach (Component c in go.components) c.destroyed = true;
 			}
-			objects.Clear(); pendingDestroy.Clear(); awoken.Clear(); started.Clear();
+			objects.Clear(); version++; pendingDestroy.Clear(); awoken.Clear(); started.Clear();
 			pendingLevel = null; pendingOperation = null;
 			Time.reset(); Input.reset(); PlayerPrefs.reload();
 		}
 
 		internal static List<GameObject> liveObjects() { return objects.FindAll(o => !o.destroyed); }
 
+		/// <summary>The active objects, worked out again only after a change to which are active; the list is never changed, a change makes a new one.</summary>
+		internal static List<GameObject> activeObjects()
+		{
+			if (activeVersion != version) { active = objects.FindAll(o => o.activeInHierarchy); activeVersion = version; }
+			return active;
+		}
+
 		static IEnumerable<Behaviour> behaviours()
 		{
-			foreach (GameObject go in liveObjects())
+			foreach (GameObject go in activeObjects())
 			{
-				if (!go.activeInHierarchy) continue;
-				foreach (Component c in go.components.ToArray())
+				foreach (Component c in go.components)
 					if (c is Behaviour b && b.enabled && !b.destroyed && awoken.Contains(b)) yield return b;
 			}
 		}
@@ -125,12 +136,12 @@ namespace UnityEngine
 		}
 
 		/// <summary>Sends every root object OnApplicationQuit, as the player does when it closes.</summary>
-		public static void quit() { foreach (GameObject go in liveObjects()) if (go.activeInHierarchy) go.SendMessage("OnApplicationQuit"); }
+		public static void quit() { foreach (GameObject go in activeObjects()) go.SendMessage("OnApplicationQuit"); }
 
 		/// <summary>Sends every active object OnApplicationFocus and OnApplicationPause, as the player does when the player leaves the game (true) or comes back (false).</summary>
 		public static void pause(bool paused)
 		{
-			List<GameObject> active = objects.FindAll(o => o.activeInHierarchy);
+			List<GameObject> active = activeObjects();
 			foreach (GameObject go in active) go.SendMessage("OnApplicationFocus", !paused);
 			foreach (GameObject go in active) go.SendMessage("OnApplicationPause", paused);
 		}
@@ -172,6 +183,7 @@ namespace UnityEngine
 				if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
 				go.destroyed = true;
 				objects.Remove(go);
+				version++;
 			}
 			else if (obj is Transform t) destroyNow(t.gameObject);
 			else if (obj is Component comp)

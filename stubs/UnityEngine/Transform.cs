@@ -11,9 +11,54 @@ namespace UnityEngine
 		internal readonly List<Transform> children = new List<Transform>();
 		Transform parentTransform;
 
-		public Vector3 localPosition = Vector3.zero;
-		public Quaternion localRotation = Quaternion.identity;
-		public Vector3 localScale = Vector3.one;
+		Vector3 localPositionValue = Vector3.zero, localScaleValue = Vector3.one;
+		Quaternion localRotationValue = Quaternion.identity;
+
+		public Vector3 localPosition { get { return localPositionValue; } set { localPositionValue = value; changed(); } }
+		public Quaternion localRotation { get { return localRotationValue; } set { localRotationValue = value; changed(); } }
+		public Vector3 localScale { get { return localScaleValue; } set { localScaleValue = value; changed(); } }
+
+		/// <summary>What follows from the parents, kept until this transform or one above it changes: the world
+		/// matrix (axes and origin), rotation and scale, and whether the object and all above it are active.</summary>
+		bool stale = true;
+		Vector3 axisX, axisY, axisZ, origin, worldScale;
+		Quaternion worldRotation;
+		internal bool activeChain;
+
+		/// <summary>Marks this transform and those below it to be worked out again; below a stale one all are stale already.</summary>
+		internal void changed()
+		{
+			if (stale) return;
+			stale = true;
+			foreach (Transform child in children) child.changed();
+		}
+
+		void refresh()
+		{
+			if (!stale) return;
+			Vector3 x = localRotationValue * new Vector3(localScaleValue.x, 0f, 0f), y = localRotationValue * new Vector3(0f, localScaleValue.y, 0f), z = localRotationValue * new Vector3(0f, 0f, localScaleValue.z);
+			GameObject go = gameObject;
+			if (parentTransform == null)
+			{
+				axisX = x; axisY = y; axisZ = z; origin = localPositionValue;
+				worldRotation = localRotationValue; worldScale = localScaleValue;
+				activeChain = go.activeSelfFlag && !go.asset;
+			}
+			else
+			{
+				parentTransform.refresh();
+				axisX = parentTransform.vector(x); axisY = parentTransform.vector(y); axisZ = parentTransform.vector(z);
+				origin = parentTransform.vector(localPositionValue) + parentTransform.origin;
+				worldRotation = parentTransform.worldRotation * localRotationValue;
+				worldScale = Vector3.Scale(parentTransform.worldScale, localScaleValue);
+				activeChain = go.activeSelfFlag && !go.asset && parentTransform.activeChain;
+			}
+			stale = false;
+		}
+
+		Vector3 vector(Vector3 v) { return axisX * v.x + axisY * v.y + axisZ * v.z; }
+
+		internal bool active { get { refresh(); return activeChain; } }
 
 		/// <summary>Reparenting keeps the world position, rotation and scale.</summary>
 		public Transform parent
@@ -26,6 +71,8 @@ namespace UnityEngine
 				bool wasActive = gameObject.activeInHierarchy;
 				if (parentTransform != null) parentTransform.children.Remove(this);
 				parentTransform = value;
+				changed();
+				StandIn.version++;
 				if (value != null) value.children.Add(this);
 				position = p; rotation = r;
 				Vector3 ps = value != null ? value.lossyScale : Vector3.one;
@@ -43,13 +90,13 @@ namespace UnityEngine
 
 		public Vector3 position
 		{
-			get { return parentTransform == null ? localPosition : parentTransform.TransformPoint(localPosition); }
+			get { refresh(); return origin; }
 			set { localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
 		}
 
 		public Quaternion rotation
 		{
-			get { return parentTransform == null ? localRotation : parentTransform.rotation * localRotation; }
+			get { refresh(); return worldRotation; }
 			set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
 		}
 
@@ -58,7 +105,7 @@ namespace UnityEngine
 
 		public Vector3 lossyScale
 		{
-			get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); }
+			get { refresh(); return worldScale; }
 		}
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value, Vector3.up); } }
@@ -67,8 +114,8 @@ namespace UnityEngine
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
-			Vector3 v = localRotation * Vector3.Scale(localScale, p) + localPosition;
-			return parentTransform == null ? v : parentTransform.TransformPoint(v);
+			refresh();
+			return vector(p) + origin;
 		}
 
 		public Vector3 InverseTransformPoint(Vector3 p)
