@@ -4,8 +4,8 @@ using System.Globalization;
 using UnityEngine;
 
 /// <summary>
-/// The start: does the engine player's part. It registers the scene builders, loads the start
-/// scene and runs the frame loop, taking typed lines from standard input as the input device:
+/// The start: does the engine player's part. It registers the scene builders, loads the splash
+/// scene (which hands on to the start scene) and runs the frame loop, taking typed lines from standard input as the input device:
 /// click NAME [N], slide NAME VALUE [SECONDS], type TEXT, key KEYCODE, hold KEYCODE SECONDS, axis NAME VALUE,
 /// pause on|off, wait SECONDS, screen, quit. A repeated name is told apart by its number: NAME#N (as screen prints it).
 /// Arguments: --persistent-data FOLDER, --platform NAME (a RuntimePlatform, default the desktop player).
@@ -27,10 +27,14 @@ public static class Program
 
 		// The desktop player's machine has a Documents folder; the game keeps its saved games beside it.
 		Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
+		StandIn.registerScene("Splash", SplashScene.build);
+		StandIn.registerScene("00-Mobile-Start", StartScene.build);
 		StandIn.registerScene("StartScene", StartScene.build);
 		StandIn.registerScene("01-Mobile-Terrain", TerrainScene.build);
 		StandIn.registerScene("01-Mobile-TerrainPhone", TerrainScene.build);
-		StandIn.loadScene("StartScene");
+		// The player starts with the splash scene, whose scene changer loads the start scene.
+		StandIn.loadScene("Splash");
+		while (!StandIn.quitRequested && UnityEngine.Object.FindObjectsOfType(typeof(WbSceneChanger)).Length > 0) StandIn.step(frameTime);
 		frames(framesAfterCommand);
 
 		string line;
