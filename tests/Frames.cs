@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -9,9 +10,11 @@ using Xunit;
 /// the start's scene builders, and the player's clicks and keys.</summary>
 public static class Frames
 {
-	/// <summary>Forgets every object and points the persistent-data folder and the home folder (where the desktop player saves) at new temporary ones.</summary>
+	/// <summary>Forgets every object and points the persistent-data folder and the home folder (where the desktop player saves) at new temporary ones;
+	/// the machine has no language of its own, so the game speaks English.</summary>
 	public static void fresh()
 	{
+		CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
 		string root = Path.Combine(Path.GetTempPath(), "wbtest-" + Guid.NewGuid().ToString("N"));
 		// The desktop player saves beside the Documents folder, which .NET finds only where it exists.
 		Directory.CreateDirectory(Path.Combine(root, "home", "Documents"));

@@ -1,8 +1,9 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 using static Frames;
 
-/// <summary>The start's jobs, through its own scene builders: the start screen, a new profile loaded into a started game, the save when the player leaves.</summary>
+/// <summary>The start's jobs, through its own scene builders: the start screen, a new profile loaded into a started game, the save when the player leaves, the machine's language.</summary>
 public class HostTests
 {
 	[Fact]
@@ -47,5 +48,15 @@ public class HostTests
 		start();
 		choose();
 		Assert.Equal(1234, WbPlayerManager.getPlayerMoney());
+	}
+
+	[Fact]
+	public void startSpeaksTheMachinesLanguage()
+	{
+		fresh();
+		// A German machine: the player's next start reads its language.
+		CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
+		restart();
+		Assert.Equal("Neues Profil", start().labelProfile0.GetComponent<UILabel>().text);
 	}
 }

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 
@@ -27,13 +28,22 @@ namespace UnityEngine
 		public static RuntimePlatform platform = RuntimePlatform.WindowsPlayer;
 		public static string dataPath = findAssets();
 		public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".wbgame");
-		public static SystemLanguage systemLanguage = SystemLanguage.English;
+		public static SystemLanguage systemLanguage = machineLanguage();
 
 		static string findAssets()
 		{
 			for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
 				if (Directory.Exists(Path.Combine(d.FullName, "Assets"))) return Path.Combine(d.FullName, "Assets");
 			return Path.Combine(Directory.GetCurrentDirectory(), "Assets");
+		}
+
+		/// <summary>The machine's language, from its current culture (on Linux from LANG): the engine's name for the culture's language, English for one it has no name for here.</summary>
+		static SystemLanguage machineLanguage()
+		{
+			CultureInfo culture = CultureInfo.CurrentUICulture;
+			while (!culture.Parent.Equals(CultureInfo.InvariantCulture)) culture = culture.Parent;
+			SystemLanguage language;
+			return Enum.TryParse(culture.EnglishName, out language) ? language : SystemLanguage.English;
 		}
 
 		/// <summary>Registers the builder that makes a scene's objects when the game loads it by name.</summary>
@@ -61,7 +71,7 @@ namespace UnityEngine
 			return go;
 		}
 
-		/// <summary>Forgets every object, registration and pending work, as at a fresh start of the player.</summary>
+		/// <summary>Forgets every object, registration and pending work, as at a fresh start of the player, which reads the machine's language again.</summary>
 		public static void reset()
 		{
 			foreach (GameObject go in objects)
@@ -72,6 +82,7 @@ namespace UnityEngine
 			objects.Clear(); version++; pendingDestroy.Clear(); awoken.Clear(); started.Clear();
 			pendingLevel = null; pendingOperation = null;
 			Time.reset(); Input.reset(); PlayerPrefs.reload();
+			systemLanguage = machineLanguage();
 		}
 
 		internal static List<GameObject> liveObjects() { return objects.FindAll(o => !o.destroyed); }
