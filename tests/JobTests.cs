@@ -5,7 +5,7 @@ using Xunit;
 using static Frames;
 
 /// <summary>Jobs of the started game, through the start's scene builders and the player's keys and clicks: digging,
-/// traffic, sound at the options' volume, an achievement earned and kept.</summary>
+/// traffic, sound at the options' volume, an achievement earned and kept, the rating window after the play time and a success.</summary>
 public class JobTests : ErrorsFail
 {
 	/// <summary>The vehicle picked in the quick selection and put in its work mode (key E).</summary>
@@ -112,5 +112,28 @@ public class JobTests : ErrorsFail
 		choose();
 		Assert.True(WbAchievementManager.instance.achievements[0].completed);
 		Assert.Equal(money - 30000, WbPlayerManager.getPlayerMoney());
+	}
+
+	[Fact]
+	public void ratingWindowAsksAfterThePlayTimeOnceASuccessFollows()
+	{
+		play();
+		// The reminder waits a minute of play here instead of its hour.
+		WbReviewReminder.instance.showReminderAfter = 60;
+		run(1300, 0.05f);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(WbUIRatingWindow)));
+
+		// A mission finished successfully, as WbMission reports it; ten seconds of play later the window asks.
+		WbEventManager.fireEvent("missionFinishedSucessfully", new WbEventParameter());
+		run(260, 0.05f);
+		WbUIRatingWindow window = (WbUIRatingWindow)Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(WbUIRatingWindow)));
+		Assert.True(WbAdministration.gamePaused);
+
+		// "Never" closes it for good.
+		click(window.buttonRateNever.gameObject);
+		run(2, 0.05f);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(WbUIRatingWindow)));
+		Assert.False(WbAdministration.gamePaused);
+		Assert.True(WbReviewReminder.instance.noReminder);
 	}
 }
