@@ -23,7 +23,7 @@ namespace UnityEngine
 		bool stale = true;
 		Vector3 axisX, axisY, axisZ, origin, worldScale;
 		Quaternion worldRotation;
-		internal bool activeChain;
+		bool activeChain;
 
 		/// <summary>Marks this transform and those below it to be worked out again; below a stale one all are stale already.</summary>
 		internal void changed()
