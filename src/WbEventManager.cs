@@ -84,14 +84,14 @@ public class WbEventManager : MonoBehaviour
   }
 
   /// <summary>
-  /// Order is persistent, then one-shot, then timed. A handler that subscribes or unsubscribes to
-  /// the same event during the loop changes the list being enumerated and throws.
+  /// Order is persistent, then one-shot, then timed. Persistent handlers run from a copy of the
+  /// list, so a handler may subscribe or unsubscribe to the same event during the loop.
   /// </summary>
   public static void fireEvent(string eventName, WbEventParameter parameter)
   {
     if (eventTrigger.ContainsKey(eventName))
     {
-      foreach (WbOnEventTrigger trigger in eventTrigger[eventName])
+      foreach (WbOnEventTrigger trigger in eventTrigger[eventName].ToArray())
       {
         trigger(parameter);
       }

@@ -705,10 +705,13 @@ public class WbGUIManager : WbRestorableObject
 	override public void onRestore()
 	{
 		// The keys must match the ones written in onStore.
-		enableAccelerometer(getParameter<bool>("options_useAccelerometer"));
-		setAccelerometerSensitivity(getParameter<float>("options_accelerometerSensitivity"));
-		enableHorizontalTilt(getParameter<bool>("options_horizontalTilt"));
-		enableAcceleratingSlider(getParameter<bool>("options_useAcceleratingSlider"));
+		if (WbSystemSettings.wbPlatform.isMobile)
+		{
+			enableAccelerometer(getParameter<bool>("options_useAccelerometer"));
+			setAccelerometerSensitivity(getParameter<float>("options_accelerometerSensitivity"));
+			enableHorizontalTilt(getParameter<bool>("options_horizontalTilt"));
+			enableAcceleratingSlider(getParameter<bool>("options_useAcceleratingSlider"));
+		}
 		enableArcadeSteering(getParameter<bool>("options_arcadeSteering"));
 		enableEuroControls(getParameter<bool>("options_excavatorEuroControls"));
 		setSoundVolume(getParameter<float>("options_soundVolume"));

@@ -105,7 +105,7 @@ public class WbMission : WbRestorableObject {
         }
 
         if (currentMarker != null) {
-            WbMapManager.instance.removeMapMarker(this.restorableObjectId);
+            WbMapManager.instance.removeMapMarker(this.restorableObjectId, true);
         }
 
         WbAudioManager.unregisterAmbientSound();

@@ -123,16 +123,16 @@ public class WbPlayerManager : WbRestorableObject
 
     public static float getPlayerLevelProgress()
     {
-        // Progress divides by the next threshold, not by the gap to it; at level 1 with 112500
-        // points this gives 87500 / 200000 = 0.4375.
+        // Progress is the share of the gap to the next threshold; at level 1 with 112500 points
+        // this gives 87500 / 175000 = 0.5.
         if (getPlayerLevel() == 0)
             return getPlayerPoints() / ((float)PLAYER_POINTS_LEVEL_1);
         else if (getPlayerLevel() == 1)
-            return (getPlayerPoints() - PLAYER_POINTS_LEVEL_1) / ((float)PLAYER_POINTS_LEVEL_2);
+            return (getPlayerPoints() - PLAYER_POINTS_LEVEL_1) / ((float)PLAYER_POINTS_LEVEL_2 - PLAYER_POINTS_LEVEL_1);
         else if (getPlayerLevel() == 2)
-            return (getPlayerPoints() - PLAYER_POINTS_LEVEL_2) / ((float)PLAYER_POINTS_LEVEL_3);
+            return (getPlayerPoints() - PLAYER_POINTS_LEVEL_2) / ((float)PLAYER_POINTS_LEVEL_3 - PLAYER_POINTS_LEVEL_2);
         else if (getPlayerLevel() == 3)
-            return (getPlayerPoints() - PLAYER_POINTS_LEVEL_3) / ((float)PLAYER_POINTS_LEVEL_4);
+            return (getPlayerPoints() - PLAYER_POINTS_LEVEL_3) / ((float)PLAYER_POINTS_LEVEL_4 - PLAYER_POINTS_LEVEL_3);
 
         // Level 4 and any higher level report full progress.
         return 1;
