@@ -60,6 +60,21 @@ public static class Frames
 		fresh();
 		create(start(), "Bob");
 		choose();
+		greeted();
+	}
+
+	/// <summary>A new player's greeting played through: Hape's words and results, then the tablet tutorial (tablet opened and closed, its note and results closed); new tutorials declined.</summary>
+	public static void greeted()
+	{
+		foreach (string name in new[] { "buttonNextDialogue", "buttonNextDialogue", "wbButtonDecline", "closeButton" }) click(name);
+		until(() => UnityEngine.Object.FindObjectsOfType(typeof(WbUIExplanationWindow)).Length > 0);
+		foreach (string name in new[] { "buttonTablet", "buttonTabletHome", "buttonCloseWindow", "closeButton", "wbButtonDecline" }) click(name);
+	}
+
+	/// <summary>Frames stepped until the check holds, ten seconds at most.</summary>
+	public static void until(Func<bool> check)
+	{
+		for (int i = 0; i < 200 && !check(); i++) run(1, 0.05f);
 	}
 
 	/// <summary>Profile 0 made on the start screen: its button clicked, a name typed and accepted.</summary>
@@ -70,15 +85,23 @@ public static class Frames
 		click(screen.buttonAcceptInput.gameObject);
 	}
 
-	/// <summary>Profile 0 chosen on the start screen: it loads, the camera flies in, then the game runs.</summary>
+	/// <summary>Profile 0 chosen on the start screen: it loads, the camera flies in, then the game runs or a dialogue waits for the player.</summary>
 	public static void choose()
 	{
 		click(WbGUIManager.instance.startScreen.buttonProfile0.gameObject);
-		for (int i = 0; i < 200 && (!WbAdministration.gameStarted || WbAdministration.gamePaused); i++) run(1, 0.05f);
+		for (int i = 0; i < 200 && (!WbAdministration.gameStarted || WbAdministration.gamePaused && !WbDialogueManager.getDialogueWindowOpen()); i++) run(1, 0.05f);
 		run(1, 0.05f);
 	}
 
 	public static void click(GameObject go) { go.SendMessage("OnClick"); }
+
+	/// <summary>The active object of that name clicked as the start clicks it, once it shows.</summary>
+	public static void click(string name)
+	{
+		for (int i = 0; i < 200; i++, run(1, 0.05f))
+			foreach (GameObject go in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+				if (go.name == name && (go.collider == null || go.collider.enabled)) { click(go); run(2, 0.05f); return; }
+	}
 
 	public static void hold(KeyCode key, int frames)
 	{

@@ -118,7 +118,7 @@ public class MissionTests
 	}
 
 	/// <summary>The tablet's contract list opened (Missions, then Contracts) and the offer's card clicked: its details show.</summary>
-	static WbContractDetailsScreen openContract(WbGeneratedMission offer)
+	internal static WbContractDetailsScreen openContract(WbGeneratedMission offer)
 	{
 		tablet(home => home.wbButtonMissions);
 		click(((WbMissionOverviewScreen)WbUITabletController.getScreen(WbScreenType.MissionOverview)).wbButtonContracts.getListenerGO());

@@ -1,0 +1,109 @@
+using UnityEngine;
+using Xunit;
+using static Frames;
+
+/// <summary>Faults seen in use and mended: a new player's greeting, restarting and skipping a task, a second contract at one site, the level bar, the touch controls after a reload.</summary>
+public class FaultTests : ErrorsFail
+{
+	static T window<T>() where T : Object { Object[] found = Object.FindObjectsOfType(typeof(T)); return found.Length > 0 ? (T)found[0] : null; }
+
+	[Fact]
+	public void newPlayerIsGreetedByTheFirstTutorialAndThenPlaysFree()
+	{
+		fresh();
+		create(start(), "Bob");
+		choose();
+		Assert.Equal("tutorial00-Start", WbMissionGenerator.instance.currentMission.restorableObjectId);
+		Assert.Equal("Hello Bob, I am Hape.", window<WbUIDialogueWindow>().labelDialogueText.GetComponent<UILabel>().text);
+
+		greeted();
+		Assert.Null(WbMissionGenerator.instance.currentMission);
+		Assert.Contains("tutorial00b-Menu", WbPlayerManager.getTutorialsPlayed());
+		Assert.False(WbAdministration.gamePaused);
+	}
+
+	/// <summary>The running contract's task row clicked (skip or restart) and confirmed; the tablet closes and the task's start window shows.</summary>
+	static void task(WbGeneratedMission offer, bool restart)
+	{
+		WbUITaskInfo row = MissionTests.openContract(offer).taskParent.GetComponentInChildren<WbUITaskInfo>();
+		click((restart ? row.buttonRestartTask : row.buttonSkipTask).gameObject);
+		click(window<WbUIConfirmWindow>().wbButtonAccept.getListenerGO());
+		run(40, 0.05f);
+	}
+
+	[Fact]
+	public void taskRestartedOrSkippedOpensItsStartWindowWhichClosesIntoTheTask()
+	{
+		play();
+		WbGeneratedMission offer = WbMissionGenerator.instance.getGeneratedMissions().Find(g => g.submissionIndicies.Count == 2);
+		click(MissionTests.openContract(offer).buttonAcceptContract.gameObject);
+		run(20, 0.05f);
+		click(window<WbUIMissionStartWindow>().buttonCloseWindow.gameObject);
+		run(20, 0.05f);
+		WbMission mission = offer.mission;
+
+		foreach (bool restart in new[] { true, false })
+		{
+			task(offer, restart);
+			click(window<WbUIMissionStartWindow>().buttonCloseWindow.gameObject);
+			run(40, 0.05f);
+			// The window is gone, the game runs on, and the task (the first again, or the second) is under way past its start window.
+			Assert.Null(window<WbUIMissionStartWindow>());
+			Assert.False(WbAdministration.gamePaused);
+			WbSubMission current = mission.subMissions[mission.currentSubMissionIndex];
+			Assert.Equal(restart ? WbMissionState.Active : WbMissionState.Aborted, mission.subMissions.Find(s => s.state != WbMissionState.NotChoosen).state);
+			Assert.False(WbLoadingScreen.isActive());
+			Assert.True(current.conditions[0].actions.Find(a => a is WbActionStartWindow).doAction());
+		}
+	}
+
+	[Fact]
+	public void secondContractAtASiteGetsTheSitesMarkerWithItsParkingSpots()
+	{
+		play();
+		WbMissionGenerator generator = WbMissionGenerator.instance;
+		WbGeneratedMission offer = generator.getGeneratedMissions().Find(g => g.missionType == WbGeneratedMissionType.ShortMission);
+		click(MissionTests.openContract(offer).buttonAcceptContract.gameObject);
+		run(20, 0.05f);
+		click(window<WbUIMissionStartWindow>().buttonCloseWindow.gameObject);
+		run(20, 0.05f);
+		WbConstructionSite site = offer.mission.connectedSite;
+		offer.mission.finishMission(true);
+		run(40, 0.05f);
+		click(window<WbUIMissionResultsWindow>().closeButton.gameObject);
+		run(40, 0.05f);
+
+		// A contract for the only site of that type, from offers drawn anew till one is there.
+		WbGeneratedMission next = null;
+		for (int i = 0; i < 20 && (next = generator.getGeneratedMissions().Find(g => g.missionData.siteType == site.type)) == null; i++) generator.generateMissions(false, false);
+		click(MissionTests.openContract(next).buttonAcceptContract.gameObject);
+		run(20, 0.05f);
+		WbMission second = generator.currentMission;
+		Assert.Same(site, second.connectedSite);
+		Assert.Equal(site.mapMarkerObject.transform.position, second.currentMarker.transform.position);
+		Assert.Same(second.currentMarker, WbMapManager.instance.getMapMarker(second.restorableObjectId));
+		Assert.NotNull(second.currentMarker.getJumpLocation("truck"));
+	}
+
+	[Fact]
+	public void levelBarOnTheHomeScreenShowsTheShareOfTheWayToTheNextLevel()
+	{
+		play();
+		// Level 1 from 25,000 points, level 2 from 200,000: 112,500 is half way.
+		WbPlayerManager.addPlayerPoints(112500 - WbPlayerManager.getPlayerPoints());
+		click(WbGUIManager.instance.buttonShowTablet.gameObject);
+		run(2, 0.05f);
+		Assert.Equal(1, WbPlayerManager.getPlayerLevel());
+		Assert.Equal(Mathf.Lerp(0.07f, 1f, 0.5f), ((WbHomeScreen)WbUITabletController.getScreen(WbScreenType.Home)).sliderPlayerLevelProgress.sliderValue, 3);
+	}
+
+	[Fact]
+	public void reloadedProfileOnTheDesktopShowsNoTouchControls()
+	{
+		play();
+		startAgain();
+		choose();
+		Assert.False(WbGUIManager.instance.acceleratingButton.gameObject.activeSelf);
+		Assert.False(WbGUIManager.instance.steeringSlider.gameObject.activeSelf);
+	}
+}
