@@ -101,6 +101,8 @@ public class WbCarSpawner : MonoBehaviour {
         // false keeps removeCar from changing spawnedCars while this loop runs over it; the list
         // is cleared at the end.
         spawned.removeCar(false);
+        // Destroy waits for the frame's end; disabled, the car cannot register on an edge before.
+        spawned.enabled = false;
       }
     }
     List<WbRoadNetwork.Edge> edges = WbRoadNetwork.instance.getEdges();

@@ -69,6 +69,7 @@ public static class Frames
 		foreach (string name in new[] { "buttonNextDialogue", "buttonNextDialogue", "wbButtonDecline", "closeButton" }) click(name);
 		until(() => UnityEngine.Object.FindObjectsOfType(typeof(WbUIExplanationWindow)).Length > 0);
 		foreach (string name in new[] { "buttonTablet", "buttonTabletHome", "buttonCloseWindow", "closeButton", "wbButtonDecline" }) click(name);
+		until(() => !WbLoadingScreen.isActive());
 	}
 
 	/// <summary>Frames stepped until the check holds, ten seconds at most.</summary>

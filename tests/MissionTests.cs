@@ -11,8 +11,10 @@ public class MissionTests
 	[Fact]
 	public void everyMissionFileLoadsWithItsTypeAndPriorityNames()
 	{
-		// The game's start loads them.
-		play();
+		// The game's start loads them; the first tutorial greets the new player.
+		fresh();
+		create(start(), "Bob");
+		choose();
 		WbMissionGenerator generator = WbMissionGenerator.instance;
 
 		Assert.Equal(12, generator.missionData.Count);
