@@ -6,7 +6,7 @@ using Xunit;
 using static Frames;
 
 /// <summary>Jobs of the started game, through the start's scene builders and the player's keys and clicks: digging,
-/// traffic, sound at the options' volume, an achievement earned and kept.</summary>
+/// traffic, sound at the options' volume, an achievement earned and kept, the rating window after the play time and a success.</summary>
 public class JobTests : ErrorsFail
 {
 	/// <summary>The vehicle picked in the quick selection and put in its work mode (key E).</summary>
@@ -221,5 +221,28 @@ public class JobTests : ErrorsFail
 		Assert.True(Vector3.Distance(flight.startPosition, view.transform.position) > 10f);
 		for (int i = 0; i < 100 && !flight.doAction(); i++) run(1, 0.05f);
 		Assert.True(Vector3.Distance(flight.endPosition, view.transform.position) < 5f);
+	}
+
+	[Fact]
+	public void ratingWindowAsksAfterThePlayTimeOnceASuccessFollows()
+	{
+		play();
+		// The reminder waits a minute of play here instead of its hour.
+		WbReviewReminder.instance.showReminderAfter = 60;
+		run(1300, 0.05f);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(WbUIRatingWindow)));
+
+		// A mission finished successfully, as WbMission reports it; ten seconds of play later the window asks.
+		WbEventManager.fireEvent("missionFinishedSucessfully", new WbEventParameter());
+		run(260, 0.05f);
+		WbUIRatingWindow window = (WbUIRatingWindow)Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(WbUIRatingWindow)));
+		Assert.True(WbAdministration.gamePaused);
+
+		// "Never" closes it for good.
+		click(window.buttonRateNever.gameObject);
+		run(2, 0.05f);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(WbUIRatingWindow)));
+		Assert.False(WbAdministration.gamePaused);
+		Assert.True(WbReviewReminder.instance.noReminder);
 	}
 }

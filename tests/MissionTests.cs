@@ -11,8 +11,10 @@ public class MissionTests
 	[Fact]
 	public void everyMissionFileLoadsWithItsTypeAndPriorityNames()
 	{
-		// The game's start loads them.
-		play();
+		// The game's start loads them; the first tutorial greets the new player.
+		fresh();
+		create(start(), "Bob");
+		choose();
 		WbMissionGenerator generator = WbMissionGenerator.instance;
 
 		Assert.Equal(12, generator.missionData.Count);
@@ -118,7 +120,7 @@ public class MissionTests
 	}
 
 	/// <summary>The tablet's contract list opened (Missions, then Contracts) and the offer's card clicked: its details show.</summary>
-	static WbContractDetailsScreen openContract(WbGeneratedMission offer)
+	internal static WbContractDetailsScreen openContract(WbGeneratedMission offer)
 	{
 		tablet(home => home.wbButtonMissions);
 		click(((WbMissionOverviewScreen)WbUITabletController.getScreen(WbScreenType.MissionOverview)).wbButtonContracts.getListenerGO());
