@@ -7,7 +7,7 @@ using UnityEngine;
 /// places with their map markers, construction sites, map districts, road network and traffic,
 /// camera and the digging terrain, wired as the inspector wires them. Art is left blank.
 /// </summary>
-public static class TerrainScene
+public static partial class TerrainScene
 {
 	public static void build()
 	{
@@ -27,12 +27,12 @@ public static class TerrainScene
 		WbVehicleManager vehicleManager = new GameObject("VehicleManager").AddComponent<WbVehicleManager>();
 		vehicleManager.restorableObjectId = "vehicleManager";
 		(string id, WbVehicleType type, int price, string mode)[] fleet = {
-			("depositTipper_IOS", WbVehicleType.Truck, 0, null), ("miniExcavator_IOS", WbVehicleType.TrackDrive, 0, "miniExcavator"),
-			("littleFlatbedTruck_IOS", WbVehicleType.Truck, 0, null), ("forklift_IOS", WbVehicleType.Forklift, 40000, null),
+			("depositTipper_IOS", WbVehicleType.Truck, 0, "depositTipper"), ("miniExcavator_IOS", WbVehicleType.TrackDrive, 0, "miniExcavator"),
+			("littleFlatbedTruck_IOS", WbVehicleType.Truck, 0, null), ("forklift_IOS", WbVehicleType.Forklift, 40000, "forklift"),
 			("lowLoaderTruck_IOS", WbVehicleType.Truck, 90000, null), ("plattmaker_IOS", WbVehicleType.Roller, 60000, null),
-			("halfpipeTruck_IOS", WbVehicleType.Truck, 110000, null), ("frontLoader_IOS", WbVehicleType.Truck, 130000, "frontLoader"),
-			("concretePump_IOS", WbVehicleType.Truck, 180000, null), ("concreteMixer_IOS", WbVehicleType.Truck, 150000, null),
-			("truckCrane_IOS", WbVehicleType.Truck, 250000, null), ("towerCrane_IOS", WbVehicleType.Static, 300000, null),
+			("halfpipeTruck_IOS", WbVehicleType.Truck, 110000, "halfpipeTruck"), ("frontLoader_IOS", WbVehicleType.Truck, 130000, "frontLoader"),
+			("concretePump_IOS", WbVehicleType.Truck, 180000, "concretePump"), ("concreteMixer_IOS", WbVehicleType.Truck, 150000, "concreteMixer"),
+			("truckCrane_IOS", WbVehicleType.Truck, 250000, "truckCrane"), ("towerCrane_IOS", WbVehicleType.Static, 300000, "towerCrane"),
 			("flatbedTruck_IOS", WbVehicleType.Truck, 120000, null), ("excavator_IOS", WbVehicleType.TrackDrive, 200000, "excavator"),
 			("containerTruck_IOS", WbVehicleType.Truck, 160000, null) };
 		vehicleManager.vehicles = new WbVehicle[fleet.Length];
@@ -139,6 +139,7 @@ public static class TerrainScene
 		pit.setTargetPosition(new float[36]);
 		for (int i = 0; i < 36; i++) pit.setSpecificTargetPosition(i, -2f);
 		digging.AddComponent<WbDiggingTerrainParent>().defaultPlane = grid(6, 1f);
+		places();
 	}
 
 	/// <summary>
@@ -224,7 +225,8 @@ public static class TerrainScene
 		cockpit.vehicleMode = WbVehicle.DEFAULT_VEHICLE_MODE;
 		cockpit.cameraName = "cameraCockpit";
 
-		if (mode != null)
+		// The excavators and the front loader work with an arm; the other kinds' parts are in VehicleParts.
+		if (mode != null && (type == WbVehicleType.TrackDrive || mode == "frontLoader"))
 		{
 			GameObject arm = child("Arm", go.transform, new Vector3(0f, 2.5f, 1.5f));
 			WbRotationLimitComponent rotation = arm.AddComponent<WbRotationLimitComponent>();
@@ -245,7 +247,6 @@ public static class TerrainScene
 			hydraulicSound.audioLoop = true;
 			// The excavators' bucket hangs under the arm with its teeth turned back to the cab:
 			// lowering the arm into the ground digs.
-			if (type == WbVehicleType.TrackDrive)
 			{
 				WbDiggingComponent3 bucket = child("Bucket", arm.transform, new Vector3(0f, -3.5f, 2f)).AddComponent<WbDiggingComponent3>();
 				bucket.functionGroup = mode;
@@ -253,6 +254,7 @@ public static class TerrainScene
 				bucket.loadLeftRight = bucket.loadFrontBack = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1.5f, -1f));
 			}
 		}
+		parts(go, v, mode);
 		return v;
 	}
 
@@ -281,6 +283,7 @@ public static class TerrainScene
 		GameObject trigger = child("VehicleTrigger", go.transform, Vector3.zero);
 		trigger.layer = LayerMask.NameToLayer("VehicleTrigger");
 		control.vehicleTrigger = box(trigger, new Vector3(0f, 1f, 0f), new Vector3(3f, 2f, 9f), true);
+		trailerParts(go, t);
 		return t;
 	}
 

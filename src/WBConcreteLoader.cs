@@ -23,6 +23,7 @@ public class WbConcreteLoader : MonoBehaviour
 	
 	public float fillupCosts;
 	public List<string> vehicleIDs;
+	private float costDue;
 
 	private void Start()
 	{
@@ -69,10 +70,10 @@ public class WbConcreteLoader : MonoBehaviour
 				vehicle.setFillState(vehicle.getFillState() + Time.deltaTime * num, true);
 				if ((double)this.fillupCosts <= 0.0)
 					return;
-				// Cost per frame is truncated to an int, so small per-frame amounts round to zero
-				// and loading can cost nothing. For example, fillupCosts 100 over 10 seconds at 60
-				// frames per second is about 0.17 per frame.
-				WbPlayerManager.addPlayerMoney((int)((double)-Time.deltaTime * (double)num * (double)this.fillupCosts), false, string.Empty, false);
+				// Money is whole, so the cost per frame is gathered and charged in whole units.
+				this.costDue += Time.deltaTime * num * this.fillupCosts;
+				WbPlayerManager.addPlayerMoney(-(int)this.costDue, false, string.Empty, false);
+				this.costDue -= (int)this.costDue;
 			}
 			else
 			{

@@ -70,7 +70,7 @@ public class WbConcreteFlowComponent : WbVehicleComponent
 						this.particles.Play();
 					}
 					this.currentVehicle = vehicle;
-					// Below 5 percent the drain stops and the target's fill is set to 0.
+					// Below 5 percent the drain stops and this vehicle's rest is set to 0.
 					if ((double)this.vehicle.getFillState() > 0.05)
 					{
 						// Rate is 1/unloadTime of a full load per second. With unloadTime 10 and
@@ -95,7 +95,7 @@ public class WbConcreteFlowComponent : WbVehicleComponent
 					}
 					else
 					{
-						vehicle.setFillState(0.0f, false);
+						this.vehicle.setFillState(0.0f, true);
 						if ((bool)(Object)this.drumRotationComponent)
 							this.drumRotationComponent.rotationDirection = 1f;
 						WbGUIManager.setSpecialVehicleFunctionActive(false);

@@ -51,7 +51,7 @@ public class WbDiggingUnloader:WbVehicleComponent {
 			RaycastHit hit;
 			Physics.Raycast(origin, raycastDirection, out hit, raycastLength, layerToCheck);
 
-			if (raycastHit.collider == null || raycastHit.collider.gameObject.layer != diggingTerrainLayer) {
+			if (hit.collider == null || hit.collider.gameObject.layer != diggingTerrainLayer) {
 				// The message repeats at most once per wait time. With a wait of 5, a message at
 				// t=12 suppresses the next until after t=17.
 				if (Time.time > unloadErrorMessageTime + unloadErrorMessageWaitTime) {

@@ -60,9 +60,8 @@ public class WbParentComponent : WbVehicleComponent
     {
         if (!ignoreInput && WbInputManager.getInputUp("specialVehicleFunction"))
         {
-            // Passes the current state, not its inverse, so the result depends on how the override
-            // handles the same value.
-            switchVehicleMode(parentingActive);
+            // Toggles: attaches when nothing is held, releases when parenting is active.
+            switchVehicleMode(!parentingActive);
         }
     }
 

@@ -307,6 +307,7 @@ public class WbParentHingeJointComponent : WbVehicleComponent
             parameter.addParameter("vehicleComponent", vehicle);
             parameter.addParameter("hookComponent", this);
             parameter.addParameter("target", cargoObject.gameObject);
+            parameter.addParameter("triggerElement", null);
             WbEventManager.fireEvent("disconnectFromHook", parameter);
         }
     }

@@ -56,7 +56,7 @@ namespace UnityEngine
 	public struct LayerMask
 	{
 		/// <summary>Layer names by number: the engine's Default and Ignore Raycast (2), then the game's layers from 8.</summary>
-		static readonly string[] names = { "Default", null, "Ignore Raycast", null, null, null, null, null, "Vehicle", "VehicleTrigger", "VehicleAndComponentTrigger", "CargoTrigger", "StaticSceneObjects", "DiggingTerrain" };
+		static readonly string[] names = { "Default", null, "Ignore Raycast", null, null, null, null, null, "Vehicle", "VehicleTrigger", "VehicleAndComponentTrigger", "CargoTrigger", "StaticSceneObjects", "DiggingTerrain", "FillTrigger", "Cargo" };
 
 		public int value;
 

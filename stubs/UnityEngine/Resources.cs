@@ -1,4 +1,4 @@
-// Stand-in for the engine's Resources, TextAsset and WWW: assets are files under Assets/Resources (a .prefab file is a blank GameObject, a .png a blank texture, a .xml/.txt/.bytes a text asset); WWW reads a local path.
+// Stand-in for the engine's Resources, TextAsset and WWW: assets are files under Assets/Resources (a .prefab file is a blank GameObject unless the start built it, a .png a blank texture, a .xml/.txt/.bytes a text asset); WWW reads a local path.
 using System;
 using System.IO;
 
@@ -15,7 +15,7 @@ namespace UnityEngine
 			{
 				if (!File.Exists(basePath + ext)) continue;
 				Object loaded;
-				if (ext == ".prefab") loaded = StandIn.prefab(path);
+				if (ext == ".prefab") loaded = StandIn.builtAsset(path) ?? StandIn.prefab(path);
 				else if (ext == ".png") loaded = new Texture2D(0, 0);
 				else if (ext == ".asset") loaded = type == typeof(Mesh) ? new Mesh() : new Object();
 				else loaded = new TextAsset(File.ReadAllBytes(basePath + ext));

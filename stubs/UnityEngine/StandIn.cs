@@ -56,6 +56,18 @@ namespace UnityEngine
 			return go;
 		}
 
+		static readonly Dictionary<string, GameObject> assets = new Dictionary<string, GameObject>();
+
+		/// <summary>Makes the prefab that Resources.Load gives for the path (a scene builder stands in for the prefab file).</summary>
+		public static GameObject assetPrefab(string path)
+		{
+			GameObject go = prefab(Path.GetFileName(path));
+			assets[path] = go;
+			return go;
+		}
+
+		internal static GameObject builtAsset(string path) { GameObject go; return assets.TryGetValue(path, out go) ? go : null; }
+
 		/// <summary>Forgets every object, registration and pending work, as at a fresh start of the player.</summary>
 		public static void reset()
 		{

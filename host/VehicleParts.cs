@@ -1,0 +1,322 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The part components each vehicle kind carries on top of the generic template (hitch, tipping
+/// body, forks, hooks, concrete, roller, buckets), the cargo prefabs the mission files load, and
+/// the places the parts work at (dirt dump, concrete loader). Wired as the inspector wires them.
+/// </summary>
+public static partial class TerrainScene
+{
+	static int fillTriggerLayer { get { return LayerMask.NameToLayer("FillTrigger"); } }
+	static int cargoLayer { get { return LayerMask.NameToLayer("Cargo"); } }
+
+	/// <summary>
+	/// Adds the parts of the vehicle's kind; work parts go into its mode, carrying parts into the
+	/// drive group.
+	/// </summary>
+	static void parts(GameObject go, WbVehicle v, string mode)
+	{
+		string drive = WbVehicle.DEFAULT_VEHICLE_MODE;
+		WbDiggingComponent3 bucket = go.GetComponentInChildren<WbDiggingComponent3>();
+		if (bucket != null)
+		{
+			// Loads into the tipping trucks' fill triggers below the bucket.
+			bucket.particles = particles(bucket.transform);
+			bucket.objectIDs = new List<string> { "depositTipper_IOS", "halfpipeTruck_IOS" };
+			bucket.fillupLayers = mask(fillTriggerLayer);
+			bucket.unloadSound = new AudioClip { name = mode + "Unload", length = 1f };
+			bucket.debug = false;
+			Transform arm = bucket.transform.parent;
+			// The cab swings the arm round to the truck beside the excavator.
+			WbRotationFreeComponent swing = arm.gameObject.AddComponent<WbRotationFreeComponent>();
+			swing.functionGroup = mode;
+			swing.buttonLeftName = mode + "SwingLeft";
+			swing.buttonLeftDefaultKey = "A";
+			swing.buttonRightName = mode + "SwingRight";
+			swing.buttonRightDefaultKey = "D";
+			swing.rotationAxis = Vector3.up;
+			swing.rotationSpeed = 45f;
+			if (mode == "frontLoader")
+			{
+				bucket.frontLoader = true;
+				bucket.unloadAngle = 200f;
+			}
+		}
+		switch (v.vehicleID)
+		{
+			case "depositTipper_IOS":
+			case "halfpipeTruck_IOS":
+				tippingBody(go, v, mode);
+				break;
+			case "littleFlatbedTruck_IOS":
+			case "flatbedTruck_IOS":
+			case "containerTruck_IOS":
+				carrier(child("Bed", go.transform, new Vector3(0f, 2.5f, -1f)), drive, new Vector3(2.4f, 1f, 4f), v.vehicleID == "containerTruck_IOS");
+				break;
+			case "forklift_IOS":
+				forks(go, mode);
+				break;
+			case "lowLoaderTruck_IOS":
+				// The hitch: a trigger at the rear that finds the trailer's connector.
+				WbTruckConnector hitch = go.AddComponent<WbTruckConnector>();
+				hitch.functionGroup = drive;
+				hitch.triggerPosition = child("HitchPoint", go.transform, new Vector3(0f, 1.5f, -3.5f)).transform;
+				hitch.connectorTriggerSize = new Vector3(2f, 2f, 2f);
+				break;
+			case "plattmaker_IOS":
+				WbPlattMakerComponent roller = child("Roller", go.transform, new Vector3(0f, 0.5f, 2.5f)).AddComponent<WbPlattMakerComponent>();
+				roller.functionGroup = drive;
+				roller.leftRight = roller.frontBack = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1.5f, -1f));
+				roller.debug = false;
+				break;
+			case "concreteMixer_IOS":
+				mixer(go, v, mode);
+				break;
+			case "concretePump_IOS":
+				pump(go, v, mode);
+				break;
+			case "truckCrane_IOS":
+			case "towerCrane_IOS":
+				crane(go, mode);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// A tipping body raised with W in the truck's mode: the fill trigger the excavators load into,
+	/// the fill plane that grows with the load and the unloader that drops it on digging ground.
+	/// </summary>
+	static void tippingBody(GameObject go, WbVehicle v, string mode)
+	{
+		GameObject body = child("TippingBody", go.transform, new Vector3(0f, 1.5f, -3f));
+		WbRotationLimitComponent tilt = body.AddComponent<WbRotationLimitComponent>();
+		tilt.functionGroup = mode;
+		tilt.buttonLeftName = mode + "BodyUp";
+		tilt.buttonLeftDefaultKey = "W";
+		tilt.buttonRightName = mode + "BodyDown";
+		tilt.buttonRightDefaultKey = "S";
+		tilt.endRotation = new Vector3(-50f, 0f, 0f);
+		tilt.rotationCurve = linear();
+		GameObject plane = child("FillPlane", body.transform, Vector3.zero);
+		WbScaleComponent scale = plane.AddComponent<WbScaleComponent>();
+		scale.functionGroup = mode;
+		scale.alwaysUpdate = true;
+		scale.scaleXCurve = scale.scaleZCurve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f));
+		scale.scaleYCurve = linear();
+		scale.yPosBorders = new Vector2(0.2f, 1.2f);
+		fillTrigger(go, v, body.transform, new Vector3(0f, 1f, 3f), plane);
+		WbDiggingUnloader unloader = child("Unloader", go.transform, Vector3.zero).AddComponent<WbDiggingUnloader>();
+		unloader.functionGroup = mode;
+		unloader.raycastOffset = new Vector3(0f, 1f, -4f);
+		unloader.parentRotationComponents = new WbRotationLimitComponent[] { tilt };
+		unloader.targetInput = tilt.buttonLeftName;
+		unloader.layerToCheck = mask(LayerMask.NameToLayer("DiggingTerrain"), LayerMask.NameToLayer("StaticSceneObjects"), 0);
+		unloader.leftRight = unloader.frontBack = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(2f, -1f));
+		unloader.particles = particles(unloader.transform);
+	}
+
+	/// <summary>
+	/// The trigger box loaders and concrete pour into, telling them which vehicle it belongs to.
+	/// </summary>
+	static WbVehicleFillTrigger fillTrigger(GameObject go, WbVehicle v, Transform parent, Vector3 at, GameObject plane)
+	{
+		GameObject trigger = child("FillTrigger", parent, at);
+		trigger.layer = fillTriggerLayer;
+		box(trigger, Vector3.zero, new Vector3(2.4f, 1f, 4f), true);
+		WbVehicleFillTrigger fill = trigger.AddComponent<WbVehicleFillTrigger>();
+		fill.vehicle = v;
+		fill.fillplane = plane;
+		return fill;
+	}
+
+	/// <summary>
+	/// A bed that carries the cargo standing on it, switched with the special function key (F).
+	/// </summary>
+	static WbParentComponent carrier(GameObject bed, string group, Vector3 size, bool heavy)
+	{
+		box(bed, Vector3.zero, size, true);
+		WbParentComponent parent = bed.AddComponent<WbParentComponent>();
+		parent.functionGroup = group;
+		parent.targetLayer = mask(cargoLayer);
+		parent.canTransportHeavyCargo = heavy;
+		parent.parentBlocker = new List<WbBlockParentingComponent>();
+		parent.lineRendererSnapObjects = new List<WbLineRendererComponent>();
+		return parent;
+	}
+
+	/// <summary>
+	/// Forks that slide up (W) and down (S) on the mast and carry what they lift.
+	/// </summary>
+	static void forks(GameObject go, string mode)
+	{
+		GameObject forks = child("Forks", go.transform, new Vector3(0f, 0.3f, 3.5f));
+		WbTranslationComponent lift = forks.AddComponent<WbTranslationComponent>();
+		lift.functionGroup = mode;
+		lift.buttonForwardName = mode + "ForksUp";
+		lift.buttonForwardDefaultKey = "W";
+		lift.buttonBackwardName = mode + "ForksDown";
+		lift.buttonBackwardDefaultKey = "S";
+		lift.translationAxis = WbAxis.AxisY;
+		lift.minMaxTranslationValues = new Vector2(0.3f, 3f);
+		lift.translationCurve = linear();
+		carrier(forks, mode, new Vector3(1.5f, 0.6f, 1.5f), false);
+	}
+
+	/// <summary>
+	/// The mixer: a drum that turns while loaded, a fill trigger for the concrete loader and a
+	/// chute that pours into the pump below it.
+	/// </summary>
+	static void mixer(GameObject go, WbVehicle v, string mode)
+	{
+		WbContinuousRotationWithFillStateComponent drum = child("Drum", go.transform, new Vector3(0f, 2.5f, -1f)).AddComponent<WbContinuousRotationWithFillStateComponent>();
+		drum.functionGroup = mode;
+		drum.alwaysUpdate = true;
+		fillTrigger(go, v, go.transform, new Vector3(0f, 3.5f, -1f), null);
+		WbConcreteFlowComponent chute = child("Chute", go.transform, new Vector3(0f, 2f, -3.5f)).AddComponent<WbConcreteFlowComponent>();
+		chute.functionGroup = mode;
+		chute.raycastLength = 6f;
+		chute.fillupLayers = mask(fillTriggerLayer);
+		chute.vehicleIDs = new List<string> { "concretePump_IOS" };
+		chute.drumRotationComponent = drum;
+		chute.particles = particles(chute.transform);
+	}
+
+	/// <summary>
+	/// The pump: the hopper a mixer pours into, and the pump button in its mode.
+	/// </summary>
+	static void pump(GameObject go, WbVehicle v, string mode)
+	{
+		fillTrigger(go, v, go.transform, new Vector3(0f, 1f, -3.5f), null).concretePumpComponent = go.AddComponent<WbConcretePumpComponent>();
+		WbShowSpecialVehicleButtonComponent button = go.AddComponent<WbShowSpecialVehicleButtonComponent>();
+		button.functionGroup = mode;
+		button.vehicleFunction = WbSpecialVehicleFunction.Pump;
+	}
+
+	/// <summary>
+	/// A crane: a boom swung with A/D and raised with W/S, a hook on a rope let down with Q/Z, and
+	/// the hook's trigger that finds cargo to hang on it with F.
+	/// </summary>
+	static void crane(GameObject go, string mode)
+	{
+		GameObject boom = child("Boom", go.transform, new Vector3(0f, 3f, 0f));
+		WbRotationFreeComponent swing = boom.AddComponent<WbRotationFreeComponent>();
+		swing.functionGroup = mode;
+		swing.buttonLeftName = mode + "SwingLeft";
+		swing.buttonLeftDefaultKey = "A";
+		swing.buttonRightName = mode + "SwingRight";
+		swing.buttonRightDefaultKey = "D";
+		swing.rotationAxis = Vector3.up;
+		swing.rotationSpeed = 30f;
+		GameObject rope = child("Rope", boom.transform, new Vector3(0f, 0f, 8f));
+		WbTranslationComponent winch = rope.AddComponent<WbTranslationComponent>();
+		winch.functionGroup = mode;
+		winch.buttonForwardName = mode + "HookUp";
+		winch.buttonForwardDefaultKey = "W";
+		winch.buttonBackwardName = mode + "HookDown";
+		winch.buttonBackwardDefaultKey = "S";
+		winch.translationAxis = WbAxis.AxisY;
+		winch.minMaxTranslationValues = new Vector2(-2.5f, 2f);
+		winch.translationState = 1f;
+		winch.translationCurve = linear();
+		WbParentHingeJointComponent hook = child("Hook", rope.transform, Vector3.zero).AddComponent<WbParentHingeJointComponent>();
+		hook.functionGroup = mode;
+		hook.hingeAxis = Vector3.right;
+		hook.relativeSnapPosition = new Vector3(0f, -1f, 0f);
+		hook.colliderSnapCount = 1;
+		hook.lineRendererMaterial = new Material((Shader)null);
+		WbParentHingeJointComponentHelper helper = child("HookTrigger", hook.transform, Vector3.zero).AddComponent<WbParentHingeJointComponentHelper>();
+		helper.functionGroup = mode;
+		helper.parentHingeJointObject = hook;
+		helper.gameObject.layer = cargoLayer;
+		box(helper.gameObject, new Vector3(0f, -0.5f, 0f), new Vector3(1f, 1f, 1f), true);
+		child("RopeStart", helper.transform, Vector3.zero);
+		hook.hingeHelper.Add(helper);
+	}
+
+	/// <summary>
+	/// The trailer's parts: the connector the truck's hitch finds, its support legs, the bed that
+	/// carries cargo and the frame whose colliders go with it.
+	/// </summary>
+	static void trailerParts(GameObject go, WbTrailer t)
+	{
+		WbTrailerConnector connector = go.AddComponent<WbTrailerConnector>();
+		connector.functionGroup = WbVehicle.DEFAULT_VEHICLE_MODE;
+		connector.trailer = t;
+		connector.connectorTriggerPosition = new Vector3(0f, 1.5f, 4.5f);
+		connector.connectorTriggerSize = new Vector3(1f, 1f, 1f);
+		connector.supportLegs = child("SupportLegs", go.transform, new Vector3(0f, 0.89f, 3.5f)).transform;
+		carrier(child("Bed", go.transform, new Vector3(0f, 2f, -1f)), WbVehicle.DEFAULT_VEHICLE_MODE, new Vector3(2.4f, 1f, 6f), true);
+		WbTrailerFrameComponent frame = child("Frame", go.transform, Vector3.zero).AddComponent<WbTrailerFrameComponent>();
+		frame.functionGroup = WbVehicle.DEFAULT_VEHICLE_MODE;
+		box(frame.gameObject, new Vector3(0f, 1.5f, 0f), new Vector3(2.5f, 0.2f, 8f), false);
+	}
+
+	/// <summary>
+	/// The cargo prefabs the mission files load from Objects/Cargo, the crane tasks' element
+	/// targets, a dirt dump by the home base and the concrete loader.
+	/// </summary>
+	static void places()
+	{
+		cargo("Objects/Cargo/Pallet01", "pallet01", false, new Vector3(1.2f, 1f, 1.2f));
+		cargo("Objects/Cargo/WallElement01", "wallElement01", true, new Vector3(0.4f, 2.5f, 3f));
+		cargo("Objects/Cargo/Container01", "container01", true, new Vector3(2.4f, 2.5f, 6f));
+		GameObject targets = StandIn.assetPrefab("Objects/Elements/ElementTargets01");
+		for (int i = 0; i < 2; i++)
+		{
+			WbElementTargetObject target = child("ElementTarget0" + i, targets.transform, new Vector3(4f * i, 0f, 0f)).AddComponent<WbElementTargetObject>();
+			target.elementCargoId = "wallElement01";
+			target.gameObject.AddComponent<MeshRenderer>();
+		}
+
+		// A dump for dirt: digging ground that the tipping trucks raise by unloading on it.
+		GameObject dump = new GameObject("DirtDump");
+		dump.transform.position = new Vector3(-40f, 0f, 20f);
+		GameObject tile = child("DirtDumpTile", dump.transform, Vector3.zero);
+		tile.layer = LayerMask.NameToLayer("DiggingTerrain");
+		tile.AddComponent<MeshFilter>();
+		tile.AddComponent<MeshCollider>();
+		WbDiggingTerrain ground = tile.AddComponent<WbDiggingTerrain>();
+		ground.restorableObjectId = "dirtDump01";
+		ground.currentPosition = new float[100];
+		ground.setTargetPosition(new float[100]);
+		dump.AddComponent<WbDiggingTerrainParent>().defaultPlane = grid(10, 1f);
+
+		// The concrete loader fills a mixer standing under it and charges for the concrete.
+		GameObject loader = new GameObject("ConcreteLoader");
+		loader.transform.position = new Vector3(40f, 6f, -30f);
+		WbConcreteLoader concrete = loader.AddComponent<WbConcreteLoader>();
+		concrete.fillupLayers = mask(fillTriggerLayer);
+		concrete.vehicleIDs = new List<string> { "concreteMixer_IOS" };
+		concrete.fillupCosts = 500f;
+		concrete.particles = particles(loader.transform);
+	}
+
+	static void cargo(string path, string id, bool heavy, Vector3 size)
+	{
+		GameObject go = StandIn.assetPrefab(path);
+		go.layer = cargoLayer;
+		go.AddComponent<Rigidbody>().mass = heavy ? 2000f : 300f;
+		box(go, new Vector3(0f, size.y / 2f, 0f), size, false);
+		WbCargoObject cargo = go.AddComponent<WbCargoObject>();
+		cargo.cargoId = id;
+		cargo.isHeavy = heavy;
+	}
+
+	static ParticleSystem particles(Transform parent)
+	{
+		return child("Particles", parent, Vector3.zero).AddComponent<ParticleSystem>();
+	}
+
+	static LayerMask mask(params int[] layers)
+	{
+		LayerMask m = new LayerMask();
+		foreach (int layer in layers) m.value |= 1 << layer;
+		return m;
+	}
+
+	static AnimationCurve linear()
+	{
+		return new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
+	}
+}
