@@ -18,7 +18,8 @@ public static partial class TerrainScene
 	static void parts(GameObject go, WbVehicle v, string mode)
 	{
 		string drive = WbVehicle.DEFAULT_VEHICLE_MODE;
-		WbDiggingComponent3 bucket = go.GetComponentInChildren<WbDiggingComponent3>();
+		WbDiggingComponent3[] buckets = go.GetComponentsInChildren<WbDiggingComponent3>(true);
+		WbDiggingComponent3 bucket = buckets.Length > 0 ? buckets[0] : null;
 		if (bucket != null)
 		{
 			// Loads into the tipping trucks' fill triggers below the bucket.
@@ -27,6 +28,15 @@ public static partial class TerrainScene
 			bucket.fillupLayers = mask(fillTriggerLayer);
 			bucket.unloadSound = new AudioClip { name = mode + "Unload", length = 1f };
 			bucket.debug = false;
+			// The bucket curls open (Q) to tip its load and back (Z) to dig.
+			WbRotationLimitComponent curl = bucket.gameObject.AddComponent<WbRotationLimitComponent>();
+			curl.functionGroup = mode;
+			curl.buttonLeftName = mode + "BucketOpen";
+			curl.buttonLeftDefaultKey = "Q";
+			curl.buttonRightName = mode + "BucketClose";
+			curl.buttonRightDefaultKey = "Z";
+			curl.endRotation = new Vector3(-120f, 0f, 0f);
+			curl.rotationCurve = linear();
 			Transform arm = bucket.transform.parent;
 			// The cab swings the arm round to the truck beside the excavator.
 			WbRotationFreeComponent swing = arm.gameObject.AddComponent<WbRotationFreeComponent>();
@@ -111,7 +121,7 @@ public static partial class TerrainScene
 		unloader.raycastOffset = new Vector3(0f, 1f, -4f);
 		unloader.parentRotationComponents = new WbRotationLimitComponent[] { tilt };
 		unloader.targetInput = tilt.buttonLeftName;
-		unloader.layerToCheck = mask(LayerMask.NameToLayer("DiggingTerrain"), LayerMask.NameToLayer("StaticSceneObjects"), 0);
+		unloader.layerToCheck = mask(LayerMask.NameToLayer("DiggingTerrain"), LayerMask.NameToLayer("StaticSceneObjects"));
 		unloader.leftRight = unloader.frontBack = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(2f, -1f));
 		unloader.particles = particles(unloader.transform);
 	}
@@ -228,7 +238,6 @@ public static partial class TerrainScene
 		WbParentHingeJointComponentHelper helper = child("HookTrigger", hook.transform, Vector3.zero).AddComponent<WbParentHingeJointComponentHelper>();
 		helper.functionGroup = mode;
 		helper.parentHingeJointObject = hook;
-		helper.gameObject.layer = cargoLayer;
 		box(helper.gameObject, new Vector3(0f, -0.5f, 0f), new Vector3(1f, 1f, 1f), true);
 		child("RopeStart", helper.transform, Vector3.zero);
 		hook.hingeHelper.Add(helper);
@@ -298,6 +307,8 @@ public static partial class TerrainScene
 		go.layer = cargoLayer;
 		go.AddComponent<Rigidbody>().mass = heavy ? 2000f : 300f;
 		box(go, new Vector3(0f, size.y / 2f, 0f), size, false);
+		// The trigger still finds the cargo while its solid collider is off on a carrier.
+		box(go, new Vector3(0f, size.y / 2f, 0f), size, true);
 		WbCargoObject cargo = go.AddComponent<WbCargoObject>();
 		cargo.cargoId = id;
 		cargo.isHeavy = heavy;

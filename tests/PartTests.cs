@@ -1,0 +1,52 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static Frames;
+
+/// <summary>The vehicles' parts as the start's templates carry them, worked by the player's keys: the excavator's
+/// bucket filling the tipper and the tipper tipping at the dump, the forklift's forks, the crane's hook in its task,
+/// the trailer hitch, concrete from the loader through the mixer into the pump, and the roller.</summary>
+public class PartTests : ErrorsFail
+{
+	static WbVehicle work(string vehicleId)
+	{
+		pick(vehicleId);
+		hold(KeyCode.E, 1);
+		return WbVehicleManager.instance.currentVehicle;
+	}
+
+	static T part<T>(WbVehicle vehicle) where T : Component { return vehicle.GetComponentsInChildren<T>()[0]; }
+
+	[Fact]
+	public void bucketFillsTheTipperAndTheTipperTipsAtTheDump()
+	{
+		play();
+		WbVehicle excavator = work("miniExcavator_IOS");
+		hold(KeyCode.W, 25);
+		hold(KeyCode.S, 25);
+		float load = excavator.getFillState();
+		Assert.True(load > 0.3f);
+		// The tipper stands with its body under the raised bucket, which then opens (Q).
+		hold(KeyCode.W, 25);
+		WbVehicle tipper = WbVehicleManager.getVehicle("depositTipper_IOS");
+		Vector3 bucket = part<WbDiggingComponent3>(excavator).transform.position;
+		Transform body = part<WbVehicleFillTrigger>(tipper).transform;
+		tipper.setVehicle(tipper.transform.position + new Vector3(bucket.x - body.position.x, 0f, bucket.z - body.position.z), tipper.transform.rotation);
+		run(1);
+		hold(KeyCode.Q, 40);
+		// A shovel's load fills a third of the tipper (shovelsNeededToFillUpHalfpipe 3).
+		Assert.Equal(0f, excavator.getFillState());
+		Assert.Equal(load / 3f, tipper.getFillState(), 2);
+
+		// The tipper, driven to the dump, raises its body (W) and drops the load there.
+		pick("depositTipper_IOS");
+		WbDiggingTerrainParent dump = UnityEngine.Object.FindObjectsOfType(typeof(WbDiggingTerrainParent)).Cast<WbDiggingTerrainParent>().Single(p => p.name == "DirtDump");
+		tipper.setVehicle(dump.transform.position + new Vector3(5f, 0f, 9f), Quaternion.identity);
+		hold(KeyCode.E, 1);
+		hold(KeyCode.W, 40);
+		Assert.True(part<WbRotationLimitComponent>(tipper).rotationState > 0.5f);
+		Assert.True(tipper.getFillState() < load / 3f);
+		Assert.True(dump.vertices.Max(v => v.worldPosition.y) > 0f);
+	}
+}
