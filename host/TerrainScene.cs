@@ -28,7 +28,7 @@ public static partial class TerrainScene
 		vehicleManager.restorableObjectId = "vehicleManager";
 		(string id, WbVehicleType type, int price, string mode)[] fleet = {
 			("depositTipper_IOS", WbVehicleType.Truck, 0, "depositTipper"), ("miniExcavator_IOS", WbVehicleType.TrackDrive, 0, "miniExcavator"),
-			("littleFlatbedTruck_IOS", WbVehicleType.Truck, 0, null), ("forklift_IOS", WbVehicleType.Forklift, 40000, "forklift"),
+			("littleFlatbedTruck_IOS", WbVehicleType.Truck, 0, null), ("forklift_IOS", WbVehicleType.Forklift, 40000, null),
 			("lowLoaderTruck_IOS", WbVehicleType.Truck, 90000, null), ("plattmaker_IOS", WbVehicleType.Roller, 60000, null),
 			("halfpipeTruck_IOS", WbVehicleType.Truck, 110000, "halfpipeTruck"), ("frontLoader_IOS", WbVehicleType.Truck, 130000, "frontLoader"),
 			("concretePump_IOS", WbVehicleType.Truck, 180000, "concretePump"), ("concreteMixer_IOS", WbVehicleType.Truck, 150000, "concreteMixer"),

@@ -65,7 +65,8 @@ public static partial class TerrainScene
 				carrier(child("Bed", go.transform, new Vector3(0f, 2.5f, -1f)), drive, new Vector3(2.4f, 1f, 4f), v.vehicleID == "containerTruck_IOS");
 				break;
 			case "forklift_IOS":
-				forks(go, mode);
+				// The forklift drives and lifts in one mode, so what it lifts stays on the forks.
+				forks(go, drive);
 				break;
 			case "lowLoaderTruck_IOS":
 				// The hitch: a trigger at the rear that finds the trailer's connector.
@@ -158,19 +159,19 @@ public static partial class TerrainScene
 	/// <summary>
 	/// Forks that slide up (W) and down (S) on the mast and carry what they lift.
 	/// </summary>
-	static void forks(GameObject go, string mode)
+	static void forks(GameObject go, string group)
 	{
 		GameObject forks = child("Forks", go.transform, new Vector3(0f, 0.3f, 3.5f));
 		WbTranslationComponent lift = forks.AddComponent<WbTranslationComponent>();
-		lift.functionGroup = mode;
-		lift.buttonForwardName = mode + "ForksUp";
+		lift.functionGroup = group;
+		lift.buttonForwardName = "forkliftForksUp";
 		lift.buttonForwardDefaultKey = "W";
-		lift.buttonBackwardName = mode + "ForksDown";
+		lift.buttonBackwardName = "forkliftForksDown";
 		lift.buttonBackwardDefaultKey = "S";
 		lift.translationAxis = WbAxis.AxisY;
 		lift.minMaxTranslationValues = new Vector2(0.3f, 3f);
 		lift.translationCurve = linear();
-		carrier(forks, mode, new Vector3(1.5f, 0.6f, 1.5f), false);
+		carrier(forks, group, new Vector3(1.5f, 0.6f, 1.5f), false);
 	}
 
 	/// <summary>

@@ -49,4 +49,38 @@ public class PartTests : ErrorsFail
 		Assert.True(tipper.getFillState() < load / 3f);
 		Assert.True(dump.vertices.Max(v => v.worldPosition.y) > 0f);
 	}
+
+	/// <summary>A vehicle only the full version sells, bought with the game's money, picked and put in its work mode.</summary>
+	static WbVehicle bought(string vehicleId)
+	{
+		WbVehicleManager.purchaseVehicle(vehicleId);
+		run(2);
+		return work(vehicleId);
+	}
+
+	[Fact]
+	public void forksLiftThePalletOnTheSpecialKeyAndSetItDownOnTheNext()
+	{
+		play();
+		WbVehicleManager.purchaseVehicle("forklift_IOS");
+		WbVehicle forklift = pick("forklift_IOS");
+		// Entering, the forks hold what is on them: nothing; the special key (F) lets that go.
+		hold(KeyCode.F, 1);
+		Transform forks = part<WbParentComponent>(forklift).transform;
+		GameObject pallet = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Objects/Cargo/Pallet01"));
+		pallet.transform.position = forks.position;
+		run(2);
+		// Under the pallet, F again takes it.
+		hold(KeyCode.F, 1);
+		Assert.Same(forks, pallet.transform.parent);
+		Assert.True(pallet.GetComponent<WbCargoObject>().getConnected());
+		// Forks up (W): the pallet goes with them.
+		hold(KeyCode.W, 20);
+		Assert.True(pallet.transform.position.y > 2f);
+		// The special key again sets it down: loose, solid again, no longer carried.
+		hold(KeyCode.F, 1);
+		Assert.Null(pallet.transform.parent);
+		Assert.False(pallet.GetComponent<WbCargoObject>().getConnected());
+		Assert.False(pallet.rigidbody.isKinematic);
+	}
 }
