@@ -239,6 +239,8 @@ public static partial class TerrainScene
 		WbParentHingeJointComponentHelper helper = child("HookTrigger", hook.transform, Vector3.zero).AddComponent<WbParentHingeJointComponentHelper>();
 		helper.functionGroup = mode;
 		helper.parentHingeJointObject = hook;
+		// The hook's trigger touches only what can hang on it (the project's layer matrix).
+		helper.gameObject.layer = LayerMask.NameToLayer("Hook");
 		box(helper.gameObject, new Vector3(0f, -0.5f, 0f), new Vector3(1f, 1f, 1f), true);
 		child("RopeStart", helper.transform, Vector3.zero);
 		hook.hingeHelper.Add(helper);
@@ -268,6 +270,8 @@ public static partial class TerrainScene
 	/// </summary>
 	static void places()
 	{
+		foreach (string layer in new string[] { "Default", "Vehicle", "VehicleTrigger", "VehicleAndComponentTrigger", "CargoTrigger", "StaticSceneObjects", "DiggingTerrain", "FillTrigger", "Hook" })
+			Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Hook"), LayerMask.NameToLayer(layer));
 		cargo("Objects/Cargo/Pallet01", "pallet01", false, new Vector3(1.2f, 1f, 1.2f));
 		cargo("Objects/Cargo/WallElement01", "wallElement01", true, new Vector3(0.4f, 2.5f, 3f));
 		cargo("Objects/Cargo/Container01", "container01", true, new Vector3(2.4f, 2.5f, 6f));

@@ -84,14 +84,14 @@ public class WbEventManager : MonoBehaviour
   }
 
   /// <summary>
-  /// Order is persistent, then one-shot, then timed. A handler that subscribes or unsubscribes to
-  /// the same event during the loop changes the list being enumerated and throws.
+  /// Order is persistent, then one-shot, then timed. The persistent handlers are called from a
+  /// copy, so one that unsubscribes during the loop does not stop the rest.
   /// </summary>
   public static void fireEvent(string eventName, WbEventParameter parameter)
   {
     if (eventTrigger.ContainsKey(eventName))
     {
-      foreach (WbOnEventTrigger trigger in eventTrigger[eventName])
+      foreach (WbOnEventTrigger trigger in eventTrigger[eventName].ToArray())
       {
         trigger(parameter);
       }

@@ -83,4 +83,53 @@ public class PartTests : ErrorsFail
 		Assert.False(pallet.GetComponent<WbCargoObject>().getConnected());
 		Assert.False(pallet.rigidbody.isKinematic);
 	}
+
+	/// <summary>A tutorial started from its data, as the tutorial screen starts it.</summary>
+	static WbMission tutorial(string id)
+	{
+		WbMissionGenerator.instance.startMission(WbMissionGenerator.instance.tutorialData[id]);
+		run(40, 0.05f);
+		return WbMissionGenerator.instance.currentMission;
+	}
+
+	/// <summary>The open start window closed with its button.</summary>
+	static void closeStartWindow()
+	{
+		foreach (WbUIMissionStartWindow window in UnityEngine.Object.FindObjectsOfType(typeof(WbUIMissionStartWindow))) click(window.buttonCloseWindow.gameObject);
+		run(40, 0.05f);
+	}
+
+	[Fact]
+	public void craneHooksTheWallElementsAndSetsThemOnTheirTargets()
+	{
+		play();
+		WbVehicleManager.purchaseVehicle("truckCrane_IOS");
+		WbMission mission = tutorial("tutorial09-TruckCrane");
+		// Entered, the crane's task opens its start window; closed, the crane goes in its mode (E).
+		WbVehicle crane = pick("truckCrane_IOS");
+		run(40, 0.05f);
+		closeStartWindow();
+		hold(KeyCode.E, 1);
+		WbParentHingeJointComponent hook = part<WbParentHingeJointComponent>(crane);
+		foreach (WbElementTargetObject target in UnityEngine.Object.FindObjectsOfType(typeof(WbElementTargetObject)).Cast<WbElementTargetObject>().ToList())
+		{
+			WbCargoObject wall = UnityEngine.Object.FindObjectsOfType(typeof(WbCargoObject)).Cast<WbCargoObject>().First(c => !c.getConnected());
+			// The element under the hook, F hooks it; over its target, F sets it down there.
+			wall.transform.position = part<WbParentHingeJointComponentHelper>(crane).transform.position + Vector3.down;
+			run(2);
+			hold(KeyCode.F, 1);
+			Assert.True(hook.getIsConnected());
+			Vector3 at = target.transform.position;
+			wall.transform.position = at;
+			hold(KeyCode.F, 1);
+			Assert.False(hook.getIsConnected());
+			run(1);
+			// Set on its target, the element stays; the target is used up.
+			Assert.Equal(at, wall.transform.position);
+			Assert.True(target == null);
+		}
+		run(40, 0.05f);
+		Assert.Equal(WbMissionState.Done, mission.subMissions[1].state);
+	}
 }
+

@@ -56,7 +56,7 @@ namespace UnityEngine
 	public struct LayerMask
 	{
 		/// <summary>Layer names by number: the engine's Default and Ignore Raycast (2), then the game's layers from 8.</summary>
-		static readonly string[] names = { "Default", null, "Ignore Raycast", null, null, null, null, null, "Vehicle", "VehicleTrigger", "VehicleAndComponentTrigger", "CargoTrigger", "StaticSceneObjects", "DiggingTerrain", "FillTrigger", "Cargo" };
+		static readonly string[] names = { "Default", null, "Ignore Raycast", null, null, null, null, null, "Vehicle", "VehicleTrigger", "VehicleAndComponentTrigger", "CargoTrigger", "StaticSceneObjects", "DiggingTerrain", "FillTrigger", "Cargo", "Hook" };
 
 		public int value;
 
@@ -70,6 +70,14 @@ namespace UnityEngine
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
 		static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+		static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
+
+		/// <summary>The project's layer collision matrix: layers that never touch, set by the scene builder.</summary>
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+		{
+			if (ignore) { ignoredLayers.Add((layer1, layer2)); ignoredLayers.Add((layer2, layer1)); }
+			else { ignoredLayers.Remove((layer1, layer2)); ignoredLayers.Remove((layer2, layer1)); }
+		}
 
 		/// <summary>The live colliders of active objects.</summary>
 		internal static List<Collider> colliders()
@@ -131,7 +139,7 @@ namespace UnityEngine
 				for (int j = 0; all[i].isTrigger && j < all.Count; j++)
 				{
 					Collider a = all[i], b = all[j];
-					if (j == i || b.isTrigger && j < i || bodies[a] == null && bodies[b] == null || bodies[a] == bodies[b]) continue;
+					if (j == i || b.isTrigger && j < i || bodies[a] == null && bodies[b] == null || bodies[a] == bodies[b] || ignoredLayers.Contains((a.gameObject.layer, b.gameObject.layer))) continue;
 					if (boxes[a].Intersects(boxes[b])) now.Add(a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a));
 				}
 			foreach ((Collider a, Collider b) pair in now) send(pair.a, pair.b, touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
