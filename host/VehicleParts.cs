@@ -258,7 +258,8 @@ public static partial class TerrainScene
 		connector.connectorTriggerPosition = new Vector3(0f, 1.5f, 4.5f);
 		connector.connectorTriggerSize = new Vector3(1f, 1f, 1f);
 		connector.supportLegs = child("SupportLegs", go.transform, new Vector3(0f, 0.89f, 3.5f)).transform;
-		carrier(child("Bed", go.transform, new Vector3(0f, 2f, -1f)), WbVehicle.DEFAULT_VEHICLE_MODE, new Vector3(2.4f, 1f, 6f), true);
+		// The deck reaches back past the axles, where the load trailer task sets its cargo.
+		carrier(child("Bed", go.transform, new Vector3(0f, 2f, -5f)), WbVehicle.DEFAULT_VEHICLE_MODE, new Vector3(2.4f, 1f, 8f), true);
 		WbTrailerFrameComponent frame = child("Frame", go.transform, Vector3.zero).AddComponent<WbTrailerFrameComponent>();
 		frame.functionGroup = WbVehicle.DEFAULT_VEHICLE_MODE;
 		box(frame.gameObject, new Vector3(0f, 1.5f, 0f), new Vector3(2.5f, 0.2f, 8f), false);

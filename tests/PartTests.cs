@@ -16,7 +16,7 @@ public class PartTests : ErrorsFail
 		return WbVehicleManager.instance.currentVehicle;
 	}
 
-	static T part<T>(WbVehicle vehicle) where T : Component { return vehicle.GetComponentsInChildren<T>()[0]; }
+	static T part<T>(Component vehicle) where T : Component { return vehicle.GetComponentsInChildren<T>()[0]; }
 
 	[Fact]
 	public void bucketFillsTheTipperAndTheTipperTipsAtTheDump()
@@ -131,5 +131,26 @@ public class PartTests : ErrorsFail
 		run(40, 0.05f);
 		Assert.Equal(WbMissionState.Done, mission.subMissions[1].state);
 	}
-}
 
+	[Fact]
+	public void truckBackedOntoTheTrailerHitchesItOnTheSpecialKey()
+	{
+		play();
+		WbVehicleManager.purchaseVehicle("lowLoaderTruck_IOS");
+		WbVehicleManager.purchaseTrailer("lowLoaderTrailer_IOS");
+		WbMission mission = tutorial("tutorial03-LowLoader");
+		WbVehicle truck = pick("lowLoaderTruck_IOS");
+		run(40, 0.05f);
+		closeStartWindow();
+		// The truck backed up to the trailer the task set out with its load: its hitch over the trailer's connector, F.
+		WbTrailer trailer = WbVehicleManager.getTrailer("lowLoaderTrailer_IOS");
+		Assert.True(trailer.getHasCargo());
+		truck.setVehicle(trailer.transform.position + trailer.transform.rotation * new Vector3(0f, 0f, 8f), trailer.transform.rotation);
+		run(2);
+		Assert.Equal(WbMissionState.Active, mission.subMissions[1].state);
+		hold(KeyCode.F, 1);
+		// Hitched, the task is done (and sends the trailer home).
+		run(2);
+		Assert.Equal(WbMissionState.Done, mission.subMissions[1].state);
+	}
+}
