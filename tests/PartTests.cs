@@ -153,4 +153,31 @@ public class PartTests : ErrorsFail
 		run(2);
 		Assert.Equal(WbMissionState.Done, mission.subMissions[1].state);
 	}
+
+	[Fact]
+	public void mixerTakesConcreteAtTheLoaderForItsPriceAndPumpsItIntoThePump()
+	{
+		play();
+		WbVehicleManager.purchaseVehicle("concretePump_IOS");
+		WbVehicleManager.purchaseVehicle("concreteMixer_IOS");
+		WbVehicle pump = WbVehicleManager.getVehicle("concretePump_IOS");
+		WbVehicle mixer = pick("concreteMixer_IOS");
+		// Under the loader the mixer fills in 10 seconds at 500 for a full load, charged in whole units.
+		WbConcreteLoader loader = (WbConcreteLoader)UnityEngine.Object.FindObjectsOfType(typeof(WbConcreteLoader))[0];
+		Vector3 under = loader.transform.position - part<WbVehicleFillTrigger>(mixer).transform.position;
+		mixer.setVehicle(mixer.transform.position + new Vector3(under.x, 0f, under.z), mixer.transform.rotation);
+		int money = WbPlayerManager.getPlayerMoney();
+		run(250);
+		Assert.Equal(0.5f, mixer.getFillState(), 2);
+		Assert.InRange(money - WbPlayerManager.getPlayerMoney(), 249, 250);
+
+		// Backed up to the pump's hopper, in its mode (E) the mixer pours on F until it is empty.
+		mixer.setVehicle(mixer.transform.position + new Vector3(0f, 0f, 20f), Quaternion.identity);
+		pump.setVehicle(mixer.transform.position + new Vector3(0f, 0f, -7f), Quaternion.Euler(0f, 180f, 0f));
+		hold(KeyCode.E, 1);
+		hold(KeyCode.F, 1);
+		run(150, 0.05f);
+		Assert.Equal(0f, mixer.getFillState());
+		Assert.True(pump.getFillState() > 0.6f);
+	}
 }
