@@ -295,7 +295,10 @@ public static partial class TerrainScene
 		ground.restorableObjectId = "dirtDump01";
 		ground.currentPosition = new float[100];
 		ground.setTargetPosition(new float[100]);
-		dump.AddComponent<WbDiggingTerrainParent>().defaultPlane = grid(10, 1f);
+		WbDiggingTerrainParent dumpGround = dump.AddComponent<WbDiggingTerrainParent>();
+		dumpGround.defaultPlane = grid(10, 1f);
+		// The road roller compacts it.
+		dumpGround.plattmakerTerrain = true;
 
 		// The concrete loader fills a mixer standing under it and charges for the concrete.
 		GameObject loader = new GameObject("ConcreteLoader");

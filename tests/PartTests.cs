@@ -180,4 +180,21 @@ public class PartTests : ErrorsFail
 		Assert.Equal(0f, mixer.getFillState());
 		Assert.True(pump.getFillState() > 0.6f);
 	}
+
+	[Fact]
+	public void rollerSwitchedOnOverTheDumpCompactsItAtHalfSpeed()
+	{
+		play();
+		WbVehicleManager.purchaseVehicle("plattmaker_IOS");
+		WbVehicle roller = pick("plattmaker_IOS");
+		WbDiggingTerrainParent dump = UnityEngine.Object.FindObjectsOfType(typeof(WbDiggingTerrainParent)).Cast<WbDiggingTerrainParent>().Single(p => p.name == "DirtDump");
+		float top = roller.vehicleControl.maxSpeedForward;
+		roller.setVehicle(dump.transform.position + new Vector3(4.5f, 0f, 2f), Quaternion.identity);
+		run(2);
+		Assert.True(dump.vertices.All(v => v.color.g == 0f));
+		hold(KeyCode.F, 1);
+		run(20);
+		Assert.Contains(dump.vertices, v => !v.isOnBorder && v.color.g > 0f);
+		Assert.Equal(top / 2f, roller.vehicleControl.maxSpeedForward);
+	}
 }
