@@ -147,7 +147,7 @@ public static partial class TerrainScene
 	/// driving components in the "drive" group; a work mode adds an arm with its hydraulic ram and
 	/// sound, and on the excavators a digging bucket.
 	/// </summary>
-	static WbVehicle vehicle(string id, WbVehicleType type, int price, string mode, Vector3 start)
+	internal static WbVehicle vehicle(string id, WbVehicleType type, int price, string mode, Vector3 start)
 	{
 		GameObject go = StandIn.prefab(id);
 		go.layer = LayerMask.NameToLayer("Vehicle");
@@ -188,6 +188,8 @@ public static partial class TerrainScene
 		control.antiRollRear = antiRollBar(go, wheels[2].GetComponent<WheelCollider>(), wheels[3].GetComponent<WheelCollider>());
 		if (type == WbVehicleType.TrackDrive)
 		{
+			// Tracked machines crawl: above 12 km/h either way their drive drops to a tenth.
+			control.maxSpeedForward = control.maxSpeedBackward = 12f;
 			control.trackWheelMFL = wheel(go, "WheelMFL", new Vector3(-1.2f, 0.5f, 0.7f));
 			control.trackWheelMFR = wheel(go, "WheelMFR", new Vector3(1.2f, 0.5f, 0.7f));
 			control.trackWheelMRL = wheel(go, "WheelMRL", new Vector3(-1.2f, 0.5f, -0.7f));
@@ -252,6 +254,7 @@ public static partial class TerrainScene
 				bucket.functionGroup = mode;
 				bucket.LocalFrontOfShovelOffset = new Vector3(0f, -0.94f, -0.34f);
 				bucket.loadLeftRight = bucket.loadFrontBack = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1.5f, -1f));
+				bucket.particles = child("DiggingParticles", bucket.transform, Vector3.zero).AddComponent<ParticleSystem>();
 			}
 		}
 		parts(go, v, mode);
