@@ -23,7 +23,6 @@ public static partial class TerrainScene
 		if (bucket != null)
 		{
 			// Loads into the tipping trucks' fill triggers below the bucket.
-			bucket.particles = particles(bucket.transform);
 			bucket.objectIDs = new List<string> { "depositTipper_IOS", "halfpipeTruck_IOS" };
 			bucket.fillupLayers = mask(fillTriggerLayer);
 			bucket.unloadSound = new AudioClip { name = mode + "Unload", length = 1f };
@@ -37,9 +36,12 @@ public static partial class TerrainScene
 			curl.buttonRightDefaultKey = "Z";
 			curl.endRotation = new Vector3(-120f, 0f, 0f);
 			curl.rotationCurve = linear();
+			// The arm hangs on a turntable that swings it round to the truck beside the excavator.
 			Transform arm = bucket.transform.parent;
-			// The cab swings the arm round to the truck beside the excavator.
-			WbRotationFreeComponent swing = arm.gameObject.AddComponent<WbRotationFreeComponent>();
+			GameObject turntable = child("Turntable", go.transform, arm.localPosition);
+			arm.parent = turntable.transform;
+			arm.localPosition = Vector3.zero;
+			WbRotationFreeComponent swing = turntable.AddComponent<WbRotationFreeComponent>();
 			swing.functionGroup = mode;
 			swing.buttonLeftName = mode + "SwingLeft";
 			swing.buttonLeftDefaultKey = "A";
