@@ -288,7 +288,7 @@ public static partial class TerrainScene
 
 		// A dump for dirt: digging ground that the tipping trucks raise by unloading on it.
 		GameObject dump = new GameObject("DirtDump");
-		dump.transform.position = new Vector3(-40f, 0f, 20f);
+		dump.transform.position = new Vector3(-75f, 0f, 12f);
 		GameObject tile = child("DirtDumpTile", dump.transform, Vector3.zero);
 		tile.layer = LayerMask.NameToLayer("DiggingTerrain");
 		tile.AddComponent<MeshFilter>();
