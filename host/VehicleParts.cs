@@ -23,7 +23,7 @@ public static partial class TerrainScene
 		if (bucket != null)
 		{
 			// Loads into the tipping trucks' fill triggers below the bucket.
-			bucket.objectIDs = new List<string> { "depositTipper_IOS", "halfpipeTruck_IOS" };
+			bucket.objectIDs = new List<string> { "depositTipper_IOS", "halfpipeTruck_IOS", "container01" };
 			bucket.fillupLayers = mask(fillTriggerLayer);
 			bucket.unloadSound = new AudioClip { name = mode + "Unload", length = 1f };
 			bucket.debug = false;
@@ -76,6 +76,11 @@ public static partial class TerrainScene
 				hitch.functionGroup = drive;
 				hitch.triggerPosition = child("HitchPoint", go.transform, new Vector3(0f, 1.5f, -3.5f)).transform;
 				hitch.connectorTriggerSize = new Vector3(2f, 2f, 2f);
+				// A beacon for the wide load, lit while the truck is driven.
+				WbRotatingLightComponent beacon = child("Beacon", go.transform, new Vector3(0f, 3f, 2f)).AddComponent<WbRotatingLightComponent>();
+				beacon.functionGroup = drive;
+				beacon.alwaysUpdate = true;
+				child("BeaconLight", beacon.transform, Vector3.zero).AddComponent<MeshRenderer>();
 				break;
 			case "plattmaker_IOS":
 				WbPlattMakerComponent roller = child("Roller", go.transform, new Vector3(0f, 0.5f, 2.5f)).AddComponent<WbPlattMakerComponent>();
@@ -173,7 +178,12 @@ public static partial class TerrainScene
 		lift.translationAxis = WbAxis.AxisY;
 		lift.minMaxTranslationValues = new Vector2(0.3f, 3f);
 		lift.translationCurve = linear();
-		carrier(forks, group, new Vector3(1.5f, 0.6f, 1.5f), false);
+		WbParentComponent carry = carrier(forks, group, new Vector3(1.5f, 0.6f, 1.5f), false);
+		// Nothing is taken up while the mast top touches something solid.
+		WbBlockParentingComponent mastTop = child("MastTop", go.transform, new Vector3(0f, 4f, 3f)).AddComponent<WbBlockParentingComponent>();
+		mastTop.functionGroup = group;
+		box(mastTop.gameObject, Vector3.zero, new Vector3(1.5f, 0.3f, 0.5f), true);
+		carry.parentBlocker.Add(mastTop);
 	}
 
 	/// <summary>
@@ -246,6 +256,39 @@ public static partial class TerrainScene
 		box(helper.gameObject, new Vector3(0f, -0.5f, 0f), new Vector3(1f, 1f, 1f), true);
 		child("RopeStart", helper.transform, Vector3.zero);
 		hook.hingeHelper.Add(helper);
+
+		// The hook turns its load with Q/Z; T turns the boom back to the front, which it must be
+		// before the crane drives again.
+		WbHookRotationComponent turn = rope.AddComponent<WbHookRotationComponent>();
+		turn.functionGroup = mode;
+		turn.buttonLeftName = mode + "HookTurnLeft";
+		turn.buttonLeftDefaultKey = "Q";
+		turn.buttonRightName = mode + "HookTurnRight";
+		turn.buttonRightDefaultKey = "Z";
+		WbClearRotationWithKeyComponent center = boom.AddComponent<WbClearRotationWithKeyComponent>();
+		center.functionGroup = mode;
+		center.buttonName = mode + "CenterBoom";
+		center.buttonDefaultKey = "T";
+		WbBlockClearRotationWithKeyComponent centerBlocker = child("CenterBlocker", boom.transform, Vector3.zero).AddComponent<WbBlockClearRotationWithKeyComponent>();
+		centerBlocker.functionGroup = mode;
+		centerBlocker.targetComponents = new WbClearRotationWithKeyComponent[] { center };
+		WbBlockModeSwitchComponent folded = go.AddComponent<WbBlockModeSwitchComponent>();
+		folded.functionGroup = mode;
+		folded.components.Add(new WbBlockModeSwitchObject { blockComponent = swing, stateThreshold = 0.05f });
+		// Lowering stops where the hook's underside meets something solid.
+		WbBlockHookDownComponent hookDown = child("HookDownBlocker", hook.transform, new Vector3(0f, -0.9f, 0f)).AddComponent<WbBlockHookDownComponent>();
+		hookDown.functionGroup = mode;
+		hookDown.targetComponent = new WbVehicleComponent[] { winch };
+		hookDown.targetInput = winch.buttonBackwardName;
+		box(hookDown.gameObject, Vector3.zero, new Vector3(0.4f, 0.2f, 0.4f), true);
+		// The hook block swings after the hook; a ram looks up at the boom.
+		WbSwingComponent pendulum = child("HookBlock", go.transform, rope.transform.position - go.transform.position).AddComponent<WbSwingComponent>();
+		pendulum.functionGroup = mode;
+		pendulum.target = hook.transform;
+		pendulum.heightImpact = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(10f, 1f));
+		WbLookAtComponent ram = child("BoomRam", go.transform, new Vector3(0f, 1.5f, 1f)).AddComponent<WbLookAtComponent>();
+		ram.functionGroup = mode;
+		ram.target = boom.transform;
 	}
 
 	/// <summary>
@@ -277,7 +320,17 @@ public static partial class TerrainScene
 			Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Hook"), LayerMask.NameToLayer(layer));
 		cargo("Objects/Cargo/Pallet01", "pallet01", false, new Vector3(1.2f, 1f, 1.2f));
 		cargo("Objects/Cargo/WallElement01", "wallElement01", true, new Vector3(0.4f, 2.5f, 3f));
-		cargo("Objects/Cargo/Container01", "container01", true, new Vector3(2.4f, 2.5f, 6f));
+		WbCargoObject container = cargo("Objects/Cargo/Container01", "container01", true, new Vector3(2.4f, 2.5f, 6f));
+		// The container takes sand from an excavator's bucket through its fill trigger.
+		GameObject opening = child("FillTrigger", container.transform, new Vector3(0f, 2.5f, 0f));
+		opening.layer = fillTriggerLayer;
+		box(opening, Vector3.zero, new Vector3(2.2f, 0.5f, 5.8f), true);
+		WbCargoFillTrigger sand = opening.AddComponent<WbCargoFillTrigger>();
+		sand.cargoObject = container;
+		sand.fillplane = child("FillPlane", container.transform, Vector3.zero);
+		sand.scaleXCurve = sand.scaleZCurve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f));
+		sand.scaleYCurve = linear();
+		sand.yPosBorders = new Vector2(0.2f, 2.2f);
 		GameObject targets = StandIn.assetPrefab("Objects/Elements/ElementTargets01");
 		for (int i = 0; i < 2; i++)
 		{
@@ -301,6 +354,16 @@ public static partial class TerrainScene
 		dumpGround.defaultPlane = grid(10, 1f);
 		// The road roller compacts it.
 		dumpGround.plattmakerTerrain = true;
+		// The dump pays for the load each tipping truck drops there.
+		foreach (string truck in new string[] { "depositTipper_IOS", "halfpipeTruck_IOS" })
+		{
+			// Beside the ground's tiles, not under it: the ground takes every child for a tile.
+			WbUnloadTrigger pay = new GameObject("DirtDumpUnloadTrigger").AddComponent<WbUnloadTrigger>();
+			pay.transform.position = dump.transform.position + new Vector3(4.5f, 2f, 4.5f);
+			pay.vehicleId = truck;
+			pay.unloadReward = 2000f;
+			box(pay.gameObject, Vector3.zero, new Vector3(14f, 4f, 14f), true);
+		}
 
 		// The concrete loader fills a mixer standing under it and charges for the concrete.
 		GameObject loader = new GameObject("ConcreteLoader");
@@ -312,7 +375,7 @@ public static partial class TerrainScene
 		concrete.particles = particles(loader.transform);
 	}
 
-	static void cargo(string path, string id, bool heavy, Vector3 size)
+	static WbCargoObject cargo(string path, string id, bool heavy, Vector3 size)
 	{
 		GameObject go = StandIn.assetPrefab(path);
 		go.layer = cargoLayer;
@@ -323,6 +386,7 @@ public static partial class TerrainScene
 		WbCargoObject cargo = go.AddComponent<WbCargoObject>();
 		cargo.cargoId = id;
 		cargo.isHeavy = heavy;
+		return cargo;
 	}
 
 	static ParticleSystem particles(Transform parent)
