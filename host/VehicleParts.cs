@@ -18,6 +18,12 @@ public static partial class TerrainScene
 	static void parts(GameObject go, WbVehicle v, string mode)
 	{
 		string drive = WbVehicle.DEFAULT_VEHICLE_MODE;
+		// The driver in the cab, shown while the vehicle is driven; the body's level-of-detail group.
+		WbHideFritzComponent driver = child("Driver", go.transform, new Vector3(0f, 2.5f, 1.5f)).AddComponent<WbHideFritzComponent>();
+		driver.functionGroup = drive;
+		driver.alwaysUpdate = true;
+		driver.gameObject.AddComponent<MeshRenderer>();
+		go.AddComponent<WbUpright>().lodGroup = go.AddComponent<LODGroup>();
 		WbDiggingComponent3[] buckets = go.GetComponentsInChildren<WbDiggingComponent3>(true);
 		WbDiggingComponent3 bucket = buckets.Length > 0 ? buckets[0] : null;
 		if (bucket != null)
@@ -289,6 +295,12 @@ public static partial class TerrainScene
 		WbLookAtComponent ram = child("BoomRam", go.transform, new Vector3(0f, 1.5f, 1f)).AddComponent<WbLookAtComponent>();
 		ram.functionGroup = mode;
 		ram.target = boom.transform;
+		WbLineRendererComponent line = child("RopeLine", boom.transform, rope.transform.localPosition).AddComponent<WbLineRendererComponent>();
+		line.functionGroup = mode;
+		line.alwaysUpdate = true;
+		line.material = hook.lineRendererMaterial;
+		line.linePos = new GameObject[] { line.gameObject, hook.gameObject };
+		line.showLines = true;
 	}
 
 	/// <summary>
