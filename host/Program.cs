@@ -4,14 +4,14 @@ using System.Globalization;
 using UnityEngine;
 
 /// <summary>
-/// The start: does the engine player's part. It registers the scene builders, loads the start
-/// scene and runs the frame loop, taking typed lines from standard input as the input device:
+/// The start: does the engine player's part. It registers the scene builders, loads the splash
+/// scene (which hands on to the start scene) and runs the frame loop, taking typed lines from standard input as the input device:
 /// click NAME [N], slide NAME VALUE [SECONDS], type TEXT, key KEYCODE, hold KEYCODE SECONDS, axis NAME VALUE,
 /// pause on|off, wait SECONDS, screen, quit; the editor's mouse X Y, press [NAME], release [NAME],
 /// send NAME METHOD [ARG], set NAME FIELD VALUE, delete NAME, inspect NAME. A repeated name is told
 /// apart by its number: NAME#N (as screen prints it).
 /// Arguments: --persistent-data FOLDER, --platform NAME (a RuntimePlatform, default the desktop player),
-/// --data FOLDER (the game's Assets/), --scene NAME (the scene to start from, default StartScene).
+/// --data FOLDER (the game's Assets/), --scene NAME (the scene to start from, default the splash scene).
 /// </summary>
 public static class Program
 {
@@ -21,7 +21,7 @@ public static class Program
 
 	public static int Main(string[] args)
 	{
-		string scene = "StartScene";
+		string scene = "Splash";
 		for (int i = 0; i + 1 < args.Length; i += 2)
 		{
 			if (args[i] == "--scene") { scene = args[i + 1]; continue; }
@@ -33,12 +33,16 @@ public static class Program
 
 		// The desktop player's machine has a Documents folder; the game keeps its saved games beside it.
 		Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
+		StandIn.registerScene("Splash", SplashScene.build);
+		StandIn.registerScene("00-Mobile-Start", StartScene.build);
 		StandIn.registerScene("StartScene", StartScene.build);
 		StandIn.registerScene("01-Mobile-Terrain", TerrainScene.build);
 		StandIn.registerScene("01-Mobile-TerrainPhone", TerrainScene.build);
 		StandIn.registerScene("VehicleEditor", EditorScenes.buildVehicleEditor);
 		StandIn.registerScene("RoadEditor", EditorScenes.buildRoadEditor);
+		// The player starts with the splash scene, whose scene changer loads the start scene.
 		StandIn.loadScene(scene);
+		while (!StandIn.quitRequested && UnityEngine.Object.FindObjectsOfType(typeof(WbSceneChanger)).Length > 0) StandIn.step(frameTime);
 		frames(framesAfterCommand);
 
 		string line;

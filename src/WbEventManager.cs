@@ -84,8 +84,8 @@ public class WbEventManager : MonoBehaviour
   }
 
   /// <summary>
-  /// Order is persistent, then one-shot, then timed. The persistent handlers are called from a
-  /// copy, so one that unsubscribes during the loop does not stop the rest.
+  /// Order is persistent, then one-shot, then timed. Persistent handlers run from a copy of the
+  /// list, so a handler may subscribe or unsubscribe to the same event during the loop.
   /// </summary>
   public static void fireEvent(string eventName, WbEventParameter parameter)
   {
