@@ -48,6 +48,13 @@ public class PartTests : ErrorsFail
 		Assert.True(part<WbRotationLimitComponent>(tipper).rotationState > 0.5f);
 		Assert.True(tipper.getFillState() < load / 3f);
 		Assert.True(dump.vertices.Max(v => v.worldPosition.y) > 0f);
+		// Emptied there and driven off onto plain ground, the body stays down (after its first frame): no ground to tip onto.
+		run(300, 0.05f);
+		Assert.Equal(0f, tipper.getFillState());
+		tipper.setVehicle(tipper.transform.position + new Vector3(0f, 0f, 30f), Quaternion.identity);
+		hold(KeyCode.E, 1);
+		hold(KeyCode.W, 10);
+		Assert.True(part<WbRotationLimitComponent>(tipper).rotationState < 0.1f);
 	}
 
 	/// <summary>A vehicle only the full version sells, bought with the game's money, picked and put in its work mode.</summary>
