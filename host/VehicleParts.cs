@@ -328,8 +328,13 @@ public static partial class TerrainScene
 	/// </summary>
 	static void places()
 	{
+		// The project's layer matrix: the crane hook's trigger and the cargo areas of the tasks touch
+		// only cargo.
 		foreach (string layer in new string[] { "Default", "Vehicle", "VehicleTrigger", "VehicleAndComponentTrigger", "CargoTrigger", "StaticSceneObjects", "DiggingTerrain", "FillTrigger", "Hook" })
+		{
 			Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Hook"), LayerMask.NameToLayer(layer));
+			Physics.IgnoreLayerCollision(LayerMask.NameToLayer("CargoTrigger"), LayerMask.NameToLayer(layer));
+		}
 		cargo("Objects/Cargo/Pallet01", "pallet01", false, new Vector3(1.2f, 1f, 1.2f));
 		cargo("Objects/Cargo/WallElement01", "wallElement01", true, new Vector3(0.4f, 2.5f, 3f));
 		WbCargoObject container = cargo("Objects/Cargo/Container01", "container01", true, new Vector3(2.4f, 2.5f, 6f));

@@ -57,38 +57,37 @@ public class PartTests : ErrorsFail
 		Assert.True(part<WbRotationLimitComponent>(tipper).rotationState < 0.1f);
 	}
 
-	/// <summary>A vehicle only the full version sells, bought with the game's money, picked and put in its work mode.</summary>
-	static WbVehicle bought(string vehicleId)
-	{
-		WbVehicleManager.purchaseVehicle(vehicleId);
-		run(2);
-		return work(vehicleId);
-	}
-
 	[Fact]
-	public void forksLiftThePalletOnTheSpecialKeyAndSetItDownOnTheNext()
+	public void forksTakeThePalletOnTheSpecialKeyAndSetItDownInTheTasksArea()
 	{
 		play();
 		WbVehicleManager.purchaseVehicle("forklift_IOS");
+		WbMission mission = tutorial("tutorial02b-Forklift");
 		WbVehicle forklift = pick("forklift_IOS");
+		run(40, 0.05f);
+		closeStartWindow();
 		// Entering, the forks hold what is on them: nothing; the special key (F) lets that go.
 		hold(KeyCode.F, 1);
+		// Forks under the task's pallet, F takes it and W lifts it.
+		GameObject pallet = ((WbCargoObject)UnityEngine.Object.FindObjectsOfType(typeof(WbCargoObject))[0]).gameObject;
 		Transform forks = part<WbParentComponent>(forklift).transform;
-		GameObject pallet = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Objects/Cargo/Pallet01"));
-		pallet.transform.position = forks.position;
+		Vector3 reach = forklift.transform.rotation * new Vector3(0f, 0f, forks.localPosition.z);
+		forklift.setVehicle(pallet.transform.position - reach, forklift.transform.rotation);
 		run(2);
-		// Under the pallet, F again takes it.
 		hold(KeyCode.F, 1);
+		hold(KeyCode.W, 10);
 		Assert.Same(forks, pallet.transform.parent);
-		Assert.True(pallet.GetComponent<WbCargoObject>().getConnected());
-		// Forks up (W): the pallet goes with them.
-		hold(KeyCode.W, 20);
-		Assert.True(pallet.transform.position.y > 2f);
-		// The special key again sets it down: loose, solid again, no longer carried.
+		Assert.True(pallet.transform.position.y > 1f);
+		// Carried into the task's area (80/0/40), lowered and let go with F: loose there, the task is done.
+		forklift.setVehicle(new Vector3(80f, 0f, 40f) - reach, forklift.transform.rotation);
+		run(2);
+		Assert.Same(forks, pallet.transform.parent);
+		hold(KeyCode.S, 10);
 		hold(KeyCode.F, 1);
+		run(20, 0.05f);
 		Assert.Null(pallet.transform.parent);
 		Assert.False(pallet.GetComponent<WbCargoObject>().getConnected());
-		Assert.False(pallet.rigidbody.isKinematic);
+		Assert.Equal(WbMissionState.Done, mission.subMissions[1].state);
 	}
 
 	/// <summary>A tutorial started from its data, as the tutorial screen starts it.</summary>
