@@ -7,7 +7,7 @@ using UnityEngine;
 /// places with their map markers, construction sites, map districts, road network and traffic,
 /// camera and the digging terrain, wired as the inspector wires them. Art is left blank.
 /// </summary>
-public static class TerrainScene
+public static partial class TerrainScene
 {
 	public static void build()
 	{
@@ -27,12 +27,12 @@ public static class TerrainScene
 		WbVehicleManager vehicleManager = new GameObject("VehicleManager").AddComponent<WbVehicleManager>();
 		vehicleManager.restorableObjectId = "vehicleManager";
 		(string id, WbVehicleType type, int price, string mode)[] fleet = {
-			("depositTipper_IOS", WbVehicleType.Truck, 0, null), ("miniExcavator_IOS", WbVehicleType.TrackDrive, 0, "miniExcavator"),
+			("depositTipper_IOS", WbVehicleType.Truck, 0, "depositTipper"), ("miniExcavator_IOS", WbVehicleType.TrackDrive, 0, "miniExcavator"),
 			("littleFlatbedTruck_IOS", WbVehicleType.Truck, 0, null), ("forklift_IOS", WbVehicleType.Forklift, 40000, null),
 			("lowLoaderTruck_IOS", WbVehicleType.Truck, 90000, null), ("plattmaker_IOS", WbVehicleType.Roller, 60000, null),
-			("halfpipeTruck_IOS", WbVehicleType.Truck, 110000, null), ("frontLoader_IOS", WbVehicleType.Truck, 130000, "frontLoader"),
-			("concretePump_IOS", WbVehicleType.Truck, 180000, null), ("concreteMixer_IOS", WbVehicleType.Truck, 150000, null),
-			("truckCrane_IOS", WbVehicleType.Truck, 250000, null), ("towerCrane_IOS", WbVehicleType.Static, 300000, null),
+			("halfpipeTruck_IOS", WbVehicleType.Truck, 110000, "halfpipeTruck"), ("frontLoader_IOS", WbVehicleType.Truck, 130000, "frontLoader"),
+			("concretePump_IOS", WbVehicleType.Truck, 180000, "concretePump"), ("concreteMixer_IOS", WbVehicleType.Truck, 150000, "concreteMixer"),
+			("truckCrane_IOS", WbVehicleType.Truck, 250000, "truckCrane"), ("towerCrane_IOS", WbVehicleType.Static, 300000, "towerCrane"),
 			("flatbedTruck_IOS", WbVehicleType.Truck, 120000, null), ("excavator_IOS", WbVehicleType.TrackDrive, 200000, "excavator"),
 			("containerTruck_IOS", WbVehicleType.Truck, 160000, null) };
 		vehicleManager.vehicles = new WbVehicle[fleet.Length];
@@ -139,10 +139,10 @@ public static class TerrainScene
 		pit.setTargetPosition(new float[36]);
 		for (int i = 0; i < 36; i++) pit.setSpecificTargetPosition(i, -2f);
 		digging.AddComponent<WbDiggingTerrainParent>().defaultPlane = grid(6, 1f);
+		places();
 
 		sounds(player, achievements.GetComponent<WbAchievementManager>(), vehicleManager.vehicles);
 		cameraManager.activeCamera.cutSceneAnimation = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
-		foreach (WbVehicle v in vehicleManager.vehicles) cockpitView(v);
 		locationAchievement(achievements, trader);
 		speedTrap(new Vector3(-60f, 0f, 40f));
 	}
@@ -161,15 +161,6 @@ public static class TerrainScene
 			v.GetComponent<WbVehicleSound>().engineAudio.clip = StartScene.clip(v.vehicleID + "Engine");
 			foreach (WbDiggingComponent3 bucket in v.GetComponentsInChildren<WbDiggingComponent3>(true)) bucket.unloadSound = StartScene.clip("unload");
 		}
-	}
-
-	/// <summary>
-	/// The cockpit view is a view fixed to the vehicle, the camera's static type.
-	/// </summary>
-	static void cockpitView(WbVehicle v)
-	{
-		foreach (WbCameraTarget target in v.GetComponentsInChildren<WbCameraTarget>(true))
-			if (target.cameraType == WbCameraType.CockpitCamera) target.cameraType = WbCameraType.StaticCamera;
 	}
 
 	/// <summary>
@@ -275,11 +266,12 @@ public static class TerrainScene
 			orbit.cameraName = "cameraOrbit";
 		}
 		WbCameraTarget cockpit = child("CameraCockpit", go.transform, new Vector3(0f, 2.5f, 1f)).AddComponent<WbCameraTarget>();
-		cockpit.cameraType = WbCameraType.CockpitCamera;
+		cockpit.cameraType = WbCameraType.StaticCamera;
 		cockpit.vehicleMode = WbVehicle.DEFAULT_VEHICLE_MODE;
 		cockpit.cameraName = "cameraCockpit";
 
-		if (mode != null)
+		// The excavators and the front loader work with an arm; the other kinds' parts are in VehicleParts.
+		if (mode != null && (type == WbVehicleType.TrackDrive || mode == "frontLoader"))
 		{
 			GameObject arm = child("Arm", go.transform, new Vector3(0f, 2.5f, 1.5f));
 			WbRotationLimitComponent rotation = arm.AddComponent<WbRotationLimitComponent>();
@@ -300,7 +292,6 @@ public static class TerrainScene
 			hydraulicSound.audioLoop = true;
 			// The excavators' bucket hangs under the arm with its teeth turned back to the cab:
 			// lowering the arm into the ground digs.
-			if (type == WbVehicleType.TrackDrive)
 			{
 				WbDiggingComponent3 bucket = child("Bucket", arm.transform, new Vector3(0f, -3.5f, 2f)).AddComponent<WbDiggingComponent3>();
 				bucket.functionGroup = mode;
@@ -309,6 +300,7 @@ public static class TerrainScene
 				bucket.particles = child("DiggingParticles", bucket.transform, Vector3.zero).AddComponent<ParticleSystem>();
 			}
 		}
+		parts(go, v, mode);
 		return v;
 	}
 
@@ -337,6 +329,7 @@ public static class TerrainScene
 		GameObject trigger = child("VehicleTrigger", go.transform, Vector3.zero);
 		trigger.layer = LayerMask.NameToLayer("VehicleTrigger");
 		control.vehicleTrigger = box(trigger, new Vector3(0f, 1f, 0f), new Vector3(3f, 2f, 9f), true);
+		trailerParts(go, t);
 		return t;
 	}
 

@@ -1,0 +1,206 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static Frames;
+
+/// <summary>The vehicles' parts as the start's templates carry them, worked by the player's keys: the excavator's
+/// bucket filling the tipper and the tipper tipping at the dump, the forklift's forks, the crane's hook in its task,
+/// the trailer hitch, concrete from the loader through the mixer into the pump, and the roller.</summary>
+public class PartTests : ErrorsFail
+{
+	static WbVehicle work(string vehicleId)
+	{
+		pick(vehicleId);
+		hold(KeyCode.E, 1);
+		return WbVehicleManager.instance.currentVehicle;
+	}
+
+	static T part<T>(Component vehicle) where T : Component { return vehicle.GetComponentsInChildren<T>()[0]; }
+
+	[Fact]
+	public void bucketFillsTheTipperAndTheTipperTipsAtTheDump()
+	{
+		play();
+		WbVehicle excavator = work("miniExcavator_IOS");
+		hold(KeyCode.W, 25);
+		hold(KeyCode.S, 25);
+		float load = excavator.getFillState();
+		Assert.True(load > 0.3f);
+		// The tipper stands with its body under the raised bucket, which then opens (Q).
+		hold(KeyCode.W, 25);
+		WbVehicle tipper = WbVehicleManager.getVehicle("depositTipper_IOS");
+		Vector3 bucket = part<WbDiggingComponent3>(excavator).transform.position;
+		Transform body = part<WbVehicleFillTrigger>(tipper).transform;
+		tipper.setVehicle(tipper.transform.position + new Vector3(bucket.x - body.position.x, 0f, bucket.z - body.position.z), tipper.transform.rotation);
+		run(1);
+		hold(KeyCode.Q, 40);
+		// A shovel's load fills a third of the tipper (shovelsNeededToFillUpHalfpipe 3).
+		Assert.Equal(0f, excavator.getFillState());
+		Assert.Equal(load / 3f, tipper.getFillState(), 2);
+
+		// The tipper, driven to the dump, raises its body (W) and drops the load there.
+		pick("depositTipper_IOS");
+		WbDiggingTerrainParent dump = UnityEngine.Object.FindObjectsOfType(typeof(WbDiggingTerrainParent)).Cast<WbDiggingTerrainParent>().Single(p => p.name == "DirtDump");
+		tipper.setVehicle(dump.transform.position + new Vector3(5f, 0f, 9f), Quaternion.identity);
+		hold(KeyCode.E, 1);
+		hold(KeyCode.W, 40);
+		Assert.True(part<WbRotationLimitComponent>(tipper).rotationState > 0.5f);
+		Assert.True(tipper.getFillState() < load / 3f);
+		Assert.True(dump.vertices.Max(v => v.worldPosition.y) > 0f);
+		// Emptied there and driven off onto plain ground, the body stays down (after its first frame): no ground to tip onto.
+		run(300, 0.05f);
+		Assert.Equal(0f, tipper.getFillState());
+		tipper.setVehicle(tipper.transform.position + new Vector3(0f, 0f, 30f), Quaternion.identity);
+		hold(KeyCode.E, 1);
+		hold(KeyCode.W, 10);
+		Assert.True(part<WbRotationLimitComponent>(tipper).rotationState < 0.1f);
+	}
+
+	[Fact]
+	public void forksTakeThePalletOnTheSpecialKeyAndSetItDownInTheTasksArea()
+	{
+		play();
+		WbVehicleManager.purchaseVehicle("forklift_IOS");
+		WbMission mission = tutorial("tutorial02b-Forklift");
+		WbVehicle forklift = pick("forklift_IOS");
+		run(40, 0.05f);
+		closeStartWindow();
+		// Entering, the forks hold what is on them: nothing; the special key (F) lets that go.
+		hold(KeyCode.F, 1);
+		// Forks under the task's pallet, F takes it and W lifts it.
+		GameObject pallet = ((WbCargoObject)UnityEngine.Object.FindObjectsOfType(typeof(WbCargoObject))[0]).gameObject;
+		Transform forks = part<WbParentComponent>(forklift).transform;
+		Vector3 reach = forklift.transform.rotation * new Vector3(0f, 0f, forks.localPosition.z);
+		forklift.setVehicle(pallet.transform.position - reach, forklift.transform.rotation);
+		run(2);
+		hold(KeyCode.F, 1);
+		hold(KeyCode.W, 10);
+		Assert.Same(forks, pallet.transform.parent);
+		Assert.True(pallet.transform.position.y > 1f);
+		// Carried into the task's area (80/0/40), lowered and let go with F: loose there, the task is done.
+		forklift.setVehicle(new Vector3(80f, 0f, 40f) - reach, forklift.transform.rotation);
+		run(2);
+		Assert.Same(forks, pallet.transform.parent);
+		hold(KeyCode.S, 10);
+		hold(KeyCode.F, 1);
+		run(20, 0.05f);
+		Assert.Null(pallet.transform.parent);
+		Assert.False(pallet.GetComponent<WbCargoObject>().getConnected());
+		Assert.Equal(WbMissionState.Done, mission.subMissions[1].state);
+	}
+
+	/// <summary>A tutorial started from its data, as the tutorial screen starts it.</summary>
+	static WbMission tutorial(string id)
+	{
+		WbMissionGenerator.instance.startMission(WbMissionGenerator.instance.tutorialData[id]);
+		run(40, 0.05f);
+		return WbMissionGenerator.instance.currentMission;
+	}
+
+	/// <summary>The open start window closed with its button.</summary>
+	static void closeStartWindow()
+	{
+		foreach (WbUIMissionStartWindow window in UnityEngine.Object.FindObjectsOfType(typeof(WbUIMissionStartWindow))) click(window.buttonCloseWindow.gameObject);
+		run(40, 0.05f);
+	}
+
+	[Fact]
+	public void craneHooksTheWallElementsAndSetsThemOnTheirTargets()
+	{
+		play();
+		WbVehicleManager.purchaseVehicle("truckCrane_IOS");
+		WbMission mission = tutorial("tutorial09-TruckCrane");
+		// Entered, the crane's task opens its start window; closed, the crane goes in its mode (E).
+		WbVehicle crane = pick("truckCrane_IOS");
+		run(40, 0.05f);
+		closeStartWindow();
+		hold(KeyCode.E, 1);
+		WbParentHingeJointComponent hook = part<WbParentHingeJointComponent>(crane);
+		foreach (WbElementTargetObject target in UnityEngine.Object.FindObjectsOfType(typeof(WbElementTargetObject)).Cast<WbElementTargetObject>().ToList())
+		{
+			WbCargoObject wall = UnityEngine.Object.FindObjectsOfType(typeof(WbCargoObject)).Cast<WbCargoObject>().First(c => !c.getConnected());
+			// The element under the hook, F hooks it; over its target, F sets it down there.
+			wall.transform.position = part<WbParentHingeJointComponentHelper>(crane).transform.position + Vector3.down;
+			run(2);
+			hold(KeyCode.F, 1);
+			Assert.True(hook.getIsConnected());
+			Vector3 at = target.transform.position;
+			wall.transform.position = at;
+			hold(KeyCode.F, 1);
+			Assert.False(hook.getIsConnected());
+			run(1);
+			// Set on its target, the element stays; the target is used up.
+			Assert.Equal(at, wall.transform.position);
+			Assert.True(target == null);
+		}
+		run(40, 0.05f);
+		Assert.Equal(WbMissionState.Done, mission.subMissions[1].state);
+	}
+
+	[Fact]
+	public void truckBackedOntoTheTrailerHitchesItOnTheSpecialKey()
+	{
+		play();
+		WbVehicleManager.purchaseVehicle("lowLoaderTruck_IOS");
+		WbVehicleManager.purchaseTrailer("lowLoaderTrailer_IOS");
+		WbMission mission = tutorial("tutorial03-LowLoader");
+		WbVehicle truck = pick("lowLoaderTruck_IOS");
+		run(40, 0.05f);
+		closeStartWindow();
+		// The truck backed up to the trailer the task set out with its load: its hitch over the trailer's connector, F.
+		WbTrailer trailer = WbVehicleManager.getTrailer("lowLoaderTrailer_IOS");
+		Assert.True(trailer.getHasCargo());
+		truck.setVehicle(trailer.transform.position + trailer.transform.rotation * new Vector3(0f, 0f, 8f), trailer.transform.rotation);
+		run(2);
+		Assert.Equal(WbMissionState.Active, mission.subMissions[1].state);
+		hold(KeyCode.F, 1);
+		// Hitched, the task is done (and sends the trailer home).
+		run(2);
+		Assert.Equal(WbMissionState.Done, mission.subMissions[1].state);
+	}
+
+	[Fact]
+	public void mixerTakesConcreteAtTheLoaderForItsPriceAndPumpsItIntoThePump()
+	{
+		play();
+		WbVehicleManager.purchaseVehicle("concretePump_IOS");
+		WbVehicleManager.purchaseVehicle("concreteMixer_IOS");
+		WbVehicle pump = WbVehicleManager.getVehicle("concretePump_IOS");
+		WbVehicle mixer = pick("concreteMixer_IOS");
+		// Under the loader the mixer fills in 10 seconds at 500 for a full load, charged in whole units.
+		WbConcreteLoader loader = (WbConcreteLoader)UnityEngine.Object.FindObjectsOfType(typeof(WbConcreteLoader))[0];
+		Vector3 under = loader.transform.position - part<WbVehicleFillTrigger>(mixer).transform.position;
+		mixer.setVehicle(mixer.transform.position + new Vector3(under.x, 0f, under.z), mixer.transform.rotation);
+		int money = WbPlayerManager.getPlayerMoney();
+		run(250);
+		Assert.Equal(0.5f, mixer.getFillState(), 2);
+		Assert.InRange(money - WbPlayerManager.getPlayerMoney(), 249, 250);
+
+		// Backed up to the pump's hopper, in its mode (E) the mixer pours on F until it is empty.
+		mixer.setVehicle(mixer.transform.position + new Vector3(0f, 0f, 20f), Quaternion.identity);
+		pump.setVehicle(mixer.transform.position + new Vector3(0f, 0f, -7f), Quaternion.Euler(0f, 180f, 0f));
+		hold(KeyCode.E, 1);
+		hold(KeyCode.F, 1);
+		run(150, 0.05f);
+		Assert.Equal(0f, mixer.getFillState());
+		Assert.True(pump.getFillState() > 0.6f);
+	}
+
+	[Fact]
+	public void rollerSwitchedOnOverTheDumpCompactsItAtHalfSpeed()
+	{
+		play();
+		WbVehicleManager.purchaseVehicle("plattmaker_IOS");
+		WbVehicle roller = pick("plattmaker_IOS");
+		WbDiggingTerrainParent dump = UnityEngine.Object.FindObjectsOfType(typeof(WbDiggingTerrainParent)).Cast<WbDiggingTerrainParent>().Single(p => p.name == "DirtDump");
+		float top = roller.vehicleControl.maxSpeedForward;
+		roller.setVehicle(dump.transform.position + new Vector3(4.5f, 0f, 2f), Quaternion.identity);
+		run(2);
+		Assert.True(dump.vertices.All(v => v.color.g == 0f));
+		hold(KeyCode.F, 1);
+		run(20);
+		Assert.Contains(dump.vertices, v => !v.isOnBorder && v.color.g > 0f);
+		Assert.Equal(top / 2f, roller.vehicleControl.maxSpeedForward);
+	}
+}
