@@ -75,7 +75,7 @@ public class FaultTests : ErrorsFail
 
 		// A contract for the only site of that type, from offers drawn anew till one is there.
 		WbGeneratedMission next = null;
-		for (int i = 0; i < 20 && (next = generator.getGeneratedMissions().Find(g => g.missionData.siteType == site.type)) == null; i++) generator.generateMissions(false, false);
+		for (int i = 0; i < 20 && (next = generator.getGeneratedMissions().Find(g => g.missionType == WbGeneratedMissionType.ShortMission && g.missionData.siteType == site.type)) == null; i++) generator.generateMissions(false, false);
 		click(MissionTests.openContract(next).buttonAcceptContract.gameObject);
 		run(20, 0.05f);
 		WbMission second = generator.currentMission;

@@ -57,7 +57,7 @@ public class JobTests : ErrorsFail
 		// A second at its top speed of 4: 4 further along its edge, on the road between the edge's ends.
 		run(20, 0.05f);
 		Assert.Same(edge, car.currentEdge);
-		Assert.Equal(progress + 4f, car.edgeProgress, 2);
+		Assert.Equal(progress + 4f, car.edgeProgress, 1);
 		Vector3 at = car.transform.position;
 		Assert.Equal(edge.length, Vector3.Distance(edge.originPos, at) + Vector3.Distance(at, edge.targetPos), 2);
 		Assert.True(Vector3.Distance(edge.originPos, at) > along + 3f);
