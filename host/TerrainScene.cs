@@ -83,6 +83,7 @@ public static partial class TerrainScene
 			levelMissions.GeneratedMissionSettings.Add(offer(WbGeneratedMissionType.LongMission, WbGeneratedMissionAvailability.Locked, 3, 5));
 			levelMissions.GeneratedMissionSettings.Add(offer(WbGeneratedMissionType.EventMission, WbGeneratedMissionAvailability.Available, 1, 1));
 			levelMissions.GeneratedMissionSettings.Add(offer(WbGeneratedMissionType.HeroMission, WbGeneratedMissionAvailability.Available, 1, 1));
+			levelMissions.GeneratedMissionSettings.Add(offer(WbGeneratedMissionType.HeroMission, WbGeneratedMissionAvailability.Locked, 1, 1));
 			missions.playerLevelMissions.Add(levelMissions);
 		}
 

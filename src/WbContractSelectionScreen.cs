@@ -210,8 +210,10 @@ public class WbContractSelectionScreen : WbScreen {
 	/// <summary>
 	/// Expects initMissionUnlock to have stored a mission first; after cancelMissionUnlock the
 	/// stored value is null.
+	/// Takes the unlock cost; the generator's Update then opens the locked card.
 	/// </summary>
 	public void acceptMissionUnlock() {
+		WbPlayerManager.addPlayerMoney(-unlockMissionData.getUnlockCost(), true, "unlockWithBribeConfirmHeader", false);
 		unlockMissionData.availability = WbMissionAvailability.New;
 
 		updateScreen();
