@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Frames;
 
-/// <summary>Faults seen in use and mended: a new player's greeting, restarting and skipping a task, a second contract at one site, the level bar, the touch controls after a reload.</summary>
+/// <summary>Faults seen in use and mended: a new player's greeting, restarting and skipping a task, a second contract at one site, the level bar, the touch controls after a reload, a contract unlocked by a donation.</summary>
 public class FaultTests : ErrorsFail
 {
 	static T window<T>() where T : Object { Object[] found = Object.FindObjectsOfType(typeof(T)); return found.Length > 0 ? (T)found[0] : null; }
@@ -105,5 +105,20 @@ public class FaultTests : ErrorsFail
 		choose();
 		Assert.False(WbGUIManager.instance.acceleratingButton.gameObject.activeSelf);
 		Assert.False(WbGUIManager.instance.steeringSlider.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void lockedHeroContractUnlockedByADonationCostsItsPriceAndOpens()
+	{
+		play();
+		// The locked hero offer: the next level's hero contract, needing only the start's vehicles.
+		WbGeneratedMission offer = WbMissionGenerator.instance.getGeneratedMissions().Find(g => g.missionAvailabilty == WbGeneratedMissionAvailability.Locked && g.missionType == WbGeneratedMissionType.HeroMission);
+		int money = WbPlayerManager.getPlayerMoney();
+		MissionTests.openContract(offer);
+		click("wbButtonUnlockMission");
+		click(window<WbUIConfirmWindow>().wbButtonAccept.getListenerGO());
+		run(2, 0.05f);
+		Assert.Equal(money - offer.missionData.getUnlockCost(), WbPlayerManager.getPlayerMoney());
+		Assert.Equal(WbGeneratedMissionAvailability.New, offer.missionAvailabilty);
 	}
 }
