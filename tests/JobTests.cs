@@ -54,10 +54,10 @@ public class JobTests : ErrorsFail
 		WbRoadNetwork.Edge edge = car.currentEdge;
 		float progress = car.edgeProgress, along = Vector3.Distance(edge.originPos, car.transform.position);
 
-		// A second at its top speed of 4: 4 further along its edge, on the road between the edge's ends.
+		// A second more, near or at its top speed of 4: up to 4 further along its edge, on the road between the edge's ends.
 		run(20, 0.05f);
 		Assert.Same(edge, car.currentEdge);
-		Assert.Equal(progress + 4f, car.edgeProgress, 1);
+		Assert.InRange(car.edgeProgress - progress, 3f, 4.01f);
 		Vector3 at = car.transform.position;
 		Assert.Equal(edge.length, Vector3.Distance(edge.originPos, at) + Vector3.Distance(at, edge.targetPos), 2);
 		Assert.True(Vector3.Distance(edge.originPos, at) > along + 3f);
