@@ -48,16 +48,16 @@ public class JobTests : ErrorsFail
 	public void carsSpawnOnceTheGameHasStartedAndDriveAlongTheRoads()
 	{
 		play();
-		// A car comes within the first second and speeds up for another.
-		run(40, 0.05f);
-		WbCarController car = WbCarSpawner.instance.spawnedCars[0].GetComponent<WbCarController>();
+		// Cars come soon after the start and speed up to their top speed of 4.
+		WbCarController car = null;
+		until(() => (car = WbCarSpawner.instance.spawnedCars.Select(c => c.GetComponent<WbCarController>()).FirstOrDefault(c => c != null && c.currentSpeed >= c.maxSpeed)) != null);
 		WbRoadNetwork.Edge edge = car.currentEdge;
 		float progress = car.edgeProgress, along = Vector3.Distance(edge.originPos, car.transform.position);
 
-		// A second more, near or at its top speed of 4: up to 4 further along its edge, on the road between the edge's ends.
+		// A second at its top speed: 4 further along its edge, on the road between the edge's ends.
 		run(20, 0.05f);
 		Assert.Same(edge, car.currentEdge);
-		Assert.InRange(car.edgeProgress - progress, 3f, 4.01f);
+		Assert.Equal(progress + 4f, car.edgeProgress, 2);
 		Vector3 at = car.transform.position;
 		Assert.Equal(edge.length, Vector3.Distance(edge.originPos, at) + Vector3.Distance(at, edge.targetPos), 2);
 		Assert.True(Vector3.Distance(edge.originPos, at) > along + 3f);
