@@ -25,6 +25,8 @@ public static class EditorScenes
 		// The template stands at the origin; each of its parts selects itself on a click.
 		GameObject template = (GameObject)Object.Instantiate(TerrainScene.vehicle("miniExcavator_IOS", WbVehicleType.TrackDrive, 0, "miniExcavator", Vector3.zero).gameObject);
 		template.name = "miniExcavator_IOS";
+		// The inspected template stands where it is put: the editor's scene has no ground to hold it.
+		template.GetComponent<Rigidbody>().isKinematic = true;
 		foreach (Transform part in template.GetComponentsInChildren<Transform>()) if (part != template.transform) part.gameObject.AddComponent<WbVehicleEditor>();
 
 		GameObject gizmo = new GameObject("Gizmo");
