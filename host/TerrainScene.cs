@@ -275,14 +275,7 @@ public static partial class TerrainScene
 		if (mode != null && (type == WbVehicleType.TrackDrive || mode == "frontLoader"))
 		{
 			GameObject arm = child("Arm", go.transform, new Vector3(0f, 2.5f, 1.5f));
-			WbRotationLimitComponent rotation = arm.AddComponent<WbRotationLimitComponent>();
-			rotation.functionGroup = mode;
-			rotation.buttonLeftName = mode + "ArmUp";
-			rotation.buttonLeftDefaultKey = "W";
-			rotation.buttonRightName = mode + "ArmDown";
-			rotation.buttonRightDefaultKey = "S";
-			rotation.endRotation = new Vector3(-60f, 0f, 0f);
-			rotation.rotationCurve = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
+			rotationLimit(arm, mode, "ArmUp", "W", "ArmDown", "S", new Vector3(-60f, 0f, 0f));
 			GameObject ram = child("Ram", go.transform, new Vector3(0f, 1.5f, 1f));
 			child("RamSegment", ram.transform, Vector3.zero);
 			WbHydraulicComponent hydraulic = ram.AddComponent<WbHydraulicComponent>();

@@ -34,27 +34,13 @@ public static partial class TerrainScene
 			bucket.unloadSound = new AudioClip { name = mode + "Unload", length = 1f };
 			bucket.debug = false;
 			// The bucket curls open (Q) to tip its load and back (Z) to dig.
-			WbRotationLimitComponent curl = bucket.gameObject.AddComponent<WbRotationLimitComponent>();
-			curl.functionGroup = mode;
-			curl.buttonLeftName = mode + "BucketOpen";
-			curl.buttonLeftDefaultKey = "Q";
-			curl.buttonRightName = mode + "BucketClose";
-			curl.buttonRightDefaultKey = "Z";
-			curl.endRotation = new Vector3(-120f, 0f, 0f);
-			curl.rotationCurve = linear();
+			rotationLimit(bucket.gameObject, mode, "BucketOpen", "Q", "BucketClose", "Z", new Vector3(-120f, 0f, 0f));
 			// The arm hangs on a turntable that swings it round to the truck beside the excavator.
 			Transform arm = bucket.transform.parent;
 			GameObject turntable = child("Turntable", go.transform, arm.localPosition);
 			arm.parent = turntable.transform;
 			arm.localPosition = Vector3.zero;
-			WbRotationFreeComponent swing = turntable.AddComponent<WbRotationFreeComponent>();
-			swing.functionGroup = mode;
-			swing.buttonLeftName = mode + "SwingLeft";
-			swing.buttonLeftDefaultKey = "A";
-			swing.buttonRightName = mode + "SwingRight";
-			swing.buttonRightDefaultKey = "D";
-			swing.rotationAxis = Vector3.up;
-			swing.rotationSpeed = 45f;
+			rotationFree(turntable, mode, 45f);
 			if (mode == "frontLoader")
 			{
 				bucket.frontLoader = true;
@@ -114,14 +100,7 @@ public static partial class TerrainScene
 	static void tippingBody(GameObject go, WbVehicle v, string mode)
 	{
 		GameObject body = child("TippingBody", go.transform, new Vector3(0f, 1.5f, -3f));
-		WbRotationLimitComponent tilt = body.AddComponent<WbRotationLimitComponent>();
-		tilt.functionGroup = mode;
-		tilt.buttonLeftName = mode + "BodyUp";
-		tilt.buttonLeftDefaultKey = "W";
-		tilt.buttonRightName = mode + "BodyDown";
-		tilt.buttonRightDefaultKey = "S";
-		tilt.endRotation = new Vector3(-50f, 0f, 0f);
-		tilt.rotationCurve = linear();
+		WbRotationLimitComponent tilt = rotationLimit(body, mode, "BodyUp", "W", "BodyDown", "S", new Vector3(-50f, 0f, 0f));
 		GameObject plane = child("FillPlane", body.transform, Vector3.zero);
 		WbScaleComponent scale = plane.AddComponent<WbScaleComponent>();
 		scale.functionGroup = mode;
@@ -175,15 +154,7 @@ public static partial class TerrainScene
 	static void forks(GameObject go, string group)
 	{
 		GameObject forks = child("Forks", go.transform, new Vector3(0f, 0.3f, 3.5f));
-		WbTranslationComponent lift = forks.AddComponent<WbTranslationComponent>();
-		lift.functionGroup = group;
-		lift.buttonForwardName = "forkliftForksUp";
-		lift.buttonForwardDefaultKey = "W";
-		lift.buttonBackwardName = "forkliftForksDown";
-		lift.buttonBackwardDefaultKey = "S";
-		lift.translationAxis = WbAxis.AxisY;
-		lift.minMaxTranslationValues = new Vector2(0.3f, 3f);
-		lift.translationCurve = linear();
+		translation(forks, group, "forkliftForksUp", "forkliftForksDown", new Vector2(0.3f, 3f));
 		WbParentComponent carry = carrier(forks, group, new Vector3(1.5f, 0.6f, 1.5f), false);
 		// Nothing is taken up while the mast top touches something solid.
 		WbBlockParentingComponent mastTop = child("MastTop", go.transform, new Vector3(0f, 4f, 3f)).AddComponent<WbBlockParentingComponent>();
@@ -229,25 +200,10 @@ public static partial class TerrainScene
 	static void crane(GameObject go, string mode)
 	{
 		GameObject boom = child("Boom", go.transform, new Vector3(0f, 3f, 0f));
-		WbRotationFreeComponent swing = boom.AddComponent<WbRotationFreeComponent>();
-		swing.functionGroup = mode;
-		swing.buttonLeftName = mode + "SwingLeft";
-		swing.buttonLeftDefaultKey = "A";
-		swing.buttonRightName = mode + "SwingRight";
-		swing.buttonRightDefaultKey = "D";
-		swing.rotationAxis = Vector3.up;
-		swing.rotationSpeed = 30f;
+		WbRotationFreeComponent swing = rotationFree(boom, mode, 30f);
 		GameObject rope = child("Rope", boom.transform, new Vector3(0f, 0f, 8f));
-		WbTranslationComponent winch = rope.AddComponent<WbTranslationComponent>();
-		winch.functionGroup = mode;
-		winch.buttonForwardName = mode + "HookUp";
-		winch.buttonForwardDefaultKey = "W";
-		winch.buttonBackwardName = mode + "HookDown";
-		winch.buttonBackwardDefaultKey = "S";
-		winch.translationAxis = WbAxis.AxisY;
-		winch.minMaxTranslationValues = new Vector2(-2.5f, 2f);
+		WbTranslationComponent winch = translation(rope, mode, mode + "HookUp", mode + "HookDown", new Vector2(-2.5f, 2f));
 		winch.translationState = 1f;
-		winch.translationCurve = linear();
 		WbParentHingeJointComponent hook = child("Hook", rope.transform, Vector3.zero).AddComponent<WbParentHingeJointComponent>();
 		hook.functionGroup = mode;
 		hook.hingeAxis = Vector3.right;
@@ -390,6 +346,56 @@ public static partial class TerrainScene
 		concrete.vehicleIDs = new List<string> { "concreteMixer_IOS" };
 		concrete.fillupCosts = 500f;
 		concrete.particles = particles(loader.transform);
+	}
+
+	/// <summary>
+	/// A part turned from its rest to the end rotation and back with two keys in its mode (the
+	/// buttons named after the mode).
+	/// </summary>
+	static WbRotationLimitComponent rotationLimit(GameObject go, string mode, string left, string leftKey, string right, string rightKey, Vector3 end)
+	{
+		WbRotationLimitComponent r = go.AddComponent<WbRotationLimitComponent>();
+		r.functionGroup = mode;
+		r.buttonLeftName = mode + left;
+		r.buttonLeftDefaultKey = leftKey;
+		r.buttonRightName = mode + right;
+		r.buttonRightDefaultKey = rightKey;
+		r.endRotation = end;
+		r.rotationCurve = linear();
+		return r;
+	}
+
+	/// <summary>
+	/// A part swung round its up axis, left with A and right with D, in its mode.
+	/// </summary>
+	static WbRotationFreeComponent rotationFree(GameObject go, string mode, float speed)
+	{
+		WbRotationFreeComponent r = go.AddComponent<WbRotationFreeComponent>();
+		r.functionGroup = mode;
+		r.buttonLeftName = mode + "SwingLeft";
+		r.buttonLeftDefaultKey = "A";
+		r.buttonRightName = mode + "SwingRight";
+		r.buttonRightDefaultKey = "D";
+		r.rotationAxis = Vector3.up;
+		r.rotationSpeed = speed;
+		return r;
+	}
+
+	/// <summary>
+	/// A part slid up (W) and down (S) between the given heights in its group.
+	/// </summary>
+	static WbTranslationComponent translation(GameObject go, string group, string up, string down, Vector2 range)
+	{
+		WbTranslationComponent t = go.AddComponent<WbTranslationComponent>();
+		t.functionGroup = group;
+		t.buttonForwardName = up;
+		t.buttonForwardDefaultKey = "W";
+		t.buttonBackwardName = down;
+		t.buttonBackwardDefaultKey = "S";
+		t.translationAxis = WbAxis.AxisY;
+		t.minMaxTranslationValues = range;
+		t.translationCurve = linear();
+		return t;
 	}
 
 	static WbCargoObject cargo(string path, string id, bool heavy, Vector3 size)
