@@ -128,18 +128,7 @@ public static partial class TerrainScene
 		// One deformable ground tile in reach of the parked mini excavator's bucket: a flat 6 x 6
 		// grid a unit apart (inner vertices have eight neighbours, the outer ring is its border),
 		// to be dug 2 deep.
-		GameObject digging = new GameObject("DiggingTerrain");
-		digging.transform.position = new Vector3(-62.5f, 0f, 1f);
-		GameObject tile = child("DiggingTerrainTile", digging.transform, Vector3.zero);
-		tile.layer = LayerMask.NameToLayer("DiggingTerrain");
-		tile.AddComponent<MeshFilter>();
-		tile.AddComponent<MeshCollider>();
-		WbDiggingTerrain pit = tile.AddComponent<WbDiggingTerrain>();
-		pit.restorableObjectId = "diggingTerrain01";
-		pit.currentPosition = new float[36];
-		pit.setTargetPosition(new float[36]);
-		for (int i = 0; i < 36; i++) pit.setSpecificTargetPosition(i, -2f);
-		digging.AddComponent<WbDiggingTerrainParent>().defaultPlane = grid(6, 1f);
+		diggingGround("DiggingTerrain", new Vector3(-62.5f, 0f, 1f), "diggingTerrain01", 6, -2f);
 		places();
 
 		sounds(player, achievements.GetComponent<WbAchievementManager>(), vehicleManager.vehicles);
@@ -193,24 +182,19 @@ public static partial class TerrainScene
 	/// </summary>
 	internal static WbVehicle vehicle(string id, WbVehicleType type, int price, string mode, Vector3 start)
 	{
-		GameObject go = StandIn.prefab(id);
-		go.layer = LayerMask.NameToLayer("Vehicle");
-		box(go, new Vector3(0f, 1.5f, 0f), new Vector3(2.5f, 2f, 6f), false);
-		go.AddComponent<Rigidbody>().mass = 8000f;
+		GameObject go = body(id, new Vector3(0f, 1.5f, 0f), new Vector3(2.5f, 2f, 6f), 8000f);
 
 		WbVehicle v = go.AddComponent<WbVehicle>();
 		v.vehicleID = id;
 		v.vehicleType = type;
 		v.unlockedFromStart = price == 0;
-		v.vehicleData = new WbVehicleData { vehicleName = id, vehicleNameTech = id + "Tech", vehicleInfo = id + "Info", vehicleRenderingSmall = id, vehicleRenderingBig = id, vehiclePrice = price };
+		v.vehicleData = data(id, price);
 		v.startPosition = start;
 
 		WbVehicleControl control = go.AddComponent<WbVehicleControl>();
 		control.functionGroup = WbVehicle.DEFAULT_VEHICLE_MODE;
 		control.alwaysUpdate = true;
-		GameObject trigger = child("VehicleTrigger", go.transform, Vector3.zero);
-		trigger.layer = LayerMask.NameToLayer("VehicleTrigger");
-		control.vehicleTrigger = box(trigger, new Vector3(0f, 1.5f, 0f), new Vector3(3f, 3f, 7f), true);
+		control.vehicleTrigger = vehicleTrigger(go, new Vector3(0f, 1.5f, 0f), new Vector3(3f, 3f, 7f));
 
 		WbVehicleVisuals visuals = go.AddComponent<WbVehicleVisuals>();
 		visuals.functionGroup = WbVehicle.DEFAULT_VEHICLE_MODE;
@@ -303,14 +287,11 @@ public static partial class TerrainScene
 	/// </summary>
 	static WbTrailer trailer(string id, int price, Vector3 start)
 	{
-		GameObject go = StandIn.prefab(id);
-		go.layer = LayerMask.NameToLayer("Vehicle");
-		box(go, new Vector3(0f, 1f, 0f), new Vector3(2.5f, 1f, 8f), false);
-		go.AddComponent<Rigidbody>().mass = 4000f;
+		GameObject go = body(id, new Vector3(0f, 1f, 0f), new Vector3(2.5f, 1f, 8f), 4000f);
 		WbTrailer t = go.AddComponent<WbTrailer>();
 		t.vehicleID = id;
 		t.trailerType = WbTrailerType.LowLoader;
-		t.vehicleData = new WbVehicleData { vehicleName = id, vehicleNameTech = id + "Tech", vehicleInfo = id + "Info", vehicleRenderingSmall = id, vehicleRenderingBig = id, vehiclePrice = price };
+		t.vehicleData = data(id, price);
 		t.startPosition = start;
 		WbTrailerControl control = go.AddComponent<WbTrailerControl>();
 		control.functionGroup = WbVehicle.DEFAULT_VEHICLE_MODE;
@@ -320,11 +301,36 @@ public static partial class TerrainScene
 		control.wheelColR02 = wheels[3]; control.wheelColL03 = wheels[4]; control.wheelColR03 = wheels[5];
 		control.antiRollFront = antiRollBar(go, wheels[0], wheels[1]);
 		control.antiRollRear = antiRollBar(go, wheels[4], wheels[5]);
-		GameObject trigger = child("VehicleTrigger", go.transform, Vector3.zero);
-		trigger.layer = LayerMask.NameToLayer("VehicleTrigger");
-		control.vehicleTrigger = box(trigger, new Vector3(0f, 1f, 0f), new Vector3(3f, 2f, 9f), true);
+		control.vehicleTrigger = vehicleTrigger(go, new Vector3(0f, 1f, 0f), new Vector3(3f, 2f, 9f));
 		trailerParts(go, t);
 		return t;
+	}
+
+	/// <summary>
+	/// A template's prefab on the vehicle layer, with its solid box and mass.
+	/// </summary>
+	static GameObject body(string id, Vector3 center, Vector3 size, float mass)
+	{
+		GameObject go = StandIn.prefab(id);
+		go.layer = LayerMask.NameToLayer("Vehicle");
+		box(go, center, size, false);
+		go.AddComponent<Rigidbody>().mass = mass;
+		return go;
+	}
+
+	static WbVehicleData data(string id, int price)
+	{
+		return new WbVehicleData { vehicleName = id, vehicleNameTech = id + "Tech", vehicleInfo = id + "Info", vehicleRenderingSmall = id, vehicleRenderingBig = id, vehiclePrice = price };
+	}
+
+	/// <summary>
+	/// The trigger box round a template that finds what it drives into, on the trigger layer.
+	/// </summary>
+	static BoxCollider vehicleTrigger(GameObject go, Vector3 center, Vector3 size)
+	{
+		GameObject trigger = child("VehicleTrigger", go.transform, Vector3.zero);
+		trigger.layer = LayerMask.NameToLayer("VehicleTrigger");
+		return box(trigger, center, size, true);
 	}
 
 	static WbVehicleWheel wheel(GameObject vehicle, string name, Vector3 at)
@@ -414,6 +420,28 @@ public static partial class TerrainScene
 		mesh.triangles = triangles.ToArray();
 		mesh.RecalculateNormals();
 		return mesh;
+	}
+
+	/// <summary>
+	/// Digging ground at a place: one tile of n x n vertices a unit apart on the digging layer, its
+	/// target the given depth down, under the parent that takes each child for a tile.
+	/// </summary>
+	static WbDiggingTerrainParent diggingGround(string name, Vector3 at, string id, int n, float depth)
+	{
+		GameObject ground = new GameObject(name);
+		ground.transform.position = at;
+		GameObject tile = child(name + "Tile", ground.transform, Vector3.zero);
+		tile.layer = LayerMask.NameToLayer("DiggingTerrain");
+		tile.AddComponent<MeshFilter>();
+		tile.AddComponent<MeshCollider>();
+		WbDiggingTerrain terrain = tile.AddComponent<WbDiggingTerrain>();
+		terrain.restorableObjectId = id;
+		terrain.currentPosition = new float[n * n];
+		terrain.setTargetPosition(new float[n * n]);
+		for (int i = 0; i < n * n; i++) terrain.setSpecificTargetPosition(i, depth);
+		WbDiggingTerrainParent parent = ground.AddComponent<WbDiggingTerrainParent>();
+		parent.defaultPlane = grid(n, 1f);
+		return parent;
 	}
 
 	static GameObject child(string name, Transform parent, Vector3 localPosition)

@@ -313,20 +313,9 @@ public static partial class TerrainScene
 		}
 
 		// A dump for dirt: digging ground that the tipping trucks raise by unloading on it.
-		GameObject dump = new GameObject("DirtDump");
-		dump.transform.position = new Vector3(-75f, 0f, 12f);
-		GameObject tile = child("DirtDumpTile", dump.transform, Vector3.zero);
-		tile.layer = LayerMask.NameToLayer("DiggingTerrain");
-		tile.AddComponent<MeshFilter>();
-		tile.AddComponent<MeshCollider>();
-		WbDiggingTerrain ground = tile.AddComponent<WbDiggingTerrain>();
-		ground.restorableObjectId = "dirtDump01";
-		ground.currentPosition = new float[100];
-		ground.setTargetPosition(new float[100]);
-		WbDiggingTerrainParent dumpGround = dump.AddComponent<WbDiggingTerrainParent>();
-		dumpGround.defaultPlane = grid(10, 1f);
+		WbDiggingTerrainParent dump = diggingGround("DirtDump", new Vector3(-75f, 0f, 12f), "dirtDump01", 10, 0f);
 		// The road roller compacts it.
-		dumpGround.plattmakerTerrain = true;
+		dump.plattmakerTerrain = true;
 		// The dump pays for the load each tipping truck drops there.
 		foreach (string truck in new string[] { "depositTipper_IOS", "halfpipeTruck_IOS" })
 		{
