@@ -170,31 +170,31 @@ public static class StartScene
 		foreach ((Type type, WbScreenType screenType) s in screenTypes)
 			screens.Add(screen(gui.tabletController.gameObject, s.type, s.screenType));
 		// The graphics and key settings are parts of the options screen.
-		GameObject options = screens.Find(s => s is WbOptionsScreen).gameObject;
+		GameObject options = find<WbOptionsScreen>().gameObject;
 		screens.Add(screen(options, typeof(WbSettingsScreen), WbScreenType.Options));
 		screens.Add(screen(options, typeof(WbInputScreen), WbScreenType.Options));
 		foreach (WbScreen s in screens) fill(s);
 		// The active mission's button shows only with its group; a contract card has five task rows.
-		WbMissionOverviewScreen overview = (WbMissionOverviewScreen)screens.Find(s => s is WbMissionOverviewScreen);
-		overview.wbButtonActiveMission.transform.parent = overview.groupActiveMission.transform;
+		WbMissionOverviewScreen overview = find<WbMissionOverviewScreen>();
+		under(overview.groupActiveMission, overview.wbButtonActiveMission);
 		// So do the other parts the code shows and hides by group.
-		WbVehicleDetailsScreen details = (WbVehicleDetailsScreen)screens.Find(s => s is WbVehicleDetailsScreen);
+		WbVehicleDetailsScreen details = find<WbVehicleDetailsScreen>();
 		under(details.optionParent01, details.buttonBuyFullversion);
 		under(details.optionParent02, details.buttonBuyCoins);
 		under(details.optionParent03, details.buttonBuyVehicle);
 		under(details.optionParent04, details.labelSwitchToVehicle, details.buttonSwitchToVehicle, details.labelResetToHomebase, details.buttonResetToHomebase);
-		WbShopScreen shop = (WbShopScreen)screens.Find(s => s is WbShopScreen);
+		WbShopScreen shop = find<WbShopScreen>();
 		under(shop.optionBuyFullversion, shop.buttonBuyFullversion);
 		under(shop.optionBuyCoins, shop.buttonBuyCoins01, shop.buttonBuyCoins02, shop.buttonBuyCoins03, shop.buttonBuyCoins04, shop.buttonBuyCoins05,
 			shop.wbLabelCoins01, shop.wbLabelCoins02, shop.wbLabelCoins03, shop.wbLabelCoins04, shop.wbLabelCoins05);
-		WbSupportScreen support = (WbSupportScreen)screens.Find(s => s is WbSupportScreen);
+		WbSupportScreen support = find<WbSupportScreen>();
 		under(support.groupDebug, support.buttonUnlockAllAchievements, support.buttonGetRich, support.buttonCrashGame, support.buttonSetPlayerLevel0,
 			support.buttonSetPlayerLevel1, support.buttonSetPlayerLevel2, support.buttonSetPlayerLevel3, support.buttonSetPlayerLevel4);
-		WbBuilderMissionLicenseScreen license = (WbBuilderMissionLicenseScreen)screens.Find(s => s is WbBuilderMissionLicenseScreen);
+		WbBuilderMissionLicenseScreen license = find<WbBuilderMissionLicenseScreen>();
 		under(license.groupLevelRequirement, license.labelLevelRequirement, license.labelLevelRequirementIndex);
-		WbBuilderMissionMapScreen builderMap = (WbBuilderMissionMapScreen)screens.Find(s => s is WbBuilderMissionMapScreen);
+		WbBuilderMissionMapScreen builderMap = find<WbBuilderMissionMapScreen>();
 		under(builderMap.groupUnlockMapDistrict, builderMap.wbButtonUnlockDistrict, builderMap.labelConstructionSiteCountText, builderMap.labelDistrictCostText, builderMap.labelPlayerBalanceText);
-		WbUIContractInfo card = ((WbContractSelectionScreen)screens.Find(s => s is WbContractSelectionScreen)).contractInfoPrefab;
+		WbUIContractInfo card = find<WbContractSelectionScreen>().contractInfoPrefab;
 		card.taskGroups = new GameObject[5];
 		card.taskLabels = new WbUILabel[5];
 		for (int i = 0; i < 5; i++)
@@ -202,11 +202,11 @@ public static class StartScene
 			card.taskGroups[i] = child(card.tasksParent.gameObject, "taskGroup" + i);
 			card.taskLabels[i] = add<WbUILabel>(card.taskGroups[i], "labelTask");
 		}
-		WbMapScreen mapScreen = (WbMapScreen)screens.Find(s => s is WbMapScreen);
+		WbMapScreen mapScreen = find<WbMapScreen>();
 		mapScreen.markerInfoWindow.gameObject.SetActive(false);
 		backButtons();
 		districts(builderMap);
-		colorPicker(((WbBuilderMissionSelectionScreen)screens.Find(s => s is WbBuilderMissionSelectionScreen)).colorPicker);
+		colorPicker(find<WbBuilderMissionSelectionScreen>().colorPicker);
 	}
 
 	/// <summary>
@@ -272,6 +272,12 @@ public static class StartScene
 	public static AudioClip clip(string name)
 	{
 		return new AudioClip { name = name, length = 3f };
+	}
+
+	/// <summary>The tablet's screen of the type.</summary>
+	static T find<T>() where T : WbScreen
+	{
+		return (T)screens.Find(s => s is T);
 	}
 
 	static WbScreen screen(GameObject parent, Type type, WbScreenType screenType)
