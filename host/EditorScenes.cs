@@ -39,21 +39,13 @@ public static class EditorScenes
 
 	public static void buildRoadEditor()
 	{
-		// The graph must be set before the road network wakes, so its object starts inactive.
-		GameObject roads = new GameObject("RoadNetwork");
-		roads.SetActive(false);
-		WbRoadNetwork network = roads.AddComponent<WbRoadNetwork>();
-		network.graphDefinition = Resources.Load("DefaultRoadNetwork") as TextAsset;
-		roads.SetActive(true);
-		network.createEditNodes();
+		TerrainScene.roadNetwork().createEditNodes();
 	}
 
 	/// <summary>An arrow of the gizmo along one axis: drawn, clickable, dragging along its axis.</summary>
 	static GameObject handle(string name, GameObject gizmo, Camera cam, WbGizmoDirection direction, Vector3 localPosition)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = gizmo.transform;
-		go.transform.localPosition = localPosition;
+		GameObject go = TerrainScene.child(name, gizmo.transform, localPosition);
 		go.AddComponent<MeshRenderer>();
 		go.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.2f) + localPosition;
 		WbEditorGizmoHandle h = go.AddComponent<WbEditorGizmoHandle>();

@@ -95,7 +95,7 @@ public static partial class TerrainScene
 		achievement(achievements, "004-moneyEarned", "money-earned", 0f, 1000000f, 50, 0);
 		achievement(achievements, "005-overallKm", "overall-km", 0f, 100f, 50, 0);
 		achievement(achievements, "006-playedTime", "playedTime", 0f, 36000f, 100, 0);
-		achievements.AddComponent<WbAchievementManager>();
+		WbAchievementManager achievementManager = achievements.AddComponent<WbAchievementManager>();
 
 		new GameObject("FlurryManager").AddComponent<WbFlurryManager>();
 		new GameObject("ReviewReminder").AddComponent<WbReviewReminder>().restorableObjectId = "reviewReminder";
@@ -110,12 +110,7 @@ public static partial class TerrainScene
 		cameraManager.cutsceneTarget = child("CutsceneTarget", cameraManager.transform, Vector3.zero).AddComponent<WbCameraTarget>();
 		cameraManager.cutsceneTarget.cameraType = WbCameraType.CutsceneCamera;
 
-		// The graph must be set before the road network wakes, so its object starts inactive.
-		GameObject roads = new GameObject("RoadNetwork");
-		roads.SetActive(false);
-		WbRoadNetwork network = roads.AddComponent<WbRoadNetwork>();
-		network.graphDefinition = Resources.Load("DefaultRoadNetwork") as TextAsset;
-		roads.SetActive(true);
+		WbRoadNetwork network = roadNetwork();
 		GameObject car = StandIn.prefab("NpcCar01");
 		car.AddComponent<Rigidbody>().isKinematic = true;
 		WbNpcCarComponent npc = car.AddComponent<WbNpcCarComponent>();
@@ -131,8 +126,8 @@ public static partial class TerrainScene
 		diggingGround("DiggingTerrain", new Vector3(-62.5f, 0f, 1f), "diggingTerrain01", 6, -2f);
 		places();
 
-		sounds(player, achievements.GetComponent<WbAchievementManager>(), vehicleManager.vehicles);
-		cameraManager.activeCamera.cutSceneAnimation = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
+		sounds(player, achievementManager, vehicleManager.vehicles);
+		cameraManager.activeCamera.cutSceneAnimation = linear();
 		locationAchievement(achievements, trader);
 		speedTrap(new Vector3(-60f, 0f, 40f));
 	}
@@ -307,6 +302,20 @@ public static partial class TerrainScene
 	}
 
 	/// <summary>
+	/// The road network with the game's default graph, set before the network wakes: its object
+	/// starts inactive.
+	/// </summary>
+	internal static WbRoadNetwork roadNetwork()
+	{
+		GameObject roads = new GameObject("RoadNetwork");
+		roads.SetActive(false);
+		WbRoadNetwork network = roads.AddComponent<WbRoadNetwork>();
+		network.graphDefinition = Resources.Load("DefaultRoadNetwork") as TextAsset;
+		roads.SetActive(true);
+		return network;
+	}
+
+	/// <summary>
 	/// A template's prefab on the vehicle layer, with its solid box and mass.
 	/// </summary>
 	static GameObject body(string id, Vector3 center, Vector3 size, float mass)
@@ -444,7 +453,7 @@ public static partial class TerrainScene
 		return parent;
 	}
 
-	static GameObject child(string name, Transform parent, Vector3 localPosition)
+	internal static GameObject child(string name, Transform parent, Vector3 localPosition)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent;

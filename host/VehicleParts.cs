@@ -108,7 +108,7 @@ public static partial class TerrainScene
 		scale.scaleXCurve = scale.scaleZCurve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f));
 		scale.scaleYCurve = linear();
 		scale.yPosBorders = new Vector2(0.2f, 1.2f);
-		fillTrigger(go, v, body.transform, new Vector3(0f, 1f, 3f), plane);
+		fillTrigger(v, body.transform, new Vector3(0f, 1f, 3f), plane);
 		WbDiggingUnloader unloader = child("Unloader", go.transform, Vector3.zero).AddComponent<WbDiggingUnloader>();
 		unloader.functionGroup = mode;
 		unloader.raycastOffset = new Vector3(0f, 1f, -4f);
@@ -122,7 +122,7 @@ public static partial class TerrainScene
 	/// <summary>
 	/// The trigger box loaders and concrete pour into, telling them which vehicle it belongs to.
 	/// </summary>
-	static WbVehicleFillTrigger fillTrigger(GameObject go, WbVehicle v, Transform parent, Vector3 at, GameObject plane)
+	static WbVehicleFillTrigger fillTrigger(WbVehicle v, Transform parent, Vector3 at, GameObject plane)
 	{
 		GameObject trigger = child("FillTrigger", parent, at);
 		trigger.layer = fillTriggerLayer;
@@ -172,7 +172,7 @@ public static partial class TerrainScene
 		WbContinuousRotationWithFillStateComponent drum = child("Drum", go.transform, new Vector3(0f, 2.5f, -1f)).AddComponent<WbContinuousRotationWithFillStateComponent>();
 		drum.functionGroup = mode;
 		drum.alwaysUpdate = true;
-		fillTrigger(go, v, go.transform, new Vector3(0f, 3.5f, -1f), null);
+		fillTrigger(v, go.transform, new Vector3(0f, 3.5f, -1f), null);
 		WbConcreteFlowComponent chute = child("Chute", go.transform, new Vector3(0f, 2f, -3.5f)).AddComponent<WbConcreteFlowComponent>();
 		chute.functionGroup = mode;
 		chute.raycastLength = 6f;
@@ -187,7 +187,7 @@ public static partial class TerrainScene
 	/// </summary>
 	static void pump(GameObject go, WbVehicle v, string mode)
 	{
-		fillTrigger(go, v, go.transform, new Vector3(0f, 1f, -3.5f), null).concretePumpComponent = go.AddComponent<WbConcretePumpComponent>();
+		fillTrigger(v, go.transform, new Vector3(0f, 1f, -3.5f), null).concretePumpComponent = go.AddComponent<WbConcretePumpComponent>();
 		WbShowSpecialVehicleButtonComponent button = go.AddComponent<WbShowSpecialVehicleButtonComponent>();
 		button.functionGroup = mode;
 		button.vehicleFunction = WbSpecialVehicleFunction.Pump;
