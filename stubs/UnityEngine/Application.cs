@@ -21,7 +21,7 @@ namespace UnityEngine
 		public static string streamingAssetsPath { get { return Path.Combine(StandIn.dataPath, "StreamingAssets"); } }
 		public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor; } }
 		public static bool isPlaying { get { return true; } }
-		public static SystemLanguage systemLanguage { get { return StandIn.systemLanguage; } }
+		public static SystemLanguage systemLanguage { get { return StandIn.machineLanguage(); } }
 		public static NetworkReachability internetReachability = NetworkReachability.NotReachable;
 		public static ThreadPriority backgroundLoadingPriority = ThreadPriority.Normal;
 		public static int targetFrameRate = -1;
@@ -46,7 +46,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone;
-		public float progress;
 	}
 
 	public static class Time
@@ -90,7 +89,6 @@ namespace UnityEngine
 	{
 		public int width;
 		public int height;
-		public int refreshRate;
 	}
 
 	public static class SleepTimeout
@@ -105,8 +103,8 @@ namespace UnityEngine
 		public static int height = 720;
 		public static bool fullScreen;
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
-		public static Resolution[] resolutions = new Resolution[] { new Resolution { width = 1024, height = 768, refreshRate = 60 }, new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+		public static Resolution[] resolutions = new Resolution[] { new Resolution { width = 1024, height = 768}, new Resolution { width = 1280, height = 720}, new Resolution { width = 1920, height = 1080} };
+		public static Resolution currentResolution { get { return new Resolution { width = width, height = height}; } }
 
 		public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; fullScreen = fullscreen; }
 	}

@@ -204,7 +204,7 @@ namespace UnityEngine
 			int grounded = 0;
 			foreach (WheelCollider w in wheels)
 			{
-				Vector3 at = w.transform.TransformPoint(w.center), ahead = Quaternion.AngleAxis(w.steerAngle, w.transform.up) * w.transform.forward;
+				Vector3 at = w.transform.position, ahead = Quaternion.AngleAxis(w.steerAngle, w.transform.up) * w.transform.forward;
 				float along = Vector3.Dot(velocity, ahead), z = transform.InverseTransformPoint(at).z;
 				w.rpm = along / (2f * Mathf.PI * w.radius) * 60f;
 				int axle = z >= transform.InverseTransformPoint(centre).z ? 0 : 1;
@@ -280,13 +280,12 @@ namespace UnityEngine
 	/// <summary>A wheel keeps its settings; its ground contact comes from a ray down from its centre against other solid colliders; the body's fixed step sets its rpm.</summary>
 	public class WheelCollider : Collider
 	{
-		public Vector3 center = Vector3.zero;
 		public float radius = 0.5f, suspensionDistance = 0.1f;
 		public float motorTorque, brakeTorque, steerAngle, rpm;
 		public JointSpring suspensionSpring = new JointSpring { spring = 1f };
 		public WheelFrictionCurve forwardFriction, sidewaysFriction;
 
-		internal override Bounds localBounds() { return new Bounds(center, Vector3.one * (radius * 2f)); }
+		internal override Bounds localBounds() { return new Bounds(Vector3.zero, Vector3.one * (radius * 2f)); }
 
 		public bool GetGroundHit(out WheelHit hit)
 		{
@@ -294,7 +293,7 @@ namespace UnityEngine
 			if (!live) return false;
 			float reach = (suspensionDistance + radius) * transform.lossyScale.y;
 			Rigidbody body = attachedRigidbody;
-			List<RaycastHit> hits = Physics.cast(new Ray(transform.TransformPoint(center), -transform.up), reach, ~0,
+			List<RaycastHit> hits = Physics.cast(new Ray(transform.position, -transform.up), reach, ~0,
 				c => c != this && !c.isTrigger && (body == null || c.attachedRigidbody != body));
 			if (hits.Count == 0) return false;
 			hit = new WheelHit { point = hits[0].point, normal = hits[0].normal, collider = hits[0].collider, force = suspensionSpring.spring * (reach - hits[0].distance) };

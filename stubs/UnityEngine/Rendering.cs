@@ -99,7 +99,6 @@ namespace UnityEngine
 	{
 		public Shader shader;
 		public Color color = Color.white;
-		public Texture mainTexture;
 		public Vector2 mainTextureScale = new Vector2(1f, 1f);
 		Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 		Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
@@ -108,7 +107,7 @@ namespace UnityEngine
 
 		public Material(Material source)
 		{
-			name = source.name; shader = source.shader; color = source.color; mainTexture = source.mainTexture; mainTextureScale = source.mainTextureScale;
+			name = source.name; shader = source.shader; color = source.color; mainTextureScale = source.mainTextureScale;
 			offsets = new Dictionary<string, Vector2>(source.offsets); vectors = new Dictionary<string, Vector4>(source.vectors);
 		}
 

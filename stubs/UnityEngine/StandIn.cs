@@ -24,11 +24,10 @@ namespace UnityEngine
 		public static bool quitRequested;
 		static AsyncOperation pendingOperation;
 
-		/// <summary>Machine settings: the platform, the data folder (Assets/), the persistent-data folder and the system language.</summary>
+		/// <summary>Machine settings: the platform, the data folder (Assets/), the persistent-data folder; the system language is the machine's (machineLanguage).</summary>
 		public static RuntimePlatform platform = RuntimePlatform.WindowsPlayer;
 		public static string dataPath = findAssets();
 		public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".wbgame");
-		public static SystemLanguage systemLanguage = machineLanguage();
 
 		static string findAssets()
 		{
@@ -38,7 +37,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>The machine's language, from its current culture (on Linux from LANG): the engine's name for the culture's language, English for one it has no name for here.</summary>
-		static SystemLanguage machineLanguage()
+		internal static SystemLanguage machineLanguage()
 		{
 			CultureInfo culture = CultureInfo.CurrentUICulture;
 			while (!culture.Parent.Equals(CultureInfo.InvariantCulture)) culture = culture.Parent;
@@ -83,7 +82,7 @@ namespace UnityEngine
 
 		internal static GameObject builtAsset(string path) { GameObject go; return assets.TryGetValue(path, out go) ? go : null; }
 
-		/// <summary>Forgets every object, registration and pending work, as at a fresh start of the player, which reads the machine's language again.</summary>
+		/// <summary>Forgets every object, registration and pending work, as at a fresh start of the player.</summary>
 		public static void reset()
 		{
 			foreach (GameObject go in objects)
@@ -94,7 +93,6 @@ namespace UnityEngine
 			objects.Clear(); version++; pendingDestroy.Clear(); awoken.Clear(); started.Clear();
 			pendingLevel = null; pendingOperation = null;
 			Time.reset(); Input.reset(); PlayerPrefs.reload();
-			systemLanguage = machineLanguage();
 		}
 
 		internal static List<GameObject> liveObjects() { return objects.FindAll(o => !o.destroyed); }
@@ -157,7 +155,7 @@ namespace UnityEngine
 				string level = pendingLevel; AsyncOperation op = pendingOperation;
 				pendingLevel = null; pendingOperation = null;
 				loadScene(level);
-				if (op != null) { op.isDone = true; op.progress = 1f; }
+				if (op != null) { op.isDone = true; }
 			}
 		}
 
