@@ -231,7 +231,7 @@ public static class Program
 			else if (sysLabel != null && sysLabel.Text != string.Empty) Console.WriteLine("  " + name + ": " + sysLabel.Text);
 			if (slider != null && slider.enabled) Console.WriteLine("  " + name + ": slider " + slider.sliderValue.ToString("0.##", CultureInfo.InvariantCulture));
 			UIButton button = go.GetComponent<UIButton>();
-			if (button != null) buttons.Add(button.isEnabled ? name : "(" + name + ")");
+			if (button != null) buttons.Add(go.collider != null && go.collider.enabled ? name : "(" + name + ")");
 			else if (go.GetComponent<UICheckbox>() != null) buttons.Add(name);
 		}
 		Console.WriteLine("  buttons: " + string.Join(" ", buttons));

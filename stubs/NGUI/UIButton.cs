@@ -13,7 +13,6 @@ public class UIButton : MonoBehaviour
 
 	public bool isEnabled
 	{
-		get { Collider c = collider; return c != null && c.enabled; }
 		set
 		{
 			Collider c = collider;

@@ -141,11 +141,10 @@ namespace UnityEngine
 	public class LineRenderer : Renderer
 	{
 		Vector3[] positions = new Vector3[0];
-		float startWidth = 1f, endWidth = 1f;
 
 		public void SetVertexCount(int count) { System.Array.Resize(ref positions, count); }
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+		public void SetWidth(float start, float end) { }
 	}
 
 	/// <summary>A perspective camera looking along its forward axis over the whole screen.</summary>
