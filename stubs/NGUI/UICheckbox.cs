@@ -6,8 +6,8 @@ public class UICheckbox : MonoBehaviour
 {
 	public delegate void OnStateChange(bool state);
 
-	/// <summary>The state, public so that a clone keeps it.</summary>
-	public bool checkedState;
+	/// <summary>The state, serialised so that a clone keeps it.</summary>
+	[SerializeField] bool checkedState;
 
 	[NonSerialized] public OnStateChange onStateChange;
 

@@ -10,8 +10,8 @@ public class UIInput : MonoBehaviour
 	public int maxChars;
 	public bool selected;
 
-	/// <summary>The text, public so that a clone keeps it.</summary>
-	public string currentText = string.Empty;
+	/// <summary>The text, serialised so that a clone keeps it.</summary>
+	[SerializeField] string currentText = string.Empty;
 
 	[NonSerialized] public OnLabelUpdate onLabelUpdate;
 

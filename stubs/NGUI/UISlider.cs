@@ -10,8 +10,8 @@ public class UISlider : MonoBehaviour
 	public Transform foreground;
 	public int numberOfSteps;
 
-	/// <summary>The value, public so that a clone keeps it.</summary>
-	public float currentValue = 1f;
+	/// <summary>The value, serialised so that a clone keeps it.</summary>
+	[SerializeField] float currentValue = 1f;
 
 	[NonSerialized] public OnValueChange onValueChange;
 

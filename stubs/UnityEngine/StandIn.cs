@@ -272,7 +272,7 @@ namespace UnityEngine
 			copy.layer = source.layer; copy.tag = source.tag;
 			map[source] = copy; map[source.transform] = copy.transform;
 			Transform t = copy.transform;
-			if (parent != null) { parent.children.Add(t); typeof(Transform).GetField("parentTransform", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(t, parent); }
+			if (parent != null) { parent.children.Add(t); t.parentTransform = parent; }
 			t.localPosition = source.transform.localPosition; t.localRotation = source.transform.localRotation; t.localScale = source.transform.localScale;
 			foreach (Component c in source.components)
 			{

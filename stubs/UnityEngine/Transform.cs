@@ -9,7 +9,7 @@ namespace UnityEngine
 	public sealed class Transform : Component, IEnumerable
 	{
 		internal readonly List<Transform> children = new List<Transform>();
-		Transform parentTransform;
+		internal Transform parentTransform;
 
 		Vector3 localPositionValue = Vector3.zero, localScaleValue = Vector3.one;
 		Quaternion localRotationValue = Quaternion.identity;
