@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public struct BoneWeight { public float weight0; public int boneIndex0; }
 
-	/// <summary>Mesh arrays are copied in and out, as the engine does.</summary>
+	/// <summary>Mesh arrays are copied in and out, as the engine does; bone weights and bind poses, which nothing reads, are not kept.</summary>
 	public class Mesh : Object
 	{
 		Vector3[] vertexArray = new Vector3[0], normalArray = new Vector3[0];
@@ -13,8 +13,6 @@ namespace UnityEngine
 		Vector2[] uvArray = new Vector2[0], uv2Array = new Vector2[0];
 		Color[] colorArray = new Color[0];
 		int[] triangleArray = new int[0];
-		BoneWeight[] boneWeightArray = new BoneWeight[0];
-		Matrix4x4[] bindposeArray = new Matrix4x4[0];
 
 		static T[] copy<T>(T[] a) { return a == null ? new T[0] : (T[])a.Clone(); }
 
@@ -25,8 +23,8 @@ namespace UnityEngine
 		public Vector2[] uv2 { get { return copy(uv2Array); } set { uv2Array = copy(value); } }
 		public Color[] colors { get { return copy(colorArray); } set { colorArray = copy(value); } }
 		public int[] triangles { get { return copy(triangleArray); } set { triangleArray = copy(value); } }
-		public BoneWeight[] boneWeights { get { return copy(boneWeightArray); } set { boneWeightArray = copy(value); } }
-		public Matrix4x4[] bindposes { get { return copy(bindposeArray); } set { bindposeArray = copy(value); } }
+		public BoneWeight[] boneWeights { set { } }
+		public Matrix4x4[] bindposes { set { } }
 		public int vertexCount { get { return vertexArray.Length; } }
 
 		/// <summary>The box round the vertices.</summary>
@@ -44,7 +42,7 @@ namespace UnityEngine
 		public void Clear()
 		{
 			vertexArray = new Vector3[0]; normalArray = new Vector3[0]; tangentArray = new Vector4[0]; uvArray = new Vector2[0]; uv2Array = new Vector2[0];
-			colorArray = new Color[0]; triangleArray = new int[0]; boneWeightArray = new BoneWeight[0]; bindposeArray = new Matrix4x4[0];
+			colorArray = new Color[0]; triangleArray = new int[0];
 		}
 
 		public void RecalculateBounds() { }

@@ -32,7 +32,7 @@ namespace UnityEngine
 
 	public class TextAsset : Object
 	{
-		public readonly byte[] bytes;
+		readonly byte[] bytes;
 		public TextAsset(byte[] bytes) { this.bytes = bytes; }
 		public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
 	}
