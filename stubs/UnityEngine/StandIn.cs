@@ -155,7 +155,7 @@ namespace UnityEngine
 				string level = pendingLevel; AsyncOperation op = pendingOperation;
 				pendingLevel = null; pendingOperation = null;
 				loadScene(level);
-				if (op != null) { op.isDone = true; }
+				if (op != null) op.isDone = true;
 			}
 		}
 
