@@ -25,14 +25,14 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
 
 		public static void UnloadAsset(Object assetToUnload) { }
 	}
 
 	public class TextAsset : Object
 	{
-		public readonly byte[] bytes;
+		readonly byte[] bytes;
 		public TextAsset(byte[] bytes) { this.bytes = bytes; }
 		public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
 	}

@@ -9,7 +9,7 @@ namespace UnityEngine
 	public sealed class Transform : Component, IEnumerable
 	{
 		internal readonly List<Transform> children = new List<Transform>();
-		Transform parentTransform;
+		internal Transform parentTransform;
 
 		Vector3 localPositionValue = Vector3.zero, localScaleValue = Vector3.one;
 		Quaternion localRotationValue = Quaternion.identity;
@@ -108,7 +108,7 @@ namespace UnityEngine
 			get { refresh(); return worldScale; }
 		}
 
-		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value, Vector3.up); } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 
