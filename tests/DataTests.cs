@@ -2,24 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The data under Assets/ that the game reads: the texts and the road network.</summary>
+/// <summary>The data under Assets/ that the game reads: the road network.</summary>
 public class DataTests
 {
-	[Fact]
-	public void textsLoadAndAKeyResolves()
-	{
-		Frames.fresh();
-		// The administration's Awake sets the data folder and language; texts name the player.
-		GameObject go = new GameObject("Administration");
-		go.SetActive(false);
-		go.AddComponent<WbAdministration>().enabled = false;
-		go.AddComponent<WbPlayerManager>();
-		go.SetActive(true);
-		WbTextManager.loadTexts();
-
-		Assert.Equal("District unlocked", WbTextManager.getText("mapDistrictUnlocked"));
-	}
-
 	[Fact]
 	public void roadGraphLoadsAsTwoOneWayRoadsThatEndWithoutCrossings()
 	{

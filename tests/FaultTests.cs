@@ -5,8 +5,6 @@ using static Frames;
 /// <summary>Faults seen in use and mended: a new player's greeting, restarting and skipping a task, a second contract at one site, the level bar, the touch controls after a reload, a contract unlocked by a donation.</summary>
 public class FaultTests : ErrorsFail
 {
-	static T window<T>() where T : Object { Object[] found = Object.FindObjectsOfType(typeof(T)); return found.Length > 0 ? (T)found[0] : null; }
-
 	[Fact]
 	public void newPlayerIsGreetedByTheFirstTutorialAndThenPlaysFree()
 	{
@@ -14,7 +12,7 @@ public class FaultTests : ErrorsFail
 		create(start(), "Bob");
 		choose();
 		Assert.Equal("tutorial00-Start", WbMissionGenerator.instance.currentMission.restorableObjectId);
-		Assert.Equal("Hello Bob, I am Hape.", window<WbUIDialogueWindow>().labelDialogueText.GetComponent<UILabel>().text);
+		Assert.Equal("Hello Bob, I am Hape.", find<WbUIDialogueWindow>().labelDialogueText.GetComponent<UILabel>().text);
 
 		greeted();
 		Assert.Null(WbMissionGenerator.instance.currentMission);
@@ -25,9 +23,9 @@ public class FaultTests : ErrorsFail
 	/// <summary>The running contract's task row clicked (skip or restart) and confirmed; the tablet closes and the task's start window shows.</summary>
 	static void task(WbGeneratedMission offer, bool restart)
 	{
-		WbUITaskInfo row = MissionTests.openContract(offer).taskParent.GetComponentInChildren<WbUITaskInfo>();
+		WbUITaskInfo row = openContract(offer).taskParent.GetComponentInChildren<WbUITaskInfo>();
 		click((restart ? row.buttonRestartTask : row.buttonSkipTask).gameObject);
-		click(window<WbUIConfirmWindow>().wbButtonAccept.getListenerGO());
+		click(find<WbUIConfirmWindow>().wbButtonAccept.getListenerGO());
 		run(40, 0.05f);
 	}
 
@@ -36,19 +34,14 @@ public class FaultTests : ErrorsFail
 	{
 		play();
 		WbGeneratedMission offer = WbMissionGenerator.instance.getGeneratedMissions().Find(g => g.submissionIndicies.Count == 2);
-		click(MissionTests.openContract(offer).buttonAcceptContract.gameObject);
-		run(20, 0.05f);
-		click(window<WbUIMissionStartWindow>().buttonCloseWindow.gameObject);
-		run(20, 0.05f);
-		WbMission mission = offer.mission;
+		WbMission mission = accept(offer);
 
 		foreach (bool restart in new[] { true, false })
 		{
 			task(offer, restart);
-			click(window<WbUIMissionStartWindow>().buttonCloseWindow.gameObject);
-			run(40, 0.05f);
+			closeStartWindow();
 			// The window is gone, the game runs on, and the task (the first again, or the second) is under way past its start window.
-			Assert.Null(window<WbUIMissionStartWindow>());
+			Assert.Null(find<WbUIMissionStartWindow>());
 			Assert.False(WbAdministration.gamePaused);
 			WbSubMission current = mission.subMissions[mission.currentSubMissionIndex];
 			Assert.Equal(restart ? WbMissionState.Active : WbMissionState.Aborted, mission.subMissions.Find(s => s.state != WbMissionState.NotChoosen).state);
@@ -63,20 +56,16 @@ public class FaultTests : ErrorsFail
 		play();
 		WbMissionGenerator generator = WbMissionGenerator.instance;
 		WbGeneratedMission offer = generator.getGeneratedMissions().Find(g => g.missionType == WbGeneratedMissionType.ShortMission);
-		click(MissionTests.openContract(offer).buttonAcceptContract.gameObject);
-		run(20, 0.05f);
-		click(window<WbUIMissionStartWindow>().buttonCloseWindow.gameObject);
-		run(20, 0.05f);
-		WbConstructionSite site = offer.mission.connectedSite;
+		WbConstructionSite site = accept(offer).connectedSite;
 		offer.mission.finishMission(true);
 		run(40, 0.05f);
-		click(window<WbUIMissionResultsWindow>().closeButton.gameObject);
+		click(find<WbUIMissionResultsWindow>().closeButton.gameObject);
 		run(40, 0.05f);
 
 		// A contract for the only site of that type, from offers drawn anew till one is there.
 		WbGeneratedMission next = null;
 		for (int i = 0; i < 20 && (next = generator.getGeneratedMissions().Find(g => g.missionType == WbGeneratedMissionType.ShortMission && g.missionData.siteType == site.type)) == null; i++) generator.generateMissions(false, false);
-		click(MissionTests.openContract(next).buttonAcceptContract.gameObject);
+		click(openContract(next).buttonAcceptContract.gameObject);
 		run(20, 0.05f);
 		WbMission second = generator.currentMission;
 		Assert.Same(site, second.connectedSite);
@@ -114,9 +103,9 @@ public class FaultTests : ErrorsFail
 		// The locked hero offer: the next level's hero contract, needing only the start's vehicles.
 		WbGeneratedMission offer = WbMissionGenerator.instance.getGeneratedMissions().Find(g => g.missionAvailabilty == WbGeneratedMissionAvailability.Locked && g.missionType == WbGeneratedMissionType.HeroMission);
 		int money = WbPlayerManager.getPlayerMoney();
-		MissionTests.openContract(offer);
+		openContract(offer);
 		click("wbButtonUnlockMission");
-		click(window<WbUIConfirmWindow>().wbButtonAccept.getListenerGO());
+		click(find<WbUIConfirmWindow>().wbButtonAccept.getListenerGO());
 		run(2, 0.05f);
 		Assert.Equal(money - offer.missionData.getUnlockCost(), WbPlayerManager.getPlayerMoney());
 		Assert.Equal(WbGeneratedMissionAvailability.New, offer.missionAvailabilty);

@@ -133,6 +133,62 @@ public static class Frames
 		run(20, 0.05f);
 		return WbVehicleManager.instance.currentVehicle;
 	}
+
+	/// <summary>The vehicle picked in the quick selection and put in its work mode (key E).</summary>
+	public static WbVehicle work(string vehicleId)
+	{
+		pick(vehicleId);
+		hold(KeyCode.E, 1);
+		return WbVehicleManager.instance.currentVehicle;
+	}
+
+	/// <summary>The first object of that type, or null.</summary>
+	public static T find<T>() where T : UnityEngine.Object
+	{
+		UnityEngine.Object[] found = UnityEngine.Object.FindObjectsOfType(typeof(T));
+		return found.Length > 0 ? (T)found[0] : null;
+	}
+
+	/// <summary>The open start window of a task closed with its button.</summary>
+	public static void closeStartWindow()
+	{
+		foreach (WbUIMissionStartWindow window in UnityEngine.Object.FindObjectsOfType(typeof(WbUIMissionStartWindow))) click(window.buttonCloseWindow.gameObject);
+		run(40, 0.05f);
+	}
+
+	/// <summary>The vehicle bought and a tutorial for it started from its data, as the tutorial screen starts it; the vehicle entered and its task's start window closed.</summary>
+	public static WbMission tutorial(string id, string vehicleId)
+	{
+		WbVehicleManager.purchaseVehicle(vehicleId);
+		WbMissionGenerator.instance.startMission(WbMissionGenerator.instance.tutorialData[id]);
+		run(40, 0.05f);
+		pick(vehicleId);
+		run(40, 0.05f);
+		closeStartWindow();
+		return WbMissionGenerator.instance.currentMission;
+	}
+
+	/// <summary>The tablet's contract list opened (Missions, then Contracts) and the offer's card clicked: its details show.</summary>
+	public static WbContractDetailsScreen openContract(WbGeneratedMission offer)
+	{
+		tablet(home => home.wbButtonMissions);
+		click(((WbMissionOverviewScreen)WbUITabletController.getScreen(WbScreenType.MissionOverview)).wbButtonContracts.getListenerGO());
+		run(2, 0.05f);
+		// The cards lie in the offers' order.
+		Transform cards = ((WbContractSelectionScreen)WbUITabletController.getScreen(WbScreenType.ContractSelection)).selectionGridAnchor.transform;
+		click(cards.GetChild(WbMissionGenerator.instance.getGeneratedMissions().IndexOf(offer)).GetComponent<WbUIContractInfo>().buttonContractDetails.gameObject);
+		run(2, 0.05f);
+		return (WbContractDetailsScreen)WbUITabletController.getScreen(WbScreenType.ContractDetails);
+	}
+
+	/// <summary>The offer accepted on its card and its first task's start window closed: the contract runs.</summary>
+	public static WbMission accept(WbGeneratedMission offer)
+	{
+		click(openContract(offer).buttonAcceptContract.gameObject);
+		run(20, 0.05f);
+		closeStartWindow();
+		return offer.mission;
+	}
 }
 
 /// <summary>A test class in which an error the frame loop logs (an exception in a script) fails the test.</summary>

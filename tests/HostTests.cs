@@ -15,6 +15,9 @@ public class HostTests
 		Assert.True(screen.profileSelectionGroup.activeInHierarchy);
 		foreach (WbUILabel label in new WbUILabel[] { screen.labelProfile0, screen.labelProfile1, screen.labelProfile2 })
 			Assert.Equal("New profile", label.GetComponent<UILabel>().text);
+		click(screen.buttonProfile0.gameObject);
+		run(1, 0.05f);
+		Assert.Equal("Enter your name", screen.labelEnterProfileName.GetComponent<UILabel>().text);
 	}
 
 	[Fact]
@@ -65,12 +68,7 @@ public class HostTests
 	public void tabletScreensLeadBackAndShowWindowsAndCountsOnlyWhenAsked()
 	{
 		fresh();
-		WbUIStartScreen start = Frames.start();
-		click(start.buttonProfile0.gameObject);
-		run(1, 0.05f);
-		Assert.Equal("Enter your name", start.labelEnterProfileName.GetComponent<UILabel>().text);
-		start.inputProfileName.text = "Bob";
-		click(start.buttonAcceptInput.gameObject);
+		create(start(), "Bob");
 		choose();
 
 		// Missions, then Contracts; each screen's back button leads one step back towards home.

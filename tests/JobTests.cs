@@ -9,14 +9,6 @@ using static Frames;
 /// traffic, sound at the options' volume, an achievement earned and kept, the rating window after the play time and a success.</summary>
 public class JobTests : ErrorsFail
 {
-	/// <summary>The vehicle picked in the quick selection and put in its work mode (key E).</summary>
-	static WbVehicle work(string vehicleId)
-	{
-		pick(vehicleId);
-		hold(KeyCode.E, 1);
-		return WbVehicleManager.instance.currentVehicle;
-	}
-
 	[Fact]
 	public void excavatorArmLoweredIntoTheGroundDigsAndFillsTheBucket()
 	{
@@ -28,7 +20,7 @@ public class JobTests : ErrorsFail
 		float before = excavator.getFillState();
 		hold(KeyCode.S, 25);
 
-		WbDiggingTerrainParent ground = (WbDiggingTerrainParent)UnityEngine.Object.FindObjectsOfType(typeof(WbDiggingTerrainParent))[0];
+		WbDiggingTerrainParent ground = find<WbDiggingTerrainParent>();
 		float dug = 0f;
 		foreach (WbDiggingVertex v in ground.vertices)
 		{
@@ -68,7 +60,7 @@ public class JobTests : ErrorsFail
 	{
 		play();
 		tablet(home => home.wbButtonOptions);
-		((WbOptionsScreen)UnityEngine.Object.FindObjectsOfType(typeof(WbOptionsScreen))[0]).soundVolumeSlider.sliderValue = 0.5f;
+		find<WbOptionsScreen>().soundVolumeSlider.sliderValue = 0.5f;
 		click(WbGUIManager.instance.tabletController.tabletButton.gameObject);
 		run(2, 0.05f);
 
@@ -97,9 +89,9 @@ public class JobTests : ErrorsFail
 		foreach (WbUIVehicleVisualization entry in UnityEngine.Object.FindObjectsOfType(typeof(WbUIVehicleVisualization)))
 			if (entry.spriteVehicle.spriteName == "forklift_IOS") click(entry.wbButtonSelectVehicle.getListenerGO());
 		run(2, 0.05f);
-		click(((WbVehicleDetailsScreen)UnityEngine.Object.FindObjectsOfType(typeof(WbVehicleDetailsScreen))[0]).buttonBuyVehicle.gameObject);
+		click(find<WbVehicleDetailsScreen>().buttonBuyVehicle.gameObject);
 		run(2, 0.05f);
-		click(((WbUIConfirmWindow)UnityEngine.Object.FindObjectsOfType(typeof(WbUIConfirmWindow))[0]).wbButtonAccept.getListenerGO());
+		click(find<WbUIConfirmWindow>().wbButtonAccept.getListenerGO());
 		run(2, 0.05f);
 
 		// "First vehicle" is done: its 10 points and its reward of 10 000 (earning points of its own) are paid and its window shows.

@@ -91,48 +91,6 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void aVehicleEnteringALocationMeetsTheAchievementConditionWatchingIt()
-	{
-		fresh();
-		GameObject managers = new GameObject("Managers");
-		managers.AddComponent<WbEventManager>();
-		managers.AddComponent<WbLocationManager>();
-		WbLocation location = new GameObject("Location").AddComponent<WbLocation>();
-		location.transform.parent = managers.transform;
-		location.locationName = "parking";
-		location.gameObject.AddComponent<BoxCollider>().isTrigger = true;
-		WbAchConditionVehicleTrigger condition = new GameObject("Achievement").AddComponent<WbAchConditionVehicleTrigger>();
-		condition.location = location;
-		condition.vehicleId = "truck";
-		GameObject truck = new GameObject("Truck");
-		truck.transform.position = new Vector3(10, 0, 0);
-		truck.AddComponent<Rigidbody>();
-		truck.AddComponent<BoxCollider>();
-		truck.AddComponent<WbVehicle>().vehicleID = "truck";
-		run(2);
-		Assert.True(WbLocationManager.isLocationEmpty("parking"));
-		Assert.False(condition.checkCondition());
-
-		truck.transform.position = Vector3.zero;
-		run(2);
-		Assert.True(WbLocationManager.containsVehcile("truck", "parking"));
-		Assert.True(condition.checkCondition());
-	}
-
-	/// <summary>The tablet's contract list opened (Missions, then Contracts) and the offer's card clicked: its details show.</summary>
-	internal static WbContractDetailsScreen openContract(WbGeneratedMission offer)
-	{
-		tablet(home => home.wbButtonMissions);
-		click(((WbMissionOverviewScreen)WbUITabletController.getScreen(WbScreenType.MissionOverview)).wbButtonContracts.getListenerGO());
-		run(2, 0.05f);
-		// The cards lie in the offers' order.
-		Transform cards = ((WbContractSelectionScreen)WbUITabletController.getScreen(WbScreenType.ContractSelection)).selectionGridAnchor.transform;
-		click(cards.GetChild(WbMissionGenerator.instance.getGeneratedMissions().IndexOf(offer)).GetComponent<WbUIContractInfo>().buttonContractDetails.gameObject);
-		run(2, 0.05f);
-		return (WbContractDetailsScreen)WbUITabletController.getScreen(WbScreenType.ContractDetails);
-	}
-
-	[Fact]
 	public void contractAcceptedOnTheTabletRunsOnASiteOfItsTypeAndAbortedEndsThereAndRenewsTheOffers()
 	{
 		play();
@@ -141,16 +99,13 @@ public class MissionTests
 		WbGeneratedMission offer = generator.getGeneratedMissions().Find(g => g.missionType == WbGeneratedMissionType.ShortMission);
 		int money = WbPlayerManager.getPlayerMoney();
 
-		click(openContract(offer).buttonAcceptContract.gameObject);
-		run(20, 0.05f);
 		// The tablet closes on the offer's mission with its chosen tasks; the first one's start window closed, the site is under construction.
-		WbMission mission = generator.currentMission;
+		WbMission mission = accept(offer);
+		Assert.Same(mission, generator.currentMission);
 		Assert.Same(offer, mission.generatedMission);
 		Assert.False(WbGUIManager.instance.isTabletActive());
 		for (int i = 0; i < mission.subMissions.Count; i++)
 			Assert.Equal(offer.submissionIndicies.Contains(i), mission.subMissions[i].state != WbMissionState.NotChoosen);
-		click(((WbUIMissionStartWindow)UnityEngine.Object.FindObjectsOfType(typeof(WbUIMissionStartWindow))[0]).buttonCloseWindow.gameObject);
-		run(20, 0.05f);
 		WbConstructionSite site = mission.connectedSite;
 		Assert.Equal(offer.missionData.siteType, site.type);
 		Assert.Equal(WbSiteState.Construction, site.state);
@@ -159,7 +114,7 @@ public class MissionTests
 		WbContractDetailsScreen details = openContract(offer);
 		Assert.True(details.buttonAbortContract.gameObject.activeSelf);
 		click(details.buttonAbortContract.gameObject);
-		click(((WbUIConfirmWindow)UnityEngine.Object.FindObjectsOfType(typeof(WbUIConfirmWindow))[0]).wbButtonAccept.getListenerGO());
+		click(find<WbUIConfirmWindow>().wbButtonAccept.getListenerGO());
 		run(40, 0.05f);
 		Assert.Equal(WbMissionState.Aborted, mission.state);
 		Assert.Null(generator.currentMission);
@@ -169,7 +124,7 @@ public class MissionTests
 		Assert.Equal(money, WbPlayerManager.getPlayerMoney());
 
 		// The results window closed, the mission and its offer are gone and the offers are drawn anew.
-		click(((WbUIMissionResultsWindow)UnityEngine.Object.FindObjectsOfType(typeof(WbUIMissionResultsWindow))[0]).closeButton.gameObject);
+		click(find<WbUIMissionResultsWindow>().closeButton.gameObject);
 		run(40, 0.05f);
 		Assert.True(mission == null && offer == null);
 		Assert.Contains(generator.getGeneratedMissions(), g => g.missionType == WbGeneratedMissionType.ShortMission);

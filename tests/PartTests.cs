@@ -9,13 +9,6 @@ using static Frames;
 /// the trailer hitch, concrete from the loader through the mixer into the pump, and the roller.</summary>
 public class PartTests : ErrorsFail
 {
-	static WbVehicle work(string vehicleId)
-	{
-		pick(vehicleId);
-		hold(KeyCode.E, 1);
-		return WbVehicleManager.instance.currentVehicle;
-	}
-
 	static T part<T>(Component vehicle) where T : Component { return vehicle.GetComponentsInChildren<T>()[0]; }
 
 	[Fact]
@@ -61,15 +54,12 @@ public class PartTests : ErrorsFail
 	public void forksTakeThePalletOnTheSpecialKeyAndSetItDownInTheTasksArea()
 	{
 		play();
-		WbVehicleManager.purchaseVehicle("forklift_IOS");
-		WbMission mission = tutorial("tutorial02b-Forklift");
-		WbVehicle forklift = pick("forklift_IOS");
-		run(40, 0.05f);
-		closeStartWindow();
+		WbMission mission = tutorial("tutorial02b-Forklift", "forklift_IOS");
+		WbVehicle forklift = WbVehicleManager.instance.currentVehicle;
 		// Entering, the forks hold what is on them: nothing; the special key (F) lets that go.
 		hold(KeyCode.F, 1);
 		// Forks under the task's pallet, F takes it and W lifts it.
-		GameObject pallet = ((WbCargoObject)UnityEngine.Object.FindObjectsOfType(typeof(WbCargoObject))[0]).gameObject;
+		GameObject pallet = find<WbCargoObject>().gameObject;
 		Transform forks = part<WbParentComponent>(forklift).transform;
 		Vector3 reach = forklift.transform.rotation * new Vector3(0f, 0f, forks.localPosition.z);
 		forklift.setVehicle(pallet.transform.position - reach, forklift.transform.rotation);
@@ -90,31 +80,13 @@ public class PartTests : ErrorsFail
 		Assert.Equal(WbMissionState.Done, mission.subMissions[1].state);
 	}
 
-	/// <summary>A tutorial started from its data, as the tutorial screen starts it.</summary>
-	static WbMission tutorial(string id)
-	{
-		WbMissionGenerator.instance.startMission(WbMissionGenerator.instance.tutorialData[id]);
-		run(40, 0.05f);
-		return WbMissionGenerator.instance.currentMission;
-	}
-
-	/// <summary>The open start window closed with its button.</summary>
-	static void closeStartWindow()
-	{
-		foreach (WbUIMissionStartWindow window in UnityEngine.Object.FindObjectsOfType(typeof(WbUIMissionStartWindow))) click(window.buttonCloseWindow.gameObject);
-		run(40, 0.05f);
-	}
-
 	[Fact]
 	public void craneHooksTheWallElementsAndSetsThemOnTheirTargets()
 	{
 		play();
-		WbVehicleManager.purchaseVehicle("truckCrane_IOS");
-		WbMission mission = tutorial("tutorial09-TruckCrane");
 		// Entered, the crane's task opens its start window; closed, the crane goes in its mode (E).
-		WbVehicle crane = pick("truckCrane_IOS");
-		run(40, 0.05f);
-		closeStartWindow();
+		WbMission mission = tutorial("tutorial09-TruckCrane", "truckCrane_IOS");
+		WbVehicle crane = WbVehicleManager.instance.currentVehicle;
 		hold(KeyCode.E, 1);
 		WbParentHingeJointComponent hook = part<WbParentHingeJointComponent>(crane);
 		foreach (WbElementTargetObject target in UnityEngine.Object.FindObjectsOfType(typeof(WbElementTargetObject)).Cast<WbElementTargetObject>().ToList())
@@ -142,12 +114,9 @@ public class PartTests : ErrorsFail
 	public void truckBackedOntoTheTrailerHitchesItOnTheSpecialKey()
 	{
 		play();
-		WbVehicleManager.purchaseVehicle("lowLoaderTruck_IOS");
 		WbVehicleManager.purchaseTrailer("lowLoaderTrailer_IOS");
-		WbMission mission = tutorial("tutorial03-LowLoader");
-		WbVehicle truck = pick("lowLoaderTruck_IOS");
-		run(40, 0.05f);
-		closeStartWindow();
+		WbMission mission = tutorial("tutorial03-LowLoader", "lowLoaderTruck_IOS");
+		WbVehicle truck = WbVehicleManager.instance.currentVehicle;
 		// The truck backed up to the trailer the task set out with its load: its hitch over the trailer's connector, F.
 		WbTrailer trailer = WbVehicleManager.getTrailer("lowLoaderTrailer_IOS");
 		Assert.True(trailer.getHasCargo());
@@ -169,7 +138,7 @@ public class PartTests : ErrorsFail
 		WbVehicle pump = WbVehicleManager.getVehicle("concretePump_IOS");
 		WbVehicle mixer = pick("concreteMixer_IOS");
 		// Under the loader the mixer fills in 10 seconds at 500 for a full load, charged in whole units.
-		WbConcreteLoader loader = (WbConcreteLoader)UnityEngine.Object.FindObjectsOfType(typeof(WbConcreteLoader))[0];
+		WbConcreteLoader loader = find<WbConcreteLoader>();
 		Vector3 under = loader.transform.position - part<WbVehicleFillTrigger>(mixer).transform.position;
 		mixer.setVehicle(mixer.transform.position + new Vector3(under.x, 0f, under.z), mixer.transform.rotation);
 		int money = WbPlayerManager.getPlayerMoney();

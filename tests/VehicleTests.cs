@@ -67,7 +67,7 @@ public class VehicleTests : ErrorsFail
 		Input.setKey(KeyCode.UpArrow, false);
 		hold(KeyCode.E, 1);
 		Assert.Equal("drive", excavator.getCurrentComponentGroupName());
-		WbUIMessageWindow shown = (WbUIMessageWindow)UnityEngine.Object.FindObjectsOfType(typeof(WbUIMessageWindow))[0];
+		WbUIMessageWindow shown = find<WbUIMessageWindow>();
 		Assert.Equal("tooFastToChangeMode", shown.infoTextData.text);
 
 		run(40, 0.05f);
@@ -120,8 +120,7 @@ public class VehicleTests : ErrorsFail
 		offer.submissionIndicies = new System.Collections.Generic.List<int> { 0 };
 		generator.startMission(offer.missionData, offer);
 		run(20, 0.05f);
-		click(((WbUIMissionStartWindow)UnityEngine.Object.FindObjectsOfType(typeof(WbUIMissionStartWindow))[0]).buttonCloseWindow.gameObject);
-		run(20, 0.05f);
+		closeStartWindow();
 		WbMission mission = generator.currentMission;
 		WbMissionCondition trigger = mission.subMissions[0].conditions[0].childConditions[0].childConditions[0];
 		Assert.IsType<WbConditionVehicleTrigger>(trigger);

@@ -40,7 +40,7 @@ public class WorldTests : IDisposable
 		int money = WbPlayerManager.getPlayerMoney();
 		click(map.wbButtonUnlockDistrict.getListenerGO());
 		run(2, 0.05f);
-		click(((WbUIConfirmWindow)UnityEngine.Object.FindObjectsOfType(typeof(WbUIConfirmWindow))[0]).wbButtonAccept.getListenerGO());
+		click(find<WbUIConfirmWindow>().wbButtonAccept.getListenerGO());
 		run(2, 0.05f);
 		Assert.Equal(money - 100000, WbPlayerManager.getPlayerMoney());
 		Assert.True(map.groupConstructionSitesFrame.activeInHierarchy);
@@ -73,7 +73,7 @@ public class WorldTests : IDisposable
 	{
 		play();
 		tablet(home => home.wbButtonOptions);
-		WbSettingsScreen settings = (WbSettingsScreen)UnityEngine.Object.FindObjectsOfType(typeof(WbSettingsScreen))[0];
+		WbSettingsScreen settings = find<WbSettingsScreen>();
 		Transform thumb = settings.resolutionSlider.thumb;
 
 		// The thumb dragged to the first resolution, 1024 x 768, and released.
@@ -106,7 +106,7 @@ public class WorldTests : IDisposable
 		choose();
 		int money = WbPlayerManager.getPlayerMoney();
 		tablet(home => home.wbButtonShop);
-		WbShopScreen shop = (WbShopScreen)UnityEngine.Object.FindObjectsOfType(typeof(WbShopScreen))[0];
+		WbShopScreen shop = find<WbShopScreen>();
 
 		click(shop.buttonBuyCoins01.gameObject);
 		Assert.True(WbShopManager.isPurchaseWaiting());
