@@ -37,7 +37,7 @@ public class JobTests : ErrorsFail
 	}
 
 	[Fact]
-	public void carsSpawnOnceTheGameHasStartedAndDriveAlongTheRoads()
+	public void carsSpawnOnceTheGameHasStartedDriveAlongTheRoadsAndLeaveWhereTheyEnd()
 	{
 		play();
 		// Cars come soon after the start and speed up to their top speed of 4.
@@ -53,6 +53,16 @@ public class JobTests : ErrorsFail
 		Vector3 at = car.transform.position;
 		Assert.Equal(edge.length, Vector3.Distance(edge.originPos, at) + Vector3.Distance(at, edge.targetPos), 2);
 		Assert.True(Vector3.Distance(edge.originPos, at) > along + 3f);
+
+		// It drives its road of six 50-unit stretches and leaves at its end; new cars keep coming.
+		run(800, 0.1f);
+		Assert.True(car == null);
+		List<WbCarController> cars = WbCarSpawner.instance.spawnedCars.ConvertAll(c => c.GetComponent<WbCarController>());
+		Dictionary<WbCarController, Vector3> on = cars.ToDictionary(c => c, c => c.transform.position);
+		Assert.True(cars.Count > 2);
+		// Every car on the roads is on its way: each moves on over the next second or has left the road.
+		run(10, 0.1f);
+		Assert.All(cars, c => Assert.True(c == null || Vector3.Distance(on[c], c.transform.position) > 1f));
 	}
 
 	[Fact]
@@ -105,23 +115,6 @@ public class JobTests : ErrorsFail
 		choose();
 		Assert.True(WbAchievementManager.instance.achievements[0].completed);
 		Assert.Equal(money - 30000, WbPlayerManager.getPlayerMoney());
-	}
-
-	[Fact]
-	public void trafficFlowsOnAsCarsLeaveWhereTheRoadsEnd()
-	{
-		play();
-		run(100, 0.1f);
-		GameObject first = WbCarSpawner.instance.spawnedCars[0];
-		// A car drives its road of six 50-unit stretches at 4 a second and leaves at its end; new cars keep coming.
-		run(700, 0.1f);
-		Assert.True(first == null);
-		List<WbCarController> cars = WbCarSpawner.instance.spawnedCars.ConvertAll(c => c.GetComponent<WbCarController>());
-		Dictionary<WbCarController, Vector3> at = cars.ToDictionary(c => c, c => c.transform.position);
-		Assert.True(cars.Count > 2);
-		// Every car on the roads is on its way: each moves on over the next second or has left the road.
-		run(10, 0.1f);
-		Assert.All(cars, c => Assert.True(c == null || Vector3.Distance(at[c], c.transform.position) > 1f));
 	}
 
 	[Fact]

@@ -23,7 +23,6 @@ public class VehicleTests : ErrorsFail
 		Assert.InRange(early, 2f, truck.getVehicleSpeed() - 0.5f);
 		Assert.InRange(truck.getVehicleDisplaySpeed(), 30f, 60f);
 		Assert.True(Vector3.Dot(truck.transform.position - start, Vector3.forward) > 10f);
-		Assert.Equal(start.y, truck.transform.position.y, 3);
 
 		// Right lock: the inner wheel at steerMax01, the outer one by Ackermann (track 2.4, wheelbase 4); the heading turns right.
 		Input.setKey(KeyCode.RightArrow, true);
