@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.IO;
 using UnityEngine;
 using Xunit;
 using static Frames;
@@ -52,6 +53,8 @@ public class HostTests
 		start();
 		choose();
 		Assert.Equal(1234, WbPlayerManager.getPlayerMoney());
+		// The shipped build's file is encrypted, no XML to read.
+		Assert.DoesNotContain("playerManager", File.ReadAllText(Assert.Single(Directory.GetFiles(WbSystemSettings.getSavegamePath()))));
 	}
 
 	[Fact]

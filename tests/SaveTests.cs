@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Profiles on disk through WbProfileManager: a restorable object's values saved and read back, an unreadable file, a deleted profile.</summary>
+/// <summary>Profiles on disk through WbProfileManager: a restorable object's values saved as a debug build's plain XML and read back, an unreadable file, a deleted profile.</summary>
 public class SaveTests
 {
 	/// <summary>A start of the player: the administration's Awake (settings; fakeDebug saves plain XML) and the profiles its Start loads from disk.</summary>
@@ -28,13 +28,11 @@ public class SaveTests
 		return player;
 	}
 
-	[Theory]
-	[InlineData(false)]
-	[InlineData(true)]
-	public void playerMoneyComesBackFromTheSavedProfile(bool debug)
+	[Fact]
+	public void playerMoneyComesBackFromTheProfileADebugBuildSavesAsPlainXml()
 	{
 		Frames.fresh();
-		boot(debug);
+		boot(true);
 		create(0, "Bob");
 		WbProfileManager.loadProfileData(0);
 		WbPlayerManager first = player();
@@ -45,13 +43,11 @@ public class SaveTests
 
 		// The next start reads the profile from disk; the slot's player manager gets its money back.
 		Frames.restart();
-		boot(debug);
+		boot(true);
 		WbProfileManager.loadProfileData(0);
 		Assert.True(player().registerObject());
 		Assert.Equal(1234, WbPlayerManager.getPlayerMoney());
-		// The plain form is XML to read; the shipped form is encrypted.
-		string file = Assert.Single(Directory.GetFiles(WbSystemSettings.getSavegamePath()));
-		Assert.Equal(debug, File.ReadAllText(file).Contains("playerManager"));
+		Assert.Contains("playerManager", File.ReadAllText(Assert.Single(Directory.GetFiles(WbSystemSettings.getSavegamePath()))));
 	}
 
 	[Fact]
