@@ -80,8 +80,7 @@ public class FaultTests : ErrorsFail
 		play();
 		// Level 1 from 25,000 points, level 2 from 200,000: 112,500 is half way.
 		WbPlayerManager.addPlayerPoints(112500 - WbPlayerManager.getPlayerPoints());
-		click(WbGUIManager.instance.buttonShowTablet.gameObject);
-		run(2, 0.05f);
+		tablet();
 		Assert.Equal(1, WbPlayerManager.getPlayerLevel());
 		Assert.Equal(Mathf.Lerp(0.07f, 1f, 0.5f), ((WbHomeScreen)WbUITabletController.getScreen(WbScreenType.Home)).sliderPlayerLevelProgress.sliderValue, 3);
 	}

@@ -115,12 +115,20 @@ public static class Frames
 		run(1, 0.05f);
 	}
 
-	/// <summary>The tablet opened on its home screen, and one of its buttons clicked.</summary>
-	public static void tablet(Func<WbHomeScreen, WbUIButton> button)
+	/// <summary>The tablet opened with the HUD's button on its home screen, and one of its buttons clicked if given.</summary>
+	public static void tablet(Func<WbHomeScreen, WbUIButton> button = null)
 	{
 		click(WbGUIManager.instance.buttonShowTablet.gameObject);
 		run(2, 0.05f);
+		if (button == null) return;
 		click(button((WbHomeScreen)WbUITabletController.getScreen(WbScreenType.Home)).getListenerGO());
+		run(2, 0.05f);
+	}
+
+	/// <summary>The tablet closed with its own button.</summary>
+	public static void closeTablet()
+	{
+		click(WbGUIManager.instance.tabletController.tabletButton.gameObject);
 		run(2, 0.05f);
 	}
 

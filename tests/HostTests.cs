@@ -30,12 +30,10 @@ public class HostTests
 		Assert.Equal(WbUtility.getMoneyString(WbPlayerManager.getPlayerMoney()), gui.playerInfoBox.moneyLabel.GetComponent<UILabel>().text);
 
 		// The HUD's button opens the tablet on its home screen; the tablet's button closes it again.
-		click(gui.buttonShowTablet.gameObject);
-		run(2, 0.05f);
+		tablet();
 		Assert.True(WbUITabletController.getScreen(WbScreenType.Home).gameObject.activeInHierarchy);
 		Assert.False(gui.hudPanel.gameObject.activeInHierarchy);
-		click(gui.tabletController.tabletButton.gameObject);
-		run(2, 0.05f);
+		closeTablet();
 		Assert.True(gui.hudPanel.gameObject.activeInHierarchy);
 		Assert.False(WbAdministration.gamePaused);
 

@@ -71,8 +71,7 @@ public class JobTests : ErrorsFail
 		play();
 		tablet(home => home.wbButtonOptions);
 		find<WbOptionsScreen>().soundVolumeSlider.sliderValue = 0.5f;
-		click(WbGUIManager.instance.tabletController.tabletButton.gameObject);
-		run(2, 0.05f);
+		closeTablet();
 
 		// The mini excavator's arm sounds its hydraulics at half volume while its key is held; let go, the sound is gone.
 		work("miniExcavator_IOS");
@@ -169,11 +168,9 @@ public class JobTests : ErrorsFail
 		Assert.True(music.isPlaying && engine.isPlaying && ambient.isPlaying);
 
 		// The tablet pauses the game and its sounds; closed, they play on.
-		click(WbGUIManager.instance.buttonShowTablet.gameObject);
-		run(2, 0.05f);
+		tablet();
 		Assert.False(engine.isPlaying || ambient.isPlaying);
-		click(WbGUIManager.instance.tabletController.tabletButton.gameObject);
-		run(2, 0.05f);
+		closeTablet();
 		Assert.True(engine.isPlaying && ambient.isPlaying);
 
 		// A second before a clip ends the next one of the library starts.

@@ -19,8 +19,7 @@ public class WorldTests : IDisposable
 	{
 		play();
 		// The builder map as a licensed builder of level 3 opens it (a state a new player is far from), on the tablet.
-		click(WbGUIManager.instance.buttonShowTablet.gameObject);
-		run(2, 0.05f);
+		tablet();
 		WbUITabletController.openScreen(WbScreenType.BuilderMissionMap);
 		run(2, 0.05f);
 		WbBuilderMissionMapScreen map = (WbBuilderMissionMapScreen)WbUITabletController.getScreen(WbScreenType.BuilderMissionMap);
