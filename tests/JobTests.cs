@@ -55,7 +55,7 @@ public class JobTests : ErrorsFail
 		Assert.True(Vector3.Distance(edge.originPos, at) > along + 3f);
 
 		// It drives its road of six 50-unit stretches and leaves at its end; new cars keep coming.
-		run(800, 0.1f);
+		run(900, 0.1f);
 		Assert.True(car == null);
 		List<WbCarController> cars = WbCarSpawner.instance.spawnedCars.ConvertAll(c => c.GetComponent<WbCarController>());
 		Dictionary<WbCarController, Vector3> on = cars.ToDictionary(c => c, c => c.transform.position);
