@@ -95,7 +95,7 @@ public static partial class TerrainScene
 		achievement(achievements, "004-moneyEarned", "money-earned", 0f, 1000000f, 50, 0);
 		achievement(achievements, "005-overallKm", "overall-km", 0f, 100f, 50, 0);
 		achievement(achievements, "006-playedTime", "playedTime", 0f, 36000f, 100, 0);
-		achievements.AddComponent<WbAchievementManager>();
+		WbAchievementManager achievementManager = achievements.AddComponent<WbAchievementManager>();
 
 		new GameObject("FlurryManager").AddComponent<WbFlurryManager>();
 		new GameObject("ReviewReminder").AddComponent<WbReviewReminder>().restorableObjectId = "reviewReminder";
@@ -110,12 +110,7 @@ public static partial class TerrainScene
 		cameraManager.cutsceneTarget = child("CutsceneTarget", cameraManager.transform, Vector3.zero).AddComponent<WbCameraTarget>();
 		cameraManager.cutsceneTarget.cameraType = WbCameraType.CutsceneCamera;
 
-		// The graph must be set before the road network wakes, so its object starts inactive.
-		GameObject roads = new GameObject("RoadNetwork");
-		roads.SetActive(false);
-		WbRoadNetwork network = roads.AddComponent<WbRoadNetwork>();
-		network.graphDefinition = Resources.Load("DefaultRoadNetwork") as TextAsset;
-		roads.SetActive(true);
+		WbRoadNetwork network = roadNetwork();
 		GameObject car = StandIn.prefab("NpcCar01");
 		car.AddComponent<Rigidbody>().isKinematic = true;
 		WbNpcCarComponent npc = car.AddComponent<WbNpcCarComponent>();
@@ -128,22 +123,11 @@ public static partial class TerrainScene
 		// One deformable ground tile in reach of the parked mini excavator's bucket: a flat 6 x 6
 		// grid a unit apart (inner vertices have eight neighbours, the outer ring is its border),
 		// to be dug 2 deep.
-		GameObject digging = new GameObject("DiggingTerrain");
-		digging.transform.position = new Vector3(-62.5f, 0f, 1f);
-		GameObject tile = child("DiggingTerrainTile", digging.transform, Vector3.zero);
-		tile.layer = LayerMask.NameToLayer("DiggingTerrain");
-		tile.AddComponent<MeshFilter>();
-		tile.AddComponent<MeshCollider>();
-		WbDiggingTerrain pit = tile.AddComponent<WbDiggingTerrain>();
-		pit.restorableObjectId = "diggingTerrain01";
-		pit.currentPosition = new float[36];
-		pit.setTargetPosition(new float[36]);
-		for (int i = 0; i < 36; i++) pit.setSpecificTargetPosition(i, -2f);
-		digging.AddComponent<WbDiggingTerrainParent>().defaultPlane = grid(6, 1f);
+		diggingGround("DiggingTerrain", new Vector3(-62.5f, 0f, 1f), "diggingTerrain01", 6, -2f);
 		places();
 
-		sounds(player, achievements.GetComponent<WbAchievementManager>(), vehicleManager.vehicles);
-		cameraManager.activeCamera.cutSceneAnimation = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
+		sounds(player, achievementManager, vehicleManager.vehicles);
+		cameraManager.activeCamera.cutSceneAnimation = linear();
 		locationAchievement(achievements, trader);
 		speedTrap(new Vector3(-60f, 0f, 40f));
 	}
@@ -193,24 +177,19 @@ public static partial class TerrainScene
 	/// </summary>
 	internal static WbVehicle vehicle(string id, WbVehicleType type, int price, string mode, Vector3 start)
 	{
-		GameObject go = StandIn.prefab(id);
-		go.layer = LayerMask.NameToLayer("Vehicle");
-		box(go, new Vector3(0f, 1.5f, 0f), new Vector3(2.5f, 2f, 6f), false);
-		go.AddComponent<Rigidbody>().mass = 8000f;
+		GameObject go = body(id, new Vector3(0f, 1.5f, 0f), new Vector3(2.5f, 2f, 6f), 8000f);
 
 		WbVehicle v = go.AddComponent<WbVehicle>();
 		v.vehicleID = id;
 		v.vehicleType = type;
 		v.unlockedFromStart = price == 0;
-		v.vehicleData = new WbVehicleData { vehicleName = id, vehicleNameTech = id + "Tech", vehicleInfo = id + "Info", vehicleRenderingSmall = id, vehicleRenderingBig = id, vehiclePrice = price };
+		v.vehicleData = data(id, price);
 		v.startPosition = start;
 
 		WbVehicleControl control = go.AddComponent<WbVehicleControl>();
 		control.functionGroup = WbVehicle.DEFAULT_VEHICLE_MODE;
 		control.alwaysUpdate = true;
-		GameObject trigger = child("VehicleTrigger", go.transform, Vector3.zero);
-		trigger.layer = LayerMask.NameToLayer("VehicleTrigger");
-		control.vehicleTrigger = box(trigger, new Vector3(0f, 1.5f, 0f), new Vector3(3f, 3f, 7f), true);
+		control.vehicleTrigger = vehicleTrigger(go, new Vector3(0f, 1.5f, 0f), new Vector3(3f, 3f, 7f));
 
 		WbVehicleVisuals visuals = go.AddComponent<WbVehicleVisuals>();
 		visuals.functionGroup = WbVehicle.DEFAULT_VEHICLE_MODE;
@@ -275,14 +254,7 @@ public static partial class TerrainScene
 		if (mode != null && (type == WbVehicleType.TrackDrive || mode == "frontLoader"))
 		{
 			GameObject arm = child("Arm", go.transform, new Vector3(0f, 2.5f, 1.5f));
-			WbRotationLimitComponent rotation = arm.AddComponent<WbRotationLimitComponent>();
-			rotation.functionGroup = mode;
-			rotation.buttonLeftName = mode + "ArmUp";
-			rotation.buttonLeftDefaultKey = "W";
-			rotation.buttonRightName = mode + "ArmDown";
-			rotation.buttonRightDefaultKey = "S";
-			rotation.endRotation = new Vector3(-60f, 0f, 0f);
-			rotation.rotationCurve = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
+			rotationLimit(arm, mode, "ArmUp", "W", "ArmDown", "S", new Vector3(-60f, 0f, 0f));
 			GameObject ram = child("Ram", go.transform, new Vector3(0f, 1.5f, 1f));
 			child("RamSegment", ram.transform, Vector3.zero);
 			WbHydraulicComponent hydraulic = ram.AddComponent<WbHydraulicComponent>();
@@ -310,14 +282,11 @@ public static partial class TerrainScene
 	/// </summary>
 	static WbTrailer trailer(string id, int price, Vector3 start)
 	{
-		GameObject go = StandIn.prefab(id);
-		go.layer = LayerMask.NameToLayer("Vehicle");
-		box(go, new Vector3(0f, 1f, 0f), new Vector3(2.5f, 1f, 8f), false);
-		go.AddComponent<Rigidbody>().mass = 4000f;
+		GameObject go = body(id, new Vector3(0f, 1f, 0f), new Vector3(2.5f, 1f, 8f), 4000f);
 		WbTrailer t = go.AddComponent<WbTrailer>();
 		t.vehicleID = id;
 		t.trailerType = WbTrailerType.LowLoader;
-		t.vehicleData = new WbVehicleData { vehicleName = id, vehicleNameTech = id + "Tech", vehicleInfo = id + "Info", vehicleRenderingSmall = id, vehicleRenderingBig = id, vehiclePrice = price };
+		t.vehicleData = data(id, price);
 		t.startPosition = start;
 		WbTrailerControl control = go.AddComponent<WbTrailerControl>();
 		control.functionGroup = WbVehicle.DEFAULT_VEHICLE_MODE;
@@ -327,11 +296,50 @@ public static partial class TerrainScene
 		control.wheelColR02 = wheels[3]; control.wheelColL03 = wheels[4]; control.wheelColR03 = wheels[5];
 		control.antiRollFront = antiRollBar(go, wheels[0], wheels[1]);
 		control.antiRollRear = antiRollBar(go, wheels[4], wheels[5]);
-		GameObject trigger = child("VehicleTrigger", go.transform, Vector3.zero);
-		trigger.layer = LayerMask.NameToLayer("VehicleTrigger");
-		control.vehicleTrigger = box(trigger, new Vector3(0f, 1f, 0f), new Vector3(3f, 2f, 9f), true);
+		control.vehicleTrigger = vehicleTrigger(go, new Vector3(0f, 1f, 0f), new Vector3(3f, 2f, 9f));
 		trailerParts(go, t);
 		return t;
+	}
+
+	/// <summary>
+	/// The road network with the game's default graph, set before the network wakes: its object
+	/// starts inactive.
+	/// </summary>
+	internal static WbRoadNetwork roadNetwork()
+	{
+		GameObject roads = new GameObject("RoadNetwork");
+		roads.SetActive(false);
+		WbRoadNetwork network = roads.AddComponent<WbRoadNetwork>();
+		network.graphDefinition = Resources.Load("DefaultRoadNetwork") as TextAsset;
+		roads.SetActive(true);
+		return network;
+	}
+
+	/// <summary>
+	/// A template's prefab on the vehicle layer, with its solid box and mass.
+	/// </summary>
+	static GameObject body(string id, Vector3 center, Vector3 size, float mass)
+	{
+		GameObject go = StandIn.prefab(id);
+		go.layer = LayerMask.NameToLayer("Vehicle");
+		box(go, center, size, false);
+		go.AddComponent<Rigidbody>().mass = mass;
+		return go;
+	}
+
+	static WbVehicleData data(string id, int price)
+	{
+		return new WbVehicleData { vehicleName = id, vehicleNameTech = id + "Tech", vehicleInfo = id + "Info", vehicleRenderingSmall = id, vehicleRenderingBig = id, vehiclePrice = price };
+	}
+
+	/// <summary>
+	/// The trigger box round a template that finds what it drives into, on the trigger layer.
+	/// </summary>
+	static BoxCollider vehicleTrigger(GameObject go, Vector3 center, Vector3 size)
+	{
+		GameObject trigger = child("VehicleTrigger", go.transform, Vector3.zero);
+		trigger.layer = LayerMask.NameToLayer("VehicleTrigger");
+		return box(trigger, center, size, true);
 	}
 
 	static WbVehicleWheel wheel(GameObject vehicle, string name, Vector3 at)
@@ -423,7 +431,29 @@ public static partial class TerrainScene
 		return mesh;
 	}
 
-	static GameObject child(string name, Transform parent, Vector3 localPosition)
+	/// <summary>
+	/// Digging ground at a place: one tile of n x n vertices a unit apart on the digging layer, its
+	/// target the given depth down, under the parent that takes each child for a tile.
+	/// </summary>
+	static WbDiggingTerrainParent diggingGround(string name, Vector3 at, string id, int n, float depth)
+	{
+		GameObject ground = new GameObject(name);
+		ground.transform.position = at;
+		GameObject tile = child(name + "Tile", ground.transform, Vector3.zero);
+		tile.layer = LayerMask.NameToLayer("DiggingTerrain");
+		tile.AddComponent<MeshFilter>();
+		tile.AddComponent<MeshCollider>();
+		WbDiggingTerrain terrain = tile.AddComponent<WbDiggingTerrain>();
+		terrain.restorableObjectId = id;
+		terrain.currentPosition = new float[n * n];
+		terrain.setTargetPosition(new float[n * n]);
+		for (int i = 0; i < n * n; i++) terrain.setSpecificTargetPosition(i, depth);
+		WbDiggingTerrainParent parent = ground.AddComponent<WbDiggingTerrainParent>();
+		parent.defaultPlane = grid(n, 1f);
+		return parent;
+	}
+
+	internal static GameObject child(string name, Transform parent, Vector3 localPosition)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent;
