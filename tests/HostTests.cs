@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.IO;
 using UnityEngine;
 using Xunit;
 using static Frames;
@@ -15,6 +16,9 @@ public class HostTests
 		Assert.True(screen.profileSelectionGroup.activeInHierarchy);
 		foreach (WbUILabel label in new WbUILabel[] { screen.labelProfile0, screen.labelProfile1, screen.labelProfile2 })
 			Assert.Equal("New profile", label.GetComponent<UILabel>().text);
+		click(screen.buttonProfile0.gameObject);
+		run(1, 0.05f);
+		Assert.Equal("Enter your name", screen.labelEnterProfileName.GetComponent<UILabel>().text);
 	}
 
 	[Fact]
@@ -26,12 +30,10 @@ public class HostTests
 		Assert.Equal(WbUtility.getMoneyString(WbPlayerManager.getPlayerMoney()), gui.playerInfoBox.moneyLabel.GetComponent<UILabel>().text);
 
 		// The HUD's button opens the tablet on its home screen; the tablet's button closes it again.
-		click(gui.buttonShowTablet.gameObject);
-		run(2, 0.05f);
+		tablet();
 		Assert.True(WbUITabletController.getScreen(WbScreenType.Home).gameObject.activeInHierarchy);
 		Assert.False(gui.hudPanel.gameObject.activeInHierarchy);
-		click(gui.tabletController.tabletButton.gameObject);
-		run(2, 0.05f);
+		closeTablet();
 		Assert.True(gui.hudPanel.gameObject.activeInHierarchy);
 		Assert.False(WbAdministration.gamePaused);
 
@@ -49,6 +51,8 @@ public class HostTests
 		start();
 		choose();
 		Assert.Equal(1234, WbPlayerManager.getPlayerMoney());
+		// The shipped build's file is encrypted, no XML to read.
+		Assert.DoesNotContain("playerManager", File.ReadAllText(Assert.Single(Directory.GetFiles(WbSystemSettings.getSavegamePath()))));
 	}
 
 	[Fact]
@@ -65,12 +69,7 @@ public class HostTests
 	public void tabletScreensLeadBackAndShowWindowsAndCountsOnlyWhenAsked()
 	{
 		fresh();
-		WbUIStartScreen start = Frames.start();
-		click(start.buttonProfile0.gameObject);
-		run(1, 0.05f);
-		Assert.Equal("Enter your name", start.labelEnterProfileName.GetComponent<UILabel>().text);
-		start.inputProfileName.text = "Bob";
-		click(start.buttonAcceptInput.gameObject);
+		create(start(), "Bob");
 		choose();
 
 		// Missions, then Contracts; each screen's back button leads one step back towards home.

@@ -9,14 +9,6 @@ using static Frames;
 /// traffic, sound at the options' volume, an achievement earned and kept, the rating window after the play time and a success.</summary>
 public class JobTests : ErrorsFail
 {
-	/// <summary>The vehicle picked in the quick selection and put in its work mode (key E).</summary>
-	static WbVehicle work(string vehicleId)
-	{
-		pick(vehicleId);
-		hold(KeyCode.E, 1);
-		return WbVehicleManager.instance.currentVehicle;
-	}
-
 	[Fact]
 	public void excavatorArmLoweredIntoTheGroundDigsAndFillsTheBucket()
 	{
@@ -28,7 +20,7 @@ public class JobTests : ErrorsFail
 		float before = excavator.getFillState();
 		hold(KeyCode.S, 25);
 
-		WbDiggingTerrainParent ground = (WbDiggingTerrainParent)UnityEngine.Object.FindObjectsOfType(typeof(WbDiggingTerrainParent))[0];
+		WbDiggingTerrainParent ground = find<WbDiggingTerrainParent>();
 		float dug = 0f;
 		foreach (WbDiggingVertex v in ground.vertices)
 		{
@@ -45,7 +37,7 @@ public class JobTests : ErrorsFail
 	}
 
 	[Fact]
-	public void carsSpawnOnceTheGameHasStartedAndDriveAlongTheRoads()
+	public void carsSpawnOnceTheGameHasStartedDriveAlongTheRoadsAndLeaveWhereTheyEnd()
 	{
 		play();
 		// Cars come soon after the start and speed up to their top speed of 4.
@@ -61,6 +53,16 @@ public class JobTests : ErrorsFail
 		Vector3 at = car.transform.position;
 		Assert.Equal(edge.length, Vector3.Distance(edge.originPos, at) + Vector3.Distance(at, edge.targetPos), 2);
 		Assert.True(Vector3.Distance(edge.originPos, at) > along + 3f);
+
+		// It drives its road of six 50-unit stretches and leaves at its end; new cars keep coming.
+		run(900, 0.1f);
+		Assert.True(car == null);
+		List<WbCarController> cars = WbCarSpawner.instance.spawnedCars.ConvertAll(c => c.GetComponent<WbCarController>());
+		Dictionary<WbCarController, Vector3> on = cars.ToDictionary(c => c, c => c.transform.position);
+		Assert.True(cars.Count > 2);
+		// Every car on the roads is on its way: each moves on over the next second or has left the road.
+		run(10, 0.1f);
+		Assert.All(cars, c => Assert.True(c == null || Vector3.Distance(on[c], c.transform.position) > 1f));
 	}
 
 	[Fact]
@@ -68,9 +70,8 @@ public class JobTests : ErrorsFail
 	{
 		play();
 		tablet(home => home.wbButtonOptions);
-		((WbOptionsScreen)UnityEngine.Object.FindObjectsOfType(typeof(WbOptionsScreen))[0]).soundVolumeSlider.sliderValue = 0.5f;
-		click(WbGUIManager.instance.tabletController.tabletButton.gameObject);
-		run(2, 0.05f);
+		find<WbOptionsScreen>().soundVolumeSlider.sliderValue = 0.5f;
+		closeTablet();
 
 		// The mini excavator's arm sounds its hydraulics at half volume while its key is held; let go, the sound is gone.
 		work("miniExcavator_IOS");
@@ -97,9 +98,9 @@ public class JobTests : ErrorsFail
 		foreach (WbUIVehicleVisualization entry in UnityEngine.Object.FindObjectsOfType(typeof(WbUIVehicleVisualization)))
 			if (entry.spriteVehicle.spriteName == "forklift_IOS") click(entry.wbButtonSelectVehicle.getListenerGO());
 		run(2, 0.05f);
-		click(((WbVehicleDetailsScreen)UnityEngine.Object.FindObjectsOfType(typeof(WbVehicleDetailsScreen))[0]).buttonBuyVehicle.gameObject);
+		click(find<WbVehicleDetailsScreen>().buttonBuyVehicle.gameObject);
 		run(2, 0.05f);
-		click(((WbUIConfirmWindow)UnityEngine.Object.FindObjectsOfType(typeof(WbUIConfirmWindow))[0]).wbButtonAccept.getListenerGO());
+		click(find<WbUIConfirmWindow>().wbButtonAccept.getListenerGO());
 		run(2, 0.05f);
 
 		// "First vehicle" is done: its 10 points and its reward of 10 000 (earning points of its own) are paid and its window shows.
@@ -113,23 +114,6 @@ public class JobTests : ErrorsFail
 		choose();
 		Assert.True(WbAchievementManager.instance.achievements[0].completed);
 		Assert.Equal(money - 30000, WbPlayerManager.getPlayerMoney());
-	}
-
-	[Fact]
-	public void trafficFlowsOnAsCarsLeaveWhereTheRoadsEnd()
-	{
-		play();
-		run(100, 0.1f);
-		GameObject first = WbCarSpawner.instance.spawnedCars[0];
-		// A car drives its road of six 50-unit stretches at 4 a second and leaves at its end; new cars keep coming.
-		run(700, 0.1f);
-		Assert.True(first == null);
-		List<WbCarController> cars = WbCarSpawner.instance.spawnedCars.ConvertAll(c => c.GetComponent<WbCarController>());
-		Dictionary<WbCarController, Vector3> at = cars.ToDictionary(c => c, c => c.transform.position);
-		Assert.True(cars.Count > 2);
-		// Every car on the roads is on its way: each moves on over the next second or has left the road.
-		run(10, 0.1f);
-		Assert.All(cars, c => Assert.True(c == null || Vector3.Distance(at[c], c.transform.position) > 1f));
 	}
 
 	[Fact]
@@ -184,11 +168,9 @@ public class JobTests : ErrorsFail
 		Assert.True(music.isPlaying && engine.isPlaying && ambient.isPlaying);
 
 		// The tablet pauses the game and its sounds; closed, they play on.
-		click(WbGUIManager.instance.buttonShowTablet.gameObject);
-		run(2, 0.05f);
+		tablet();
 		Assert.False(engine.isPlaying || ambient.isPlaying);
-		click(WbGUIManager.instance.tabletController.tabletButton.gameObject);
-		run(2, 0.05f);
+		closeTablet();
 		Assert.True(engine.isPlaying && ambient.isPlaying);
 
 		// A second before a clip ends the next one of the library starts.

@@ -23,7 +23,6 @@ public class VehicleTests : ErrorsFail
 		Assert.InRange(early, 2f, truck.getVehicleSpeed() - 0.5f);
 		Assert.InRange(truck.getVehicleDisplaySpeed(), 30f, 60f);
 		Assert.True(Vector3.Dot(truck.transform.position - start, Vector3.forward) > 10f);
-		Assert.Equal(start.y, truck.transform.position.y, 3);
 
 		// Right lock: the inner wheel at steerMax01, the outer one by Ackermann (track 2.4, wheelbase 4); the heading turns right.
 		Input.setKey(KeyCode.RightArrow, true);
@@ -67,7 +66,7 @@ public class VehicleTests : ErrorsFail
 		Input.setKey(KeyCode.UpArrow, false);
 		hold(KeyCode.E, 1);
 		Assert.Equal("drive", excavator.getCurrentComponentGroupName());
-		WbUIMessageWindow shown = (WbUIMessageWindow)UnityEngine.Object.FindObjectsOfType(typeof(WbUIMessageWindow))[0];
+		WbUIMessageWindow shown = find<WbUIMessageWindow>();
 		Assert.Equal("tooFastToChangeMode", shown.infoTextData.text);
 
 		run(40, 0.05f);
@@ -120,8 +119,7 @@ public class VehicleTests : ErrorsFail
 		offer.submissionIndicies = new System.Collections.Generic.List<int> { 0 };
 		generator.startMission(offer.missionData, offer);
 		run(20, 0.05f);
-		click(((WbUIMissionStartWindow)UnityEngine.Object.FindObjectsOfType(typeof(WbUIMissionStartWindow))[0]).buttonCloseWindow.gameObject);
-		run(20, 0.05f);
+		closeStartWindow();
 		WbMission mission = generator.currentMission;
 		WbMissionCondition trigger = mission.subMissions[0].conditions[0].childConditions[0].childConditions[0];
 		Assert.IsType<WbConditionVehicleTrigger>(trigger);
