@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Frames;
 
-/// <summary>Faults seen in use and mended: a new player's greeting, restarting and skipping a task, a second contract at one site, the level bar, the touch controls after a reload, a contract unlocked by a donation.</summary>
+/// <summary>Faults seen in use and mended: a new player's greeting, the tablet tutorial's loading screen (its step ended, a reload during it), restarting and skipping a task, a second contract at one site, the level bar, the touch controls after a reload, a contract unlocked by a donation.</summary>
 public class FaultTests : ErrorsFail
 {
 	[Fact]
@@ -18,6 +18,40 @@ public class FaultTests : ErrorsFail
 		Assert.Null(WbMissionGenerator.instance.currentMission);
 		Assert.Contains("tutorial00b-Menu", WbPlayerManager.getTutorialsPlayed());
 		Assert.False(WbAdministration.gamePaused);
+	}
+
+	[Fact]
+	public void tabletOpenedInTheTabletTutorialEndsItsStepWithoutTheLoadingScreensTimeOut()
+	{
+		fresh();
+		create(start(), "Bob");
+		choose();
+		answered();
+		click("buttonTablet");
+		// Twelve seconds: the step ended behind the loading screen, the next one lowers it, closes the tablet and tells of it.
+		run(240, 0.05f);
+		Assert.False(WbLoadingScreen.isActive());
+		Assert.False(WbGUIManager.instance.isTabletActive());
+		Assert.Equal("Here you find contracts, vehicles and the map.", find<WbUIPopupWindow>().labelText.GetComponent<UILabel>().text);
+	}
+
+	[Fact]
+	public void profileReloadedInTheTabletTutorialLowersTheLoadingScreenForTheKeysAndTheTabletWithoutTheTimeOut()
+	{
+		fresh();
+		create(start(), "Bob");
+		choose();
+		answered();
+		until(() => !WbLoadingScreen.isActive());
+		startAgain();
+		choose();
+		// The restarted step lowers the loading screen; the dumper drives and Tab opens the tablet, and twelve seconds pass.
+		until(() => !WbLoadingScreen.isActive());
+		hold(KeyCode.UpArrow, 20);
+		Assert.True(WbVehicleManager.instance.currentVehicle.getVehicleSpeed() > 0f);
+		hold(KeyCode.Tab, 1);
+		Assert.True(WbGUIManager.instance.isTabletActive());
+		run(240, 0.05f);
 	}
 
 	/// <summary>The running contract's task row clicked (skip or restart) and confirmed; the tablet closes and the task's start window shows.</summary>

@@ -66,13 +66,19 @@ public static class Frames
 		greeted();
 	}
 
-	/// <summary>A new player's greeting played through: Hape's words and results, then the tablet tutorial (tablet opened and closed, its note and results closed); new tutorials declined.</summary>
+	/// <summary>A new player's greeting played through: Hape's words and results, then the tablet tutorial (tablet opened, which its next step closes, its note and results closed); new tutorials declined.</summary>
 	public static void greeted()
+	{
+		answered();
+		foreach (string name in new[] { "buttonTablet", "buttonCloseWindow", "closeButton", "wbButtonDecline" }) click(name);
+		until(() => !WbLoadingScreen.isActive());
+	}
+
+	/// <summary>Hape's words answered and his results closed, a new tutorial declined: the tablet tutorial asks for the tablet.</summary>
+	public static void answered()
 	{
 		foreach (string name in new[] { "buttonNextDialogue", "buttonNextDialogue", "wbButtonDecline", "closeButton" }) click(name);
 		until(() => UnityEngine.Object.FindObjectsOfType(typeof(WbUIExplanationWindow)).Length > 0);
-		foreach (string name in new[] { "buttonTablet", "buttonTabletHome", "buttonCloseWindow", "closeButton", "wbButtonDecline" }) click(name);
-		until(() => !WbLoadingScreen.isActive());
 	}
 
 	/// <summary>Frames stepped until the check holds, ten seconds at most.</summary>
