@@ -142,16 +142,17 @@ public static class Program
 		go.SendMessage("OnClick");
 	}
 
-	/// <summary>A drag on the named slider (or the slider under the named object): pressed, moved to the value, held for the frames, released.</summary>
+	/// <summary>A drag on the named slider (or the slider under the named object): pressed on its thumb where it has one, moved to the value, held for the frames, released.</summary>
 	static void drag(string reference, float value, int held)
 	{
 		GameObject go = find(reference);
 		UISlider slider = go == null ? null : go.GetComponentInChildren<UISlider>();
 		if (slider == null) { Console.WriteLine("no active slider: " + reference); return; }
-		slider.gameObject.SendMessage("OnPress", true);
+		GameObject pressed = slider.thumb != null ? slider.thumb.gameObject : slider.gameObject;
+		pressed.SendMessage("OnPress", true);
 		slider.sliderValue = value;
 		frames(held);
-		slider.gameObject.SendMessage("OnPress", false);
+		pressed.SendMessage("OnPress", false);
 	}
 
 	/// <summary>

@@ -174,9 +174,10 @@ public static class StartScene
 		screens.Add(screen(options, typeof(WbSettingsScreen), WbScreenType.Options));
 		screens.Add(screen(options, typeof(WbInputScreen), WbScreenType.Options));
 		foreach (WbScreen s in screens) fill(s);
-		// The active mission's button shows only with its group; a contract card has five task rows.
+		// The active mission's button and labels show only with their group; a contract card has five task rows.
 		WbMissionOverviewScreen overview = find<WbMissionOverviewScreen>();
-		under(overview.groupActiveMission, overview.wbButtonActiveMission);
+		under(overview.groupActiveMission, overview.wbButtonActiveMission, overview.labelMissionHeadlineText, overview.labelMissionCategoryText,
+			overview.labelMissionTasks, overview.labelMissionTasksText, overview.labelMissionReward, overview.labelMissionRewardText);
 		// So do the other parts the code shows and hides by group.
 		WbVehicleDetailsScreen details = find<WbVehicleDetailsScreen>();
 		under(details.optionParent01, details.buttonBuyFullversion);
@@ -201,6 +202,13 @@ public static class StartScene
 		{
 			card.taskGroups[i] = child(card.tasksParent.gameObject, "taskGroup" + i);
 			card.taskLabels[i] = add<WbUILabel>(card.taskGroups[i], "labelTask");
+		}
+		// A task row shows an open task without skip and restart until its sub-mission's state switches them; an offer's row stays so.
+		foreach (WbUITaskInfo row in new[] { find<WbContractDetailsScreen>().taskInfoPrefab, find<WbBuilderMissionDetailsScreen>().taskInfoPrefab })
+		{
+			row.buttonSkipTask.gameObject.SetActive(false);
+			row.buttonRestartTask.gameObject.SetActive(false);
+			row.spriteTaskComplete.SetActive(false);
 		}
 		WbMapScreen mapScreen = find<WbMapScreen>();
 		mapScreen.markerInfoWindow.gameObject.SetActive(false);
@@ -328,7 +336,7 @@ public static class StartScene
 		return (T)add(child(parent, name, active), typeof(T));
 	}
 
-	/// <summary>Adds a part with what it needs: a label's text widget, a button's collider (which takes the clicks), a draggable panel's panel, a slider's thumb.</summary>
+	/// <summary>Adds a part with what it needs: a label's text widget, a button's collider (which takes the clicks), a draggable panel's panel, a slider's thumb with its collider.</summary>
 	static Component add(GameObject go, Type type)
 	{
 		if (typeof(WbUILabel).IsAssignableFrom(type) && go.GetComponent<UILabel>() == null) go.AddComponent<UILabel>();
@@ -336,7 +344,7 @@ public static class StartScene
 		if (typeof(UIDraggablePanel).IsAssignableFrom(type) && go.GetComponent<UIPanel>() == null) go.AddComponent<UIPanel>();
 		Component c = go.GetComponent(type);
 		if (c == null) c = go.AddComponent(type);
-		if (c is UISlider slider) slider.thumb = child(go, "thumb").transform;
+		if (c is UISlider slider) slider.thumb = child(go, "thumb").AddComponent<BoxCollider>().transform;
 		return c;
 	}
 
