@@ -210,11 +210,12 @@ public class WbContractSelectionScreen : WbScreen {
 	/// <summary>
 	/// Expects initMissionUnlock to have stored a mission first; after cancelMissionUnlock the
 	/// stored value is null.
-	/// Takes the unlock cost; the generator's Update then opens the locked card.
+	/// Takes the unlock cost; the generator's Update opens the locked card before the redraw.
 	/// </summary>
 	public void acceptMissionUnlock() {
 		WbPlayerManager.addPlayerMoney(-unlockMissionData.getUnlockCost(), true, "unlockWithBribeConfirmHeader", false);
 		unlockMissionData.availability = WbMissionAvailability.New;
+		WbMissionGenerator.instance.Update();
 
 		updateScreen();
 	}

@@ -58,7 +58,7 @@ public class WbGeneratedMission : WbRestorableObject {
 		addParameter ("submissionIndicies", submissionIndicies.ToArray ());
 		addParameter ("settingsPosition", settingsPosition);
 
-		// Stored only when present, so onRestore reads familyName from a save that may lack it.
+		// Stored only when present; onRestore reads a missing one as empty.
 		if (familyName != null && familyName != string.Empty) {
 			addParameter ("familyName", familyName);
 		}
@@ -78,7 +78,7 @@ public class WbGeneratedMission : WbRestorableObject {
 		difficultySum = getParameter<int> ("difficultySum");
 		difficultyAverage = getParameter<int> ("difficultyAverage");
 		submissionIndicies = getParameter<int[]> ("submissionIndicies").ToList ();
-		familyName = getParameter<string> ("familyName");
+		familyName = getParameter<string> ("familyName") ?? string.Empty;
 
 		// Marks the restored family name as used in the generator so it is not treated as free.
 		if (familyName != string.Empty && !WbMissionGenerator.instance.usedFamilyNames.Contains (familyName)) {

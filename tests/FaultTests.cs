@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Frames;
 
-/// <summary>Faults seen in use and mended: a new player's greeting, restarting and skipping a task, a second contract at one site, the level bar, the touch controls after a reload, a contract unlocked by a donation.</summary>
+/// <summary>Faults seen in use and mended: a new player's greeting, restarting and skipping a task, a second contract at one site, the level bar, the touch controls and contract titles after a reload, a contract unlocked by a donation.</summary>
 public class FaultTests : ErrorsFail
 {
 	[Fact]
@@ -86,13 +86,17 @@ public class FaultTests : ErrorsFail
 	}
 
 	[Fact]
-	public void reloadedProfileOnTheDesktopShowsNoTouchControls()
+	public void reloadedProfileOnTheDesktopShowsNoTouchControlsAndItsContractsTitledAsBefore()
 	{
 		play();
+		// Hero and industry contracts have no family name.
+		string titles = string.Join("|", WbMissionGenerator.instance.getGeneratedMissions().ConvertAll(g => g.getGeneratedMissionHeadline()));
 		startAgain();
 		choose();
 		Assert.False(WbGUIManager.instance.acceleratingButton.gameObject.activeSelf);
 		Assert.False(WbGUIManager.instance.steeringSlider.gameObject.activeSelf);
+		Assert.Equal(titles, string.Join("|", WbMissionGenerator.instance.getGeneratedMissions().ConvertAll(g => g.getGeneratedMissionHeadline())));
+		Assert.DoesNotContain(null, WbMissionGenerator.instance.usedFamilyNames);
 	}
 
 	[Fact]
@@ -107,6 +111,10 @@ public class FaultTests : ErrorsFail
 		click(find<WbUIConfirmWindow>().wbButtonAccept.getListenerGO());
 		run(2, 0.05f);
 		Assert.Equal(money - offer.missionData.getUnlockCost(), WbPlayerManager.getPlayerMoney());
-		Assert.Equal(WbGeneratedMissionAvailability.New, offer.missionAvailabilty);
+		// The same card, clicked again in the redrawn list, opens its details.
+		Transform cards = ((WbContractSelectionScreen)WbUITabletController.getScreen(WbScreenType.ContractSelection)).selectionGridAnchor.transform;
+		click(cards.GetChild(WbMissionGenerator.instance.getGeneratedMissions().IndexOf(offer)).GetComponent<WbUIContractInfo>().buttonContractDetails.gameObject);
+		run(2, 0.05f);
+		Assert.True(WbUITabletController.getScreen(WbScreenType.ContractDetails).gameObject.activeSelf);
 	}
 }
