@@ -53,17 +53,17 @@ namespace UnityEngine
 		public static float timeScale = 1f;
 		public static float fixedDeltaTime = 0.02f;
 		static float delta;
-		internal static float fixedTime, levelLoadTime, unscaled;
+		internal static double fixedTime, levelLoadTime, unscaled, total;
 		internal static bool inFixedStep;
 
-		public static float time { get; private set; }
+		public static float time { get { return (float)total; } }
 		public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : delta; } }
-		public static float realtimeSinceStartup { get { return unscaled; } }
-		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
+		public static float realtimeSinceStartup { get { return (float)unscaled; } }
+		public static float timeSinceLevelLoad { get { return (float)(total - levelLoadTime); } }
 
-		internal static void advance(float dt) { unscaled += dt; delta = dt * timeScale; time += delta; }
+		internal static void advance(float dt) { unscaled += dt; delta = dt * timeScale; total += delta; }
 
-		internal static void reset() { time = 0f; delta = 0f; fixedTime = 0f; levelLoadTime = 0f; unscaled = 0f; timeScale = 1f; }
+		internal static void reset() { total = 0; delta = 0f; fixedTime = 0f; levelLoadTime = 0f; unscaled = 0f; timeScale = 1f; }
 	}
 
 	public static class Debug

@@ -52,7 +52,7 @@ namespace UnityEngine
 		public static void loadScene(string name)
 		{
 			foreach (GameObject go in liveObjects()) if (go.transform.parent == null && !go.keepOnLoad) destroyNow(go);
-			Time.levelLoadTime = Time.time;
+			Time.levelLoadTime = Time.total;
 			Action builder;
 			if (!scenes.TryGetValue(name, out builder)) throw new InvalidOperationException("No scene builder for " + name);
 			builder();
@@ -119,7 +119,7 @@ namespace UnityEngine
 			Time.advance(dt);
 			foreach (Behaviour b in new List<Behaviour>(behaviours()))
 				if (started.Add(b)) { object r = call(b, "Start", null); if (r is IEnumerator e && b is MonoBehaviour m) m.StartCoroutine(e); }
-			while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
+			while (Time.fixedTime + Time.fixedDeltaTime <= Time.total)
 			{
 				Time.fixedTime += Time.fixedDeltaTime;
 				Time.inFixedStep = true;
