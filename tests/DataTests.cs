@@ -6,7 +6,7 @@ using Xunit;
 public class DataTests
 {
 	[Fact]
-	public void roadGraphLoadsAsTwoOneWayRoadsThatEndWithoutCrossings()
+	public void roadGraphLoadsAsThreeOneWayRoadsThatEndAndCrossOnce()
 	{
 		Frames.fresh();
 		GameObject go = new GameObject("RoadNetwork");
@@ -16,9 +16,14 @@ public class DataTests
 		go.SetActive(true);
 
 		// Each road runs on from node to node and ends where cars leave.
-		Assert.Equal(14, network.getNodeCount());
-		Assert.Equal(12, network.getEdges().Count);
-		Assert.Equal(2, network.getNodes().FindAll(n => network.getAdjacentEdges(n).Count == 0).Count);
-		Assert.All(network.getEdges(), e => Assert.Equal(0, e.onCrossing));
+		Assert.Equal(22, network.getNodeCount());
+		Assert.Equal(19, network.getEdges().Count);
+		Assert.Equal(3, network.getNodes().FindAll(n => network.getAdjacentEdges(n).Count == 0).Count);
+		// The road southwards crosses the other two on short edges of crossing 1, each knowing the edges it crosses.
+		List<WbRoadNetwork.Edge> crossing = network.getEdges().FindAll(e => e.onCrossing == 1);
+		WbRoadNetwork.Edge south = Assert.Single(crossing, e => e.originPos.x == e.targetPos.x);
+		crossing.Remove(south);
+		Assert.Equal(crossing, network.getCrossingEdges(south));
+		Assert.All(crossing, e => Assert.Equal(new[] { south }, network.getCrossingEdges(e)));
 	}
 }

@@ -58,21 +58,21 @@ public class EditorTests : ErrorsFail
 			network.createNewEdgeForClosestNode(new Vector3(-101f, 0f, -299f));
 			Object.DestroyImmediate(find("EditEdge"));
 			run(1);
-			find("EditNode", 15).transform.position = new Vector3(-105f, 0f, -250f);
+			find("EditNode", 23).transform.position = new Vector3(-105f, 0f, -250f);
 			run(1);
 			// The new edge knows its end nodes before any reload, as cars read them.
-			Assert.Equal(network.getNodes()[1], network.getEdges()[13].targetNode);
+			Assert.Equal(network.getNodes()[1], network.getEdges()[20].targetNode);
 			network.saveGraph();
 
 			restart();
 			StandIn.loadScene("RoadEditor");
 			network = WbRoadNetwork.instance;
-			Assert.Equal(16, network.getNodeCount());
-			Assert.Equal(14, network.getEdgeCount());
-			Assert.Equal(new Vector3(-105f, 0f, -250f), network.getNodes()[15].position);
+			Assert.Equal(24, network.getNodeCount());
+			Assert.Equal(21, network.getEdgeCount());
+			Assert.Equal(new Vector3(-105f, 0f, -250f), network.getNodes()[23].position);
 			// Cars drive from 0 over the detour to 1 and on.
 			WbRoadNetwork.Node at = network.getNodes()[0];
-			foreach (int next in new int[] { 14, 15, 1, 2 }) Assert.Equal(network.getNodes()[next], at = Assert.Single(network.getAdjacentEdges(at)).targetNode);
+			foreach (int next in new int[] { 22, 23, 1, 2 }) Assert.Equal(network.getNodes()[next], at = Assert.Single(network.getAdjacentEdges(at)).targetNode);
 		}
 		finally { StandIn.dataPath = data; }
 	}

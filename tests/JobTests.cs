@@ -6,7 +6,7 @@ using Xunit;
 using static Frames;
 
 /// <summary>Jobs of the started game, through the start's scene builders and the player's keys and clicks: digging,
-/// traffic, sound at the options' volume, an achievement earned and kept, the rating window after the play time and a success.</summary>
+/// traffic taking turns at the crossing, sound at the options' volume, an achievement earned and kept, the rating window after the play time and a success.</summary>
 public class JobTests : ErrorsFail
 {
 	[Fact]
@@ -54,15 +54,34 @@ public class JobTests : ErrorsFail
 		Assert.Equal(edge.length, Vector3.Distance(edge.originPos, at) + Vector3.Distance(at, edge.targetPos), 2);
 		Assert.True(Vector3.Distance(edge.originPos, at) > along + 3f);
 
-		// It drives its road of six 50-unit stretches and leaves at its end; new cars keep coming.
+		// It drives its road and leaves at its end; new cars keep coming.
 		run(900, 0.1f);
 		Assert.True(car == null);
-		List<WbCarController> cars = WbCarSpawner.instance.spawnedCars.ConvertAll(c => c.GetComponent<WbCarController>());
-		Dictionary<WbCarController, Vector3> on = cars.ToDictionary(c => c, c => c.transform.position);
-		Assert.True(cars.Count > 2);
-		// Every car on the roads is on its way: each moves on over the next second or has left the road.
-		run(10, 0.1f);
-		Assert.All(cars, c => Assert.True(c == null || Vector3.Distance(on[c], c.transform.position) > 1f));
+		Assert.True(WbCarSpawner.instance.spawnedCars.Count > 2);
+	}
+
+	[Fact]
+	public void carsOfTheRoadsThatCrossTakeTurnsAtTheCrossingAndNoneWaitsForGood()
+	{
+		play();
+		// Five minutes of traffic: a car on an edge of the crossing never meets one on an edge it crosses, and a car
+		// stopped for its turn or behind the car ahead drives on within a minute and a half.
+		HashSet<int> across = new HashSet<int>();
+		Dictionary<GameObject, int> stopped = new Dictionary<GameObject, int>();
+		for (int i = 0; i < 3000; i++)
+		{
+			run(1, 0.1f);
+			List<WbCarController> cars = WbCarSpawner.instance.spawnedCars.Select(c => c.GetComponent<WbCarController>()).Where(c => c != null && c.currentEdge != null).ToList();
+			foreach (WbCarController car in cars)
+			{
+				if (car.currentEdge.onCrossing == 1) across.Add(car.currentEdge.id);
+				Assert.DoesNotContain(cars, other => car.currentEdge.CrossingEdgeIDList.Contains(other.currentEdge.id));
+				stopped[car.gameObject] = car.currentSpeed == 0f ? stopped.GetValueOrDefault(car.gameObject) + 1 : 0;
+				Assert.True(stopped[car.gameObject] < 900);
+			}
+		}
+		// Cars of all three roads went across.
+		Assert.Equal(3, across.Count);
 	}
 
 	[Fact]
