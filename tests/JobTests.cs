@@ -239,6 +239,15 @@ public class JobTests : ErrorsFail
 		WbUIRatingWindow window = (WbUIRatingWindow)Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(WbUIRatingWindow)));
 		Assert.True(WbAdministration.gamePaused);
 
+		// "Later" closes it; a success asks again only after another minute of play.
+		click(window.buttonRateLater.gameObject);
+		WbEventManager.fireEvent("missionFinishedSucessfully", new WbEventParameter());
+		run(1300, 0.05f);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(WbUIRatingWindow)));
+		WbEventManager.fireEvent("missionFinishedSucessfully", new WbEventParameter());
+		run(260, 0.05f);
+		window = (WbUIRatingWindow)Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(WbUIRatingWindow)));
+
 		// "Never" closes it for good.
 		click(window.buttonRateNever.gameObject);
 		run(2, 0.05f);
