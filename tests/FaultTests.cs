@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Frames;
 
-/// <summary>Faults seen in use and mended: a new player's greeting, the tablet tutorial's loading screen (its step ended, a reload during it), restarting and skipping a task, a second contract at one site, the level bar, the touch controls and contract titles after a reload, a contract unlocked by a donation.</summary>
+/// <summary>Faults seen in use and mended: a new player's greeting, the tablet tutorial's loading screen (its step ended, a reload during it), a vehicle tutorial's start window read long, restarting and skipping a task, a second contract at one site, the level bar, the touch controls and contract titles after a reload, a contract unlocked by a donation.</summary>
 public class FaultTests : ErrorsFail
 {
 	[Fact]
@@ -52,6 +52,20 @@ public class FaultTests : ErrorsFail
 		hold(KeyCode.Tab, 1);
 		Assert.True(WbGUIManager.instance.isTabletActive());
 		run(240, 0.05f);
+	}
+
+	[Fact]
+	public void dumperTutorialsStartWindowReadForTwelveSecondsKeepsTheLoadingScreenDownWithoutTheTimeOut()
+	{
+		play();
+		WbMissionGenerator.instance.startMission(WbMissionGenerator.instance.tutorialData["tutorial01a-Deposittipper"]);
+		run(40, 0.05f);
+		// The player sits in the dumper: out and back in ends the first step; its end raised the loading screen.
+		pick("miniExcavator_IOS");
+		pick("depositTipper_IOS");
+		run(240, 0.05f);
+		Assert.NotNull(find<WbUIMissionStartWindow>());
+		Assert.False(WbLoadingScreen.isActive());
 	}
 
 	/// <summary>The running contract's task row clicked (skip or restart) and confirmed; the tablet closes and the task's start window shows.</summary>
