@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Frames;
 
-/// <summary>Faults seen in use and mended: a new player's greeting, the tablet tutorial's loading screen (its step ended, a reload during it), a vehicle tutorial's start window read long, restarting and skipping a task, a second contract at one site, the level bar, the touch controls and contract titles after a reload, a contract unlocked by a donation.</summary>
+/// <summary>Faults seen in use and mended: a new player's greeting, the tablet tutorial's loading screen (its step ended, a reload during it), a vehicle tutorial's start window read long, restarting and skipping a task (its start window read long), a second contract at one site, the level bar, the touch controls and contract titles after a reload, a contract unlocked by a donation.</summary>
 public class FaultTests : ErrorsFail
 {
 	[Fact]
@@ -87,7 +87,10 @@ public class FaultTests : ErrorsFail
 		foreach (bool restart in new[] { true, false })
 		{
 			task(offer, restart);
+			// The start window read for twelve seconds: the task's end raised the loading screen, the task lowers it; the window's close raises and lowers its own.
+			run(240, 0.05f);
 			closeStartWindow();
+			until(() => !WbLoadingScreen.isActive());
 			// The window is gone, the game runs on, and the task (the first again, or the second) is under way past its start window.
 			Assert.Null(find<WbUIMissionStartWindow>());
 			Assert.False(WbAdministration.gamePaused);
