@@ -127,7 +127,8 @@ public class WbActionStartWindow : WbMissionAction
     /// <summary>
     /// The data is rebuilt on restore only while this step is running, or after it has ended while
     /// its sub mission is still active, so the window data and minimap icons come back without the
-    /// window opening again.
+    /// window opening again. A step still waiting for the window listens for its close again, which
+    /// the window reopened from the mission info sends.
     /// </summary>
     public override void onRestore()
     {
@@ -137,6 +138,8 @@ public class WbActionStartWindow : WbMissionAction
         {
             createStartData();
         }
+        if(state == WbMissionActionState.Started && !done)
+            WbEventManager.subscribeEvent("startWindowEnded", onCloseStartWindowEvent);
     }
 
     /// <summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Frames;
 
-/// <summary>Faults seen in use and mended: a new player's greeting, the tablet tutorial's loading screen (its step ended, a reload during it), a vehicle tutorial's start window read long, restarting and skipping a task (its start window read long), a second contract at one site, the level bar, the touch controls and contract titles after a reload, a contract unlocked by a donation.</summary>
+/// <summary>Faults seen in use and mended: a new player's greeting, the tablet tutorial's loading screen (its step ended, a reload during it), a vehicle tutorial's start window read long, restarting and skipping a task (its start window read long), a second contract at one site, the level bar, the touch controls and contract titles after a reload, a contract reloaded during its task's start window, a contract unlocked by a donation.</summary>
 public class FaultTests : ErrorsFail
 {
 	[Fact]
@@ -148,6 +148,23 @@ public class FaultTests : ErrorsFail
 		Assert.False(WbGUIManager.instance.steeringSlider.gameObject.activeSelf);
 		Assert.Equal(titles, string.Join("|", WbMissionGenerator.instance.getGeneratedMissions().ConvertAll(g => g.getGeneratedMissionHeadline())));
 		Assert.DoesNotContain(null, WbMissionGenerator.instance.usedFamilyNames);
+	}
+
+	[Fact]
+	public void contractReloadedDuringItsStartWindowGoesOnWhenTheWindowReopenedFromTheMissionInfoCloses()
+	{
+		play();
+		WbGeneratedMission offer = WbMissionGenerator.instance.getGeneratedMissions().Find(g => g.submissionIndicies.Count == 2);
+		click(openContract(offer).buttonAcceptContract.gameObject);
+		run(20, 0.05f);
+		// Quit with the task's start window open; the next start shows it only from the mission info.
+		startAgain();
+		choose();
+		click("buttonShowMissionInfo");
+		closeStartWindow();
+		until(() => !WbLoadingScreen.isActive());
+		WbMission mission = WbMissionGenerator.instance.currentMission;
+		Assert.True(mission.subMissions[mission.currentSubMissionIndex].conditions[0].actions.Find(a => a is WbActionStartWindow).doAction());
 	}
 
 	[Fact]
