@@ -23,12 +23,13 @@ public static partial class TerrainScene
 		player.restorableObjectId = "playerManager";
 		player.playerLevelNames = new string[] { "playerLevel0", "playerLevel1", "playerLevel2", "playerLevel3", "playerLevel4" };
 
-		// The first template unlocked from the start becomes a new profile's current vehicle.
+		// The first template unlocked from the start becomes a new profile's current vehicle: the little flatbed truck,
+		// so that each vehicle tutorial's "get into" step (dumper, mini excavator, then the flatbed) is met by a switch.
 		WbVehicleManager vehicleManager = new GameObject("VehicleManager").AddComponent<WbVehicleManager>();
 		vehicleManager.restorableObjectId = "vehicleManager";
 		(string id, WbVehicleType type, int price, string mode)[] fleet = {
-			("depositTipper_IOS", WbVehicleType.Truck, 0, "depositTipper"), ("miniExcavator_IOS", WbVehicleType.TrackDrive, 0, "miniExcavator"),
-			("littleFlatbedTruck_IOS", WbVehicleType.Truck, 0, null), ("forklift_IOS", WbVehicleType.Forklift, 40000, null),
+			("littleFlatbedTruck_IOS", WbVehicleType.Truck, 0, null), ("miniExcavator_IOS", WbVehicleType.TrackDrive, 0, "miniExcavator"),
+			("depositTipper_IOS", WbVehicleType.Truck, 0, "depositTipper"), ("forklift_IOS", WbVehicleType.Forklift, 40000, null),
 			("lowLoaderTruck_IOS", WbVehicleType.Truck, 90000, null), ("plattmaker_IOS", WbVehicleType.Roller, 60000, null),
 			("halfpipeTruck_IOS", WbVehicleType.Truck, 110000, "halfpipeTruck"), ("frontLoader_IOS", WbVehicleType.Truck, 130000, "frontLoader"),
 			("concretePump_IOS", WbVehicleType.Truck, 180000, "concretePump"), ("concreteMixer_IOS", WbVehicleType.Truck, 150000, "concreteMixer"),

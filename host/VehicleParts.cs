@@ -313,7 +313,7 @@ public static partial class TerrainScene
 		}
 
 		// A dump for dirt: digging ground that the tipping trucks raise by unloading on it.
-		WbDiggingTerrainParent dump = diggingGround("DirtDump", new Vector3(-75f, 0f, 12f), "dirtDump01", 10, 0f);
+		WbDiggingTerrainParent dump = diggingGround("DirtDump", new Vector3(-55f, 0f, 12f), "dirtDump01", 10, 0f);
 		// The road roller compacts it.
 		dump.plattmakerTerrain = true;
 		// The dump pays for the load each tipping truck drops there.

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Frames;
 
-/// <summary>Faults seen in use and mended: a new player's greeting, the tablet tutorial's loading screen (its step ended, a reload during it), a vehicle tutorial's start window read long, restarting and skipping a task, a second contract at one site, the level bar, the touch controls and contract titles after a reload, a contract unlocked by a donation.</summary>
+/// <summary>Faults seen in use and mended: a new player's greeting, the tablet tutorial's loading screen (its step ended, a reload during it), a vehicle tutorial's start window read long, the dumper tutorial's site, restarting and skipping a task, a second contract at one site, the level bar, the touch controls and contract titles after a reload, a contract unlocked by a donation.</summary>
 public class FaultTests : ErrorsFail
 {
 	[Fact]
@@ -45,7 +45,7 @@ public class FaultTests : ErrorsFail
 		until(() => !WbLoadingScreen.isActive());
 		startAgain();
 		choose();
-		// The restarted step lowers the loading screen; the dumper drives and Tab opens the tablet, and twelve seconds pass.
+		// The restarted step lowers the loading screen; the truck drives and Tab opens the tablet, and twelve seconds pass.
 		until(() => !WbLoadingScreen.isActive());
 		hold(KeyCode.UpArrow, 20);
 		Assert.True(WbVehicleManager.instance.currentVehicle.getVehicleSpeed() > 0f);
@@ -60,12 +60,22 @@ public class FaultTests : ErrorsFail
 		play();
 		WbMissionGenerator.instance.startMission(WbMissionGenerator.instance.tutorialData["tutorial01a-Deposittipper"]);
 		run(40, 0.05f);
-		// The player sits in the dumper: out and back in ends the first step; its end raised the loading screen.
-		pick("miniExcavator_IOS");
+		// A new profile sits in the little flatbed; getting into the dumper ends the first step, whose end raised the loading screen.
+		Assert.Equal("littleFlatbedTruck_IOS", WbVehicleManager.instance.currentVehicle.vehicleID);
 		pick("depositTipper_IOS");
 		run(240, 0.05f);
 		Assert.NotNull(find<WbUIMissionStartWindow>());
 		Assert.False(WbLoadingScreen.isActive());
+	}
+
+	[Fact]
+	public void dumperTutorialEndsWhenTheDumperReachesTheFirstSite()
+	{
+		play();
+		WbMission mission = tutorial("tutorial01a-Deposittipper", "depositTipper_IOS");
+		WbVehicleManager.instance.currentVehicle.setVehicle(WbConstructionSite.constructionSites["site01"].transform.position, Quaternion.identity);
+		run(20, 0.05f);
+		Assert.Equal(WbMissionState.Done, mission.state);
 	}
 
 	/// <summary>The running contract's task row clicked (skip or restart) and confirmed; the tablet closes and the task's start window shows.</summary>

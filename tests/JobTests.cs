@@ -140,14 +140,14 @@ public class JobTests : ErrorsFail
 	{
 		play();
 		int money = WbPlayerManager.getPlayerMoney();
-		// The dumper through the trap 40 ahead in short bursts, below 30 km/h: no fine.
+		// The little flatbed through the trap 40 ahead in short bursts, below 30 km/h: no fine.
 		for (int i = 0; i < 5; i++) { hold(KeyCode.UpArrow, 10); run(20, 0.05f); }
 		Assert.True(WbVehicleManager.instance.currentVehicle.transform.position.z > 45f);
 		Assert.Equal(money, WbPlayerManager.getPlayerMoney());
 
-		// The flatbed beside it at full speed: fined 50.
+		// The dumper two lanes beside it at full speed: fined 50.
 		hold(KeyCode.Space, 40);
-		pick("littleFlatbedTruck_IOS");
+		pick("depositTipper_IOS");
 		hold(KeyCode.UpArrow, 100);
 		Assert.Equal(money - 50, WbPlayerManager.getPlayerMoney());
 	}
