@@ -5,7 +5,7 @@ using Xunit;
 using static Frames;
 
 /// <summary>The vehicles' parts as the start's templates carry them, worked by the player's keys: the excavator's
-/// bucket filling the tipper and the tipper tipping at the dump, the forklift's forks, the crane's hook in its task,
+/// bucket filling the tipper and the tipper tipping at the dump, the little flatbed's bed, the forklift's forks, the crane's hook in its task,
 /// the trailer hitch, concrete from the loader through the mixer into the pump, and the roller.</summary>
 public class PartTests : ErrorsFail
 {
@@ -78,6 +78,22 @@ public class PartTests : ErrorsFail
 		Assert.Null(pallet.transform.parent);
 		Assert.False(pallet.GetComponent<WbCargoObject>().getConnected());
 		Assert.Equal(WbMissionState.Done, mission.subMissions[1].state);
+	}
+
+	[Fact]
+	public void littleFlatbedTakesThePalletAtTheMaterialsTraderOnTheSpecialKey()
+	{
+		play();
+		tutorial("tutorial02a-LittleFlatbed", "littleFlatbedTruck_IOS");
+		WbVehicle truck = WbVehicleManager.instance.currentVehicle;
+		// Its bed under the pallet the task set out at the trader (y 3.3); entering, the bed holds nothing, F lets that go, F takes the pallet.
+		GameObject pallet = find<WbCargoObject>().gameObject;
+		Transform bed = part<WbParentComponent>(truck).transform;
+		truck.setVehicle(Vector3.Scale(pallet.transform.position, new Vector3(1f, 0f, 1f)) - truck.transform.rotation * new Vector3(0f, 0f, bed.localPosition.z), truck.transform.rotation);
+		run(2);
+		hold(KeyCode.F, 1);
+		hold(KeyCode.F, 1);
+		Assert.Same(bed, pallet.transform.parent);
 	}
 
 	[Fact]
