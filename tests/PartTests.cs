@@ -81,19 +81,26 @@ public class PartTests : ErrorsFail
 	}
 
 	[Fact]
-	public void littleFlatbedTakesThePalletAtTheMaterialsTraderOnTheSpecialKey()
+	public void littleFlatbedTakesThePalletAtTheMaterialsTraderAndSetsItDownInTheDeliveryArea()
 	{
 		play();
-		tutorial("tutorial02a-LittleFlatbed", "littleFlatbedTruck_IOS");
+		WbMission mission = tutorial("tutorial02a-LittleFlatbed", "littleFlatbedTruck_IOS");
 		WbVehicle truck = WbVehicleManager.instance.currentVehicle;
-		// Its bed under the pallet the task set out at the trader (y 3.3); entering, the bed holds nothing, F lets that go, F takes the pallet.
+		// Its bed over the pallet the task set out at the trader (at y 3.3, fallen to the ground); entering, the bed holds nothing, F lets that go, F takes the pallet.
 		GameObject pallet = find<WbCargoObject>().gameObject;
+		Assert.Equal(0f, pallet.transform.position.y, 3);
 		Transform bed = part<WbParentComponent>(truck).transform;
 		truck.setVehicle(Vector3.Scale(pallet.transform.position, new Vector3(1f, 0f, 1f)) - truck.transform.rotation * new Vector3(0f, 0f, bed.localPosition.z), truck.transform.rotation);
 		run(2);
 		hold(KeyCode.F, 1);
 		hold(KeyCode.F, 1);
 		Assert.Same(bed, pallet.transform.parent);
+		// In the delivery area (60/0/40), F sets it down there and the task ends.
+		truck.setVehicle(new Vector3(60f, 0f, 41f), truck.transform.rotation);
+		run(2);
+		hold(KeyCode.F, 1);
+		run(2);
+		Assert.Equal(WbMissionState.Done, mission.subMissions[1].state);
 	}
 
 	[Fact]

@@ -188,7 +188,7 @@ namespace UnityEngine
 		/// One fixed step: the added forces plus, for each wheel on the ground, its motor torque / radius along the
 		/// steered wheel and its brake torque / radius against the motion; the ground takes the sideways motion, holds
 		/// the body on it and turns the heading by the steered axles (bicycle model) and by the sides' drive difference.
-		/// A body on wheels that none of them touches the ground falls. Kinematic bodies stay where the code puts them.
+		/// A body on wheels that none of them touches the ground falls, as does a loose body without wheels until it rests. Kinematic bodies stay where the code puts them.
 		/// </summary>
 		internal void move(float dt)
 		{
@@ -223,8 +223,8 @@ namespace UnityEngine
 			velocity += f / mass * dt;
 			if (grounded == 0)
 			{
-				if (wheels.Length > 0 && useGravity) velocity += new Vector3(0f, -9.81f * dt, 0f);
-				transform.position += velocity * dt;
+				if (useGravity && (wheels.Length > 0 || !held())) velocity += new Vector3(0f, -9.81f * dt, 0f);
+				if (wheels.Length > 0 || velocity.y >= 0f || !land(-velocity.y * dt)) transform.position += velocity * dt;
 				return;
 			}
 			float speed = Vector3.Dot(velocity, transform.forward);
@@ -239,6 +239,23 @@ namespace UnityEngine
 			angularVelocity = new Vector3(0f, steered + skid, 0f);
 			transform.rotation = Quaternion.AngleAxis(angularVelocity.y * Mathf.Rad2Deg * dt, Vector3.up) * transform.rotation;
 			transform.position += velocity * dt + Vector3.up * (lift / grounded);
+		}
+
+		/// <summary>A body that a joint holds (a hook's load) does not fall.</summary>
+		bool held() { return System.Array.Exists(Object.FindObjectsOfType(typeof(Joint)), j => ((Joint)j).connectedBody == this); }
+
+		/// <summary>A body without wheels falling by this much comes to rest where the bottom of its solid colliders meets the top of the nearest solid collider under it.</summary>
+		bool land(float fall)
+		{
+			Collider[] own = System.Array.FindAll(GetComponentsInChildren<Collider>(), c => c.attachedRigidbody == this && !c.isTrigger && c.live);
+			if (own.Length == 0) return false;
+			Bounds b = own[0].bounds;
+			foreach (Collider c in own) { b.Encapsulate(c.bounds.min); b.Encapsulate(c.bounds.max); }
+			List<RaycastHit> hits = Physics.cast(new Ray(b.center, Vector3.down), b.extents.y + fall, ~0, c => !c.isTrigger && c.attachedRigidbody != this);
+			if (hits.Count == 0) return false;
+			transform.position += Vector3.up * (b.extents.y - hits[0].distance);
+			velocity = Vector3.zero;
+			return true;
 		}
 
 		public Vector3 GetPointVelocity(Vector3 worldPoint) { return velocity + Vector3.Cross(angularVelocity, worldPoint - transform.TransformPoint(centerOfMass)); }
