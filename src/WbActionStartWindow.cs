@@ -139,7 +139,9 @@ public class WbActionStartWindow : WbMissionAction
             createStartData();
         }
         if(state == WbMissionActionState.Started && !done)
+        {
             WbEventManager.subscribeEvent("startWindowEnded", onCloseStartWindowEvent);
+        }
     }
 
     /// <summary>

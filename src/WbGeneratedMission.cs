@@ -78,7 +78,7 @@ public class WbGeneratedMission : WbRestorableObject {
 		difficultySum = getParameter<int> ("difficultySum");
 		difficultyAverage = getParameter<int> ("difficultyAverage");
 		submissionIndicies = getParameter<int[]> ("submissionIndicies").ToList ();
-		familyName = getParameter<string> ("familyName") ?? string.Empty;
+		if (hasParameter ("familyName")) familyName = getParameter<string> ("familyName");
 
 		// Marks the restored family name as used in the generator so it is not treated as free.
 		if (familyName != string.Empty && !WbMissionGenerator.instance.usedFamilyNames.Contains (familyName)) {
