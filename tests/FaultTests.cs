@@ -55,24 +55,20 @@ public class FaultTests : ErrorsFail
 	}
 
 	[Fact]
-	public void dumperTutorialsStartWindowReadForTwelveSecondsKeepsTheLoadingScreenDownWithoutTheTimeOut()
+	public void dumperTutorialsStartWindowReadForTwelveSecondsKeepsTheLoadingScreenDownAndTheTutorialEndsAtTheFirstSite()
 	{
 		play();
 		WbMissionGenerator.instance.startMission(WbMissionGenerator.instance.tutorialData["tutorial01a-Deposittipper"]);
 		run(40, 0.05f);
+		WbMission mission = WbMissionGenerator.instance.currentMission;
 		// A new profile sits in the little flatbed; getting into the dumper ends the first step, whose end raised the loading screen.
 		Assert.Equal("littleFlatbedTruck_IOS", WbVehicleManager.instance.currentVehicle.vehicleID);
 		pick("depositTipper_IOS");
 		run(240, 0.05f);
 		Assert.NotNull(find<WbUIMissionStartWindow>());
 		Assert.False(WbLoadingScreen.isActive());
-	}
-
-	[Fact]
-	public void dumperTutorialEndsWhenTheDumperReachesTheFirstSite()
-	{
-		play();
-		WbMission mission = tutorial("tutorial01a-Deposittipper", "depositTipper_IOS");
+		closeStartWindow();
+		until(() => !WbLoadingScreen.isActive());
 		WbVehicleManager.instance.currentVehicle.setVehicle(WbConstructionSite.constructionSites["site01"].transform.position, Quaternion.identity);
 		run(20, 0.05f);
 		Assert.Equal(WbMissionState.Done, mission.state);
