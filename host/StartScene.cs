@@ -195,6 +195,8 @@ public static class StartScene
 		under(license.groupLevelRequirement, license.labelLevelRequirement, license.labelLevelRequirementIndex);
 		WbBuilderMissionMapScreen builderMap = find<WbBuilderMissionMapScreen>();
 		under(builderMap.groupUnlockMapDistrict, builderMap.wbButtonUnlockDistrict, builderMap.labelConstructionSiteCountText, builderMap.labelDistrictCostText, builderMap.labelPlayerBalanceText);
+		under(builderMap.groupDistrictInfo, builderMap.groupUnlockMapDistrict.transform, builderMap.groupConstructionSitesFrame.transform);
+		under(builderMap.groupConstructionSitesFrame, builderMap.dragPanelConstructionSites, builderMap.subPanelConstructionSites, builderMap.gridAnchorConstructionSites, builderMap.springPanelConstructionSites);
 		WbUIContractInfo card = find<WbContractSelectionScreen>().contractInfoPrefab;
 		card.taskGroups = new GameObject[5];
 		card.taskLabels = new WbUILabel[5];
@@ -311,6 +313,10 @@ public static class StartScene
 		WbUIMessageWindow message = dialogues.messageWindow;
 		under(message.groupNormal, message.labelInfoText, message.buttonCloseInfoBox.transform);
 		under(message.groupSmall, message.labelInfoTextSmall, message.buttonCloseInfoBoxSmall.transform);
+		WbUIMissionStartWindowItem item = dialogues.missionStartWindow.prefabMissionItem;
+		under(item.missionActionA, item.spriteMissionActionA);
+		under(item.missionActionB, item.spriteMissionActionB);
+		under(dialogues.explanationWindow.groupWindow, dialogues.explanationWindow.labelHeader, dialogues.explanationWindow.labelText, dialogues.explanationWindow.spriteHape);
 	}
 
 	static WbInputDefinition key(string id, string keyName)

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Frames;
 
-/// <summary>Faults seen in use and mended: a new player's greeting, the tablet tutorial's loading screen (its step ended, a reload during it), a vehicle tutorial's start window read long, the dumper tutorial's site, restarting and skipping a task (its start window read long), a second contract at one site, the level bar, the touch controls and contract titles after a reload, a contract reloaded during its task's start window, a contract unlocked by a donation.</summary>
+/// <summary>Faults seen in use and mended: a new player's greeting, the tablet tutorial's loading screen (its step ended, a reload during it), a vehicle tutorial's start window read long, the dumper tutorial's site, restarting and skipping a task (its start window read long), a second contract at one site, the level bar, the touch controls and contract titles after a reload, a contract reloaded during its task's start window, a contract unlocked by a donation, the builder map's locked district.</summary>
 public class FaultTests : ErrorsFail
 {
 	[Fact]
@@ -190,5 +190,20 @@ public class FaultTests : ErrorsFail
 		click(cards.GetChild(WbMissionGenerator.instance.getGeneratedMissions().IndexOf(offer)).GetComponent<WbUIContractInfo>().buttonContractDetails.gameObject);
 		run(2, 0.05f);
 		Assert.True(WbUITabletController.getScreen(WbScreenType.ContractDetails).gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void lockedDistrictOnTheBuilderMapShowsNoSiteCardsAndBackLeavesNoUnlockPanel()
+	{
+		play();
+		tablet();
+		WbUITabletController.openScreen(WbScreenType.BuilderMissionMap);
+		run(2, 0.05f);
+		WbBuilderMissionMapScreen map = find<WbBuilderMissionMapScreen>();
+		// Old town's site cards shown, then the locked Riverside.
+		foreach (string name in new[] { "buttonDistrict00", "buttonTopBarBack", "buttonDistrict02" }) click(name);
+		Assert.Empty(map.GetComponentsInChildren<WbUIConstructionSiteInfo>());
+		click("buttonTopBarBack");
+		Assert.False(map.groupUnlockMapDistrict.activeInHierarchy);
 	}
 }
