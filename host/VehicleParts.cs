@@ -56,7 +56,11 @@ public static partial class TerrainScene
 			case "littleFlatbedTruck_IOS":
 			case "flatbedTruck_IOS":
 			case "containerTruck_IOS":
-				carrier(child("Bed", go.transform, new Vector3(0f, 1.5f, -1f)), drive, new Vector3(2.4f, 2f, 4f), v.vehicleID == "containerTruck_IOS");
+				WbParentComponent bed = carrier(child("Bed", go.transform, new Vector3(0f, 1.5f, -1f)), drive, new Vector3(2.4f, 2f, 4f), v.vehicleID == "containerTruck_IOS");
+				// The HUD's special-function button works the bed on touch, showing the tailboard.
+				WbShowSpecialVehicleButtonComponent bedButton = bed.gameObject.AddComponent<WbShowSpecialVehicleButtonComponent>();
+				bedButton.functionGroup = drive;
+				bedButton.vehicleFunction = WbSpecialVehicleFunction.Tailboard;
 				break;
 			case "forklift_IOS":
 				// The forklift drives and lifts in one mode, so what it lifts stays on the forks.
