@@ -81,6 +81,8 @@ public static class StartScene
 
 		// The rest of what the GUI manager holds is the HUD's.
 		fill(gui, gui.hudPanel.gameObject);
+		// The mission progress bar shows only while a task's step counts the pieces set.
+		gui.playerInfoBox.sliderMissionProgress.gameObject.SetActive(false);
 		WbConditionGUIHelper helper = gui.gameObject.AddComponent<WbConditionGUIHelper>();
 		helper.buttons.Add(new WbConditionGUIButton { id = "buttonTablet", button = gui.buttonShowTablet.gameObject });
 		helper.buttons.Add(new WbConditionGUIButton { id = "buttonMinimap", button = gui.buttonShowMinimap.gameObject });

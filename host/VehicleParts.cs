@@ -95,6 +95,8 @@ public static partial class TerrainScene
 				crane(go, mode);
 				break;
 		}
+		// The fill gauge is for the vehicles that fill: the diggers' buckets and the fill triggers' vehicles.
+		v.showFillState = bucket != null || go.GetComponentsInChildren<WbVehicleFillTrigger>(true).Length > 0;
 	}
 
 	/// <summary>

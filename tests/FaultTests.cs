@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Frames;
 
-/// <summary>Faults seen in use and mended: a new player's greeting, the tablet tutorial's loading screen (its step ended, a reload during it), a vehicle tutorial's start window read long, the dumper tutorial's site, restarting and skipping a task (its start window read long), a second contract at one site, the level bar, the touch controls and contract titles after a reload, a contract reloaded during its task's start window, a contract unlocked by a donation.</summary>
+/// <summary>Faults seen in use and mended: a new player's greeting, the tablet tutorial's loading screen (its step ended, a reload during it), a vehicle tutorial's start window read long, the dumper tutorial's site, restarting and skipping a task (its start window read long), a second contract at one site, the level bar, the touch controls and contract titles after a reload, a contract reloaded during its task's start window, a contract unlocked by a donation, the HUD's gauges with nothing to show.</summary>
 public class FaultTests : ErrorsFail
 {
 	[Fact]
@@ -190,5 +190,15 @@ public class FaultTests : ErrorsFail
 		click(cards.GetChild(WbMissionGenerator.instance.getGeneratedMissions().IndexOf(offer)).GetComponent<WbUIContractInfo>().buttonContractDetails.gameObject);
 		run(2, 0.05f);
 		Assert.True(WbUITabletController.getScreen(WbScreenType.ContractDetails).gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void hudShowsNoMissionProgressBarAndTheLittleFlatbedNoFillGauge()
+	{
+		play();
+		Assert.False(WbGUIManager.instance.playerInfoBox.sliderMissionProgress.gameObject.activeSelf);
+		Assert.False(WbGUIManager.instance.vehicleInfoBox.sliderFillState.gameObject.activeSelf);
+		pick("miniExcavator_IOS");
+		Assert.True(WbGUIManager.instance.vehicleInfoBox.sliderFillState.gameObject.activeSelf);
 	}
 }
