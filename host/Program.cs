@@ -7,7 +7,7 @@ using UnityEngine;
 /// The start: does the engine player's part. It registers the scene builders, loads the splash
 /// scene (which hands on to the start scene) and runs the frame loop, taking typed lines from standard input as the input device:
 /// click NAME [N], slide NAME VALUE [SECONDS], type TEXT, key KEYCODE, hold KEYCODE SECONDS, axis NAME VALUE,
-/// pause on|off, wait SECONDS, screen, quit; the editor's mouse X Y, press [NAME], release [NAME],
+/// tilt X Y Z, pause on|off, wait SECONDS, screen, quit; the editor's mouse X Y, press [NAME], release [NAME],
 /// send NAME METHOD [ARG], set NAME FIELD VALUE, delete NAME, inspect NAME. A repeated name is told
 /// apart by its number: NAME#N (as screen prints it).
 /// Arguments: --persistent-data FOLDER, --platform NAME (a RuntimePlatform, default the desktop player),
@@ -17,7 +17,7 @@ public static class Program
 {
 	const float frameTime = 0.05f;
 	const int framesAfterCommand = 10;
-	const string usage = "? click NAME [N] | slide NAME VALUE [SECONDS] | type TEXT | key KEYCODE | hold KEYCODE SECONDS | axis NAME VALUE | pause on|off | wait SECONDS | screen | quit | mouse X Y | press [NAME] | release [NAME] | send NAME METHOD [ARG] | set NAME FIELD VALUE | delete NAME | inspect NAME";
+	const string usage = "? click NAME [N] | slide NAME VALUE [SECONDS] | type TEXT | key KEYCODE | hold KEYCODE SECONDS | axis NAME VALUE | tilt X Y Z | pause on|off | wait SECONDS | screen | quit | mouse X Y | press [NAME] | release [NAME] | send NAME METHOD [ARG] | set NAME FIELD VALUE | delete NAME | inspect NAME";
 
 	public static int Main(string[] args)
 	{
@@ -84,6 +84,10 @@ public static class Program
 			case "axis":
 				string[] axis = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 				Input.setAxis(axis[0], number(axis[1]));
+				break;
+			case "tilt":
+				string[] tilt = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				Input.acceleration = new Vector3(number(tilt[0]), number(tilt[1]), number(tilt[2]));
 				break;
 			case "pause": StandIn.pause(rest == "on" ? true : rest == "off" ? false : throw new ArgumentException(rest)); break;
 			case "wait": frames(seconds(rest)); break;

@@ -56,6 +56,12 @@ public class WbVehicleInput : WbVehicleComponent
 		float accelerate = getInput(ACCELERATE);
 		float brake = getInput(BRAKE);
 		float steer = getInput(STEER_RIGHT) - getInput(STEER_LEFT);
+		// With tilt steering on, a phone or tablet tilted sideways (right side down) steers right; at
+		// the default sensitivity 0.5, the camera's tilt range of half a g gives full lock.
+		if (WbSystemSettings.wbPlatform.isMobile && WbGUIManager.getAccelerometer())
+		{
+			steer = Mathf.Clamp(steer + Input.acceleration.x * WbGUIManager.getAccelerometerSensitivity() * 4.0f, -1.0f, 1.0f);
+		}
 
 		vehicleControl.steerInput = steer;
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Frames;
 
-/// <summary>Faults seen in use and mended: a new player's greeting, the tablet tutorial's loading screen (its step ended, a reload during it), a vehicle tutorial's start window read long, the dumper tutorial's site, restarting and skipping a task (its start window read long), a second contract at one site, the level bar, the touch controls and contract titles after a reload, a contract reloaded during its task's start window, a contract unlocked by a donation, the HUD's gauges with nothing to show.</summary>
+/// <summary>Faults seen in use and mended: a new player's greeting, the tablet tutorial's loading screen (its step ended, a reload during it), a vehicle tutorial's start window read long, the dumper tutorial's site, restarting and skipping a task (its start window read long), a second contract at one site, the level bar, the touch controls and contract titles after a reload, a contract reloaded during its task's start window, a contract unlocked by a donation, tilt steering on Android, the HUD's gauges with nothing to show.</summary>
 public class FaultTests : ErrorsFail
 {
 	[Fact]
@@ -190,6 +190,22 @@ public class FaultTests : ErrorsFail
 		click(cards.GetChild(WbMissionGenerator.instance.getGeneratedMissions().IndexOf(offer)).GetComponent<WbUIContractInfo>().buttonContractDetails.gameObject);
 		run(2, 0.05f);
 		Assert.True(WbUITabletController.getScreen(WbScreenType.ContractDetails).gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void deviceTiltedRightOnAndroidSteersTheTruckRight()
+	{
+		fresh();
+		StandIn.platform = RuntimePlatform.Android;
+		create(start(), "Bob");
+		choose();
+		greeted();
+		WbVehicle truck = WbVehicleManager.instance.currentVehicle;
+		// Tilt steering is on by default; a quarter g at the default sensitivity 0.5 is half lock.
+		Input.acceleration = new Vector3(0.25f, 0f, -0.95f);
+		hold(KeyCode.UpArrow, 20);
+		Assert.Equal(0.5f, truck.vehicleControl.steerInput, 3);
+		Assert.InRange(truck.transform.eulerAngles.y, 5f, 180f);
 	}
 
 	[Fact]

@@ -216,5 +216,6 @@ public abstract class ErrorsFail : IDisposable
 	{
 		Debug.output = log;
 		WbAdministration.gameStarted = WbAdministration.gamePaused = false;
+		StandIn.platform = RuntimePlatform.WindowsPlayer;
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the engine's Input and GUI Event: keys, axes and mouse are set by the start or a test through the stand-in calls below.
+// Stand-in for the engine's Input and GUI Event: keys, axes, mouse and the device's tilt are set by the start or a test through the stand-in calls below.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,6 +10,8 @@ namespace UnityEngine
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
 		public static Vector3 mousePosition;
+		/// <summary>The device's tilt as its accelerometer reads it (in g), set by the start or a test.</summary>
+		public static Vector3 acceleration;
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
@@ -28,7 +30,7 @@ namespace UnityEngine
 
 		internal static void endFrame() { down.Clear(); }
 
-		internal static void reset() { held.Clear(); down.Clear(); axes.Clear(); }
+		internal static void reset() { held.Clear(); down.Clear(); axes.Clear(); acceleration = Vector3.zero; }
 	}
 
 	public enum EventType { KeyDown = 4, Layout = 8 }
