@@ -60,7 +60,7 @@ public static partial class TerrainScene
 			constructionSite.restorableObjectId = site.name;
 			constructionSite.type = siteTypes[i];
 			constructionSite.mapMarkerObject = child("MapMarker", site.transform, new Vector3(0f, 0f, -20f));
-			spots(constructionSite.mapMarkerObject.transform, 1, false);
+			spots(constructionSite.mapMarkerObject.transform, 5, true);
 			constructionSite.mapMarkerObject.SetActive(false);
 		}
 		for (int d = 0; d < 3; d++)

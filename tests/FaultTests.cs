@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Frames;
 
-/// <summary>Faults seen in use and mended: a new player's greeting, the tablet tutorial's loading screen (its step ended, a reload during it), a vehicle tutorial's start window read long, the dumper tutorial's site, restarting and skipping a task (its start window read long), a second contract at one site, the level bar, the touch controls and contract titles after a reload, a contract reloaded during its task's start window, a contract unlocked by a donation.</summary>
+/// <summary>Faults seen in use and mended: a new player's greeting, the tablet tutorial's loading screen (its step ended, a reload during it), a vehicle tutorial's start window read long, the dumper tutorial's site, restarting and skipping a task (its start window read long), a second contract at one site, a contract's second vehicle delivered to its site, the level bar, the touch controls and contract titles after a reload, a contract reloaded during its task's start window, a contract unlocked by a donation.</summary>
 public class FaultTests : ErrorsFail
 {
 	[Fact]
@@ -129,6 +129,23 @@ public class FaultTests : ErrorsFail
 		Assert.Equal(site.mapMarkerObject.transform.position, second.currentMarker.transform.position);
 		Assert.Same(second.currentMarker, WbMapManager.instance.getMapMarker(second.restorableObjectId));
 		Assert.NotNull(second.currentMarker.getJumpLocation("truck"));
+	}
+
+	[Fact]
+	public void contractsSecondTasksVehicleIsDeliveredToTheSiteWhereTheFirstTasksVehicleIsParked()
+	{
+		play();
+		WbMission mission = accept(WbMissionGenerator.instance.getGeneratedMissions().Find(g => g.submissionIndicies.Count == 2));
+		// The mini excavator at the site ends the first task, whose end parks it on a spot of the site's marker.
+		pick("miniExcavator_IOS").setVehicle(mission.connectedSite.transform.position, Quaternion.identity);
+		until(() => find<WbUIMissionStartWindow>() != null);
+		closeStartWindow();
+		until(() => !WbLoadingScreen.isActive());
+		// The flatbed delivered by the site's marker, as its map window's accepted jump does.
+		WbVehicle flatbed = pick("littleFlatbedTruck_IOS");
+		WbMapManager.instance.jumpToMarker(mission.currentMarker);
+		until(() => !WbLoadingScreen.isActive());
+		Assert.Equal(mission.currentMarker.transform.position.z, flatbed.transform.position.z, 1);
 	}
 
 	[Fact]
