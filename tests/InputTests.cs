@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Frames;
 
-/// <summary>Keys reaching the game's inputs, and a key rebound on the input screen.</summary>
+/// <summary>Keys reaching the game's inputs, and keys rebound on the input screen.</summary>
 public class InputTests
 {
 	[Fact]
@@ -29,5 +29,21 @@ public class InputTests
 
 		startAgain();
 		Assert.Equal("T", WbInputManager.getKeyName("showTablet"));
+	}
+
+	[Fact]
+	public void miniExcavatorDrivesByTheKeyReboundOnItsOwnAccelerateRow()
+	{
+		play();
+		// On the tablet's options, the second vehicle's (the mini excavator's) accelerate row clicked, then K pressed.
+		tablet(home => home.wbButtonOptions);
+		int n = 0;
+		foreach (WbUIInputVisualization row in Object.FindObjectsOfType(typeof(WbUIInputVisualization)))
+			if (row.descriptionLabel.GetComponent<UILabel>().text == "accelerate" && n++ == 1) click(row.keyCheckbox.gameObject);
+		hold(KeyCode.K, 1);
+		closeTablet();
+		WbVehicle excavator = pick("miniExcavator_IOS");
+		hold(KeyCode.K, 60);
+		Assert.True(excavator.getVehicleSpeed() > 0f);
 	}
 }
