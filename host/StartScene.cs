@@ -149,6 +149,8 @@ public static class StartScene
 		gui.acceleratingSlider.inputRightOrUp = WbVehicleInput.ACCELERATE;
 		gui.acceleratingButton = add<UIButton>(hud, "acceleratingButton", false);
 		fill(gui.minimap);
+		// The kit sizes a widget by its scale: the minimap's picture of the 1500 m terrain, a unit a metre.
+		gui.minimap.spriteMap.transform.localScale = new Vector3(1500f, 1500f, 1f);
 		fill(gui.radarTrapFlash);
 		fill(gui.vehicleQuickSelection);
 		fill(gui.steeringSlider);
@@ -212,6 +214,8 @@ public static class StartScene
 		}
 		WbMapScreen mapScreen = find<WbMapScreen>();
 		mapScreen.markerInfoWindow.gameObject.SetActive(false);
+		// The map's picture of the terrain on the tablet, half a unit a metre.
+		mapScreen.mapSprite.transform.localScale = new Vector3(750f, 750f, 1f);
 		backButtons();
 		districts(builderMap);
 		colorPicker(find<WbBuilderMissionSelectionScreen>().colorPicker);
