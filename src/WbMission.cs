@@ -110,6 +110,9 @@ public class WbMission : WbRestorableObject {
 
         WbAudioManager.unregisterAmbientSound();
 
+        // update all achievements
+        WbAchievementManager.updateMissionAchievements(restorableObjectId, type, abortMission, (getCompletedSubMissions() == getChosenSubMissions()));
+
         if (showMissionResultsWindow) {
 
             if ( ! abortMission && !WbPlayerManager.getTutorialsPlayed().Contains(restorableObjectId)) {
@@ -127,7 +130,7 @@ public class WbMission : WbRestorableObject {
         // update achievements
 
         // count completed missions by type
-        if (!abortMission && getCompletedSubMissions() == subMissions.Count) {
+        if (!abortMission && getCompletedSubMissions() == getChosenSubMissions()) {
 
             if (type == WbMissionType.Tutorial) {
                 WbPlayerManager.addCompletedTutorial();
@@ -143,9 +146,6 @@ public class WbMission : WbRestorableObject {
                 }
             }
         }
-
-        // update all achievements
-        WbAchievementManager.updateMissionAchievements(restorableObjectId, type, abortMission, (getCompletedSubMissions() == subMissions.Count));
 
     }
 
