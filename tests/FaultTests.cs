@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Frames;
 
-/// <summary>Faults seen in use and mended: a new player's greeting, the tablet tutorial's loading screen (its step ended, a reload during it), a vehicle tutorial's start window read long, the dumper tutorial's site, restarting and skipping a task (its start window read long), a second contract at one site, the level bar, the touch controls and contract titles after a reload, a contract reloaded during its task's start window, a contract unlocked by a donation.</summary>
+/// <summary>Faults seen in use and mended: a new player's greeting, the tablet tutorial's loading screen (its step ended, a reload during it), a vehicle tutorial's start window read long, the dumper tutorial's site, restarting and skipping a task (its start window read long), a second contract at one site, the level bar, the touch controls and contract titles after a reload, a contract reloaded during its task's start window, a contract unlocked by a donation, the map's markers, the tutorials Top student counts, a finished contract smaller than its mission file.</summary>
 public class FaultTests : ErrorsFail
 {
 	[Fact]
@@ -190,5 +190,53 @@ public class FaultTests : ErrorsFail
 		click(cards.GetChild(WbMissionGenerator.instance.getGeneratedMissions().IndexOf(offer)).GetComponent<WbUIContractInfo>().buttonContractDetails.gameObject);
 		run(2, 0.05f);
 		Assert.True(WbUITabletController.getScreen(WbScreenType.ContractDetails).gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void mapsMarkersStandApartAndThePlayersIconsFollowADelivery()
+	{
+		play();
+		WbUIMinimap minimap = WbGUIManager.instance.minimap;
+		click("buttonShowMinimap");
+		tablet(home => home.wbButtonMap);
+		WbMapScreen map = (WbMapScreen)WbUITabletController.getScreen(WbScreenType.Map);
+		WbUIMarkerButton homebase = null, trader = null;
+		foreach (WbUIMarkerButton b in map.activeMarkerList.Values)
+			if (b.mapMarker.markerType == WbMapMarkerType.Homebase) homebase = b; else trader = b;
+		// The trader stands 244 m east and 124 m south of the homebase.
+		Vector3 apart = trader.transform.localPosition - homebase.transform.localPosition;
+		Assert.Equal(244f / -124f, apart.x / apart.y, 2);
+		Assert.True(Vector3.Distance(map.spritePlayerLocation.transform.localPosition, trader.transform.localPosition) > 100f);
+
+		// The flatbed delivered to the trader parks 20 m west of its marker: 20 units on the minimap, a unit a metre.
+		click(trader.button.gameObject);
+		click(map.markerInfoWindow.jumpButton.gameObject);
+		click(find<WbUIConfirmWindow>().wbButtonAccept.getListenerGO());
+		run(40, 0.05f);
+		Assert.Equal(20f, minimap.spriteMaterialsTrader.localPosition.x - minimap.spritePlayerLocation.localPosition.x, 1);
+		tablet(home => home.wbButtonMap);
+		Assert.InRange(Vector3.Distance(map.spritePlayerLocation.transform.localPosition, trader.transform.localPosition), 1f, 15f);
+	}
+
+	[Fact]
+	public void greetingAndTabletTutorialFinishedCountTwoForTopStudent()
+	{
+		play();
+		Assert.Equal(2f, WbAchievementManager.instance.achievements.Find(a => a.id == "tutorial-finished").currentquantity);
+	}
+
+	[Fact]
+	public void oneTaskContractFinishedCountsAsCompleted()
+	{
+		play();
+		WbMissionGenerator generator = WbMissionGenerator.instance;
+		// A contract of one task, digging a small pit, from offers drawn anew till one is there.
+		WbGeneratedMission offer = null;
+		for (int i = 0; i < 20 && (offer = generator.getGeneratedMissions().Find(g => g.submissionIndicies.Count == 1 && g.missionData.subMissions[g.submissionIndicies[0]].getSubmissionCategory() == WbSubmissionCategory.DiggingSmall)) == null; i++) generator.generateMissions(false, false);
+		WbMission mission = accept(offer);
+		pick("miniExcavator_IOS").setVehicle(mission.connectedSite.transform.position, Quaternion.identity);
+		run(40, 0.05f);
+		Assert.Equal(WbMissionState.Done, mission.state);
+		Assert.Equal(1, WbPlayerManager.getCompletedContracts());
 	}
 }
