@@ -275,8 +275,9 @@ public class WbMission : WbRestorableObject {
 
         currentSubMissionIndex++;
 
-        // NotChoosen sub-missions are skipped, so the index may go past several entries at once.
-        while(currentSubMissionIndex < subMissions.Count && subMissions[currentSubMissionIndex].state == WbMissionState.NotChoosen) {
+        // NotChoosen and skipped (Aborted) sub-missions are passed over, so the index may go past
+        // several entries at once.
+        while(currentSubMissionIndex < subMissions.Count && (subMissions[currentSubMissionIndex].state == WbMissionState.NotChoosen || subMissions[currentSubMissionIndex].state == WbMissionState.Aborted)) {
             currentSubMissionIndex++;
         }
 

@@ -118,7 +118,7 @@ public class WbSubMission : WbRestorableObject {
 		if (mission.type != WbMissionType.Tutorial && mission.getVehiclesOnSite ().Count > 0)
 			WbLoadingScreen.showLoadingScreen (true, resetVehicles, true);
 
-		initNotifyConditions ();
+		initNotifyConditions (true, mission.subMissions [mission.currentSubMissionIndex] != this);
 
 		// Time is measured from the last start, not including time stored in subMissionPlayedTime.
 		float endSubMissionTime = UnityEngine.Time.time - subMissionStartTime;
@@ -132,7 +132,7 @@ public class WbSubMission : WbRestorableObject {
 		if (mission.getVehiclesOnSite ().Count > 0)
 			WbLoadingScreen.showLoadingScreen (true, resetVehicles, true);
 
-		initNotifyConditions ();
+		initNotifyConditions (true, mission.subMissions [mission.currentSubMissionIndex] != this);
 
 
 		float endSubMissionTime = UnityEngine.Time.time - subMissionStartTime;

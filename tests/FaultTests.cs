@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Frames;
 
-/// <summary>Faults seen in use and mended: a new player's greeting, the tablet tutorial's loading screen (its step ended, a reload during it), a vehicle tutorial's start window read long, the dumper tutorial's site, restarting and skipping a task (its start window read long), a second contract at one site, the level bar, the touch controls and contract titles after a reload, a contract reloaded during its task's start window, a contract unlocked by a donation.</summary>
+/// <summary>Faults seen in use and mended: a new player's greeting, the tablet tutorial's loading screen (its step ended, a reload during it), a vehicle tutorial's start window read long, the dumper tutorial's site, restarting and skipping a task (its start window read long), a later task skipped, a second contract at one site, the level bar, the touch controls and contract titles after a reload, a contract reloaded during its task's start window, a contract unlocked by a donation.</summary>
 public class FaultTests : ErrorsFail
 {
 	[Fact]
@@ -74,10 +74,10 @@ public class FaultTests : ErrorsFail
 		Assert.Equal(WbMissionState.Done, mission.state);
 	}
 
-	/// <summary>The running contract's task row clicked (skip or restart) and confirmed; the tablet closes and the task's start window shows.</summary>
-	static void task(WbGeneratedMission offer, bool restart)
+	/// <summary>The running contract's task row (default the first) clicked (skip or restart) and confirmed; the tablet closes and the task's start window shows.</summary>
+	static void task(WbGeneratedMission offer, bool restart, int index = 0)
 	{
-		WbUITaskInfo row = openContract(offer).taskParent.GetComponentInChildren<WbUITaskInfo>();
+		WbUITaskInfo row = openContract(offer).taskParent.GetComponentsInChildren<WbUITaskInfo>()[index];
 		click((restart ? row.buttonRestartTask : row.buttonSkipTask).gameObject);
 		click(find<WbUIConfirmWindow>().wbButtonAccept.getListenerGO());
 		run(40, 0.05f);
@@ -105,6 +105,19 @@ public class FaultTests : ErrorsFail
 			Assert.False(WbLoadingScreen.isActive());
 			Assert.True(current.conditions[0].actions.Find(a => a is WbActionStartWindow).doAction());
 		}
+	}
+
+	[Fact]
+	public void laterTaskSkippedSticksWithoutTheLoadingScreensTimeOut()
+	{
+		play();
+		WbMission mission = accept(WbMissionGenerator.instance.getGeneratedMissions().Find(g => g.submissionIndicies.Count == 2));
+		// The second task skipped while the first runs; twelve seconds pass, then the first is skipped: the contract ends.
+		task(mission.generatedMission, false, 1);
+		run(240, 0.05f);
+		Assert.False(WbLoadingScreen.isActive());
+		task(mission.generatedMission, false);
+		Assert.Equal(WbMissionState.Done, mission.state);
 	}
 
 	[Fact]
