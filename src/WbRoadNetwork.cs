@@ -365,14 +365,17 @@ public class WbRoadNetwork : MonoBehaviour {
 		if(this.graphDefinition != null)
 		{
 			// Crossings are recomputed from geometry and stored on each edge as ID lists before
-			// serializing.
+			// serializing, from the lengths and IDs the file gets: WriteXml refreshes each length
+			// and renumbers the edges by their list position.
+			foreach(WbRoadNetwork.Edge e in graph.Edges)
+				e.refreshLength();
 			calculateCrossingEdges();
 			foreach(WbRoadNetwork.Edge e in graph.Edges)
 			{
 				List<int> ids = new List<int>();
 				foreach(WbRoadNetwork.Edge c in getCrossingEdges(e))
 				{
-					ids.Add(c.getID());
+					ids.Add(graph.Edges.IndexOf(c));
 				}
 				e.CrossingEdgeIDList = ids;
 			}

@@ -36,8 +36,8 @@ public class EditorTests : ErrorsFail
 		Assert.Equal(moved, find("Gizmo").transform.position);
 	}
 
-	[Fact]
-	public void editedRoadNetworkIsSavedToItsFileAndLoadsAgain()
+	/// <summary>The road editor on a copy of the road network file: edited and saved, then started again from the saved file.</summary>
+	static WbRoadNetwork savedAndLoaded(System.Action<WbRoadNetwork> edit)
 	{
 		fresh();
 		string data = StandIn.dataPath;
@@ -49,31 +49,54 @@ public class EditorTests : ErrorsFail
 			StandIn.registerScene("RoadEditor", EditorScenes.buildRoadEditor);
 			StandIn.loadScene("RoadEditor");
 			run(2);
+			edit(WbRoadNetwork.instance);
+			WbRoadNetwork.instance.saveGraph();
+			restart();
+			StandIn.loadScene("RoadEditor");
+			return WbRoadNetwork.instance;
+		}
+		finally { StandIn.dataPath = data; }
+	}
+
+	[Fact]
+	public void editedRoadNetworkIsSavedToItsFileAndLoadsAgain()
+	{
+		WbRoadNetwork network = savedAndLoaded(edited =>
+		{
 			// From node 0 a detour of two new nodes to node 1, the direct edge 0 -> 1 deleted, the
 			// detour's second node moved.
-			WbRoadNetwork network = WbRoadNetwork.instance;
 			find("EditNode").SendMessage("OnMouseDown");
-			network.createConnectedNodeAtPosition(new Vector3(-150f, 0f, -250f));
-			network.createConnectedNodeAtPosition(new Vector3(-100f, 0f, -250f));
-			network.createNewEdgeForClosestNode(new Vector3(-101f, 0f, -299f));
+			edited.createConnectedNodeAtPosition(new Vector3(-150f, 0f, -250f));
+			edited.createConnectedNodeAtPosition(new Vector3(-100f, 0f, -250f));
+			edited.createNewEdgeForClosestNode(new Vector3(-101f, 0f, -299f));
 			Object.DestroyImmediate(find("EditEdge"));
 			run(1);
 			find("EditNode", 23).transform.position = new Vector3(-105f, 0f, -250f);
 			run(1);
 			// The new edge knows its end nodes before any reload, as cars read them.
-			Assert.Equal(network.getNodes()[1], network.getEdges()[20].targetNode);
-			network.saveGraph();
+			Assert.Equal(edited.getNodes()[1], edited.getEdges()[20].targetNode);
+		});
+		Assert.Equal(24, network.getNodeCount());
+		Assert.Equal(21, network.getEdgeCount());
+		Assert.Equal(new Vector3(-105f, 0f, -250f), network.getNodes()[23].position);
+		// Cars drive from 0 over the detour to 1 and on.
+		WbRoadNetwork.Node at = network.getNodes()[0];
+		foreach (int next in new int[] { 22, 23, 1, 2 }) Assert.Equal(network.getNodes()[next], at = Assert.Single(network.getAdjacentEdges(at)).targetNode);
+	}
 
-			restart();
-			StandIn.loadScene("RoadEditor");
-			network = WbRoadNetwork.instance;
-			Assert.Equal(24, network.getNodeCount());
-			Assert.Equal(21, network.getEdgeCount());
-			Assert.Equal(new Vector3(-105f, 0f, -250f), network.getNodes()[23].position);
-			// Cars drive from 0 over the detour to 1 and on.
-			WbRoadNetwork.Node at = network.getNodes()[0];
-			foreach (int next in new int[] { 22, 23, 1, 2 }) Assert.Equal(network.getNodes()[next], at = Assert.Single(network.getAdjacentEdges(at)).targetNode);
-		}
-		finally { StandIn.dataPath = data; }
+	[Fact]
+	public void roadCrossingSavedAfterAnEdgeIsDeletedLoadsWithItsEdgesIDs()
+	{
+		WbRoadNetwork network = savedAndLoaded(edited =>
+		{
+			// Four new nodes in a row: two diagonals crossing at (-150, -150); then the first edge deleted.
+			foreach (float[] at in new[] { new[] { -200f, -200f }, new[] { -100f, -100f }, new[] { -200f, -100f }, new[] { -100f, -200f } }) edited.createConnectedNodeAtPosition(new Vector3(at[0], 0f, at[1]));
+			Object.DestroyImmediate(find("EditEdge"));
+		});
+		// The diagonals are edges 18 and 20 of 21.
+		WbRoadNetwork.Edge first = network.getEdges()[18], second = network.getEdges()[20];
+		Assert.Equal(new[] { 20 }, first.CrossingEdgeIDList);
+		Assert.Equal(new[] { 18 }, second.CrossingEdgeIDList);
+		Assert.Same(second, Assert.Single(network.getCrossingEdges(first)));
 	}
 }
