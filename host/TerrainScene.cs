@@ -115,8 +115,9 @@ public static partial class TerrainScene
 		GameObject car = StandIn.prefab("NpcCar01");
 		car.AddComponent<Rigidbody>().isKinematic = true;
 		WbNpcCarComponent npc = car.AddComponent<WbNpcCarComponent>();
-		npc.coll = box(car, new Vector3(0f, 0.75f, 0f), new Vector3(1.8f, 1.5f, 4f), false);
-		npc.trig = box(car, new Vector3(0f, 0.75f, 2.5f), new Vector3(1.8f, 1.5f, 3f), true);
+		// The model faces its +x, which WbCarSpawner's -90 degree turn points along the road.
+		npc.coll = box(car, new Vector3(0f, 0.75f, 0f), new Vector3(4f, 1.5f, 1.8f), false);
+		npc.trig = box(car, new Vector3(2.5f, 0.75f, 0f), new Vector3(3f, 1.5f, 1.8f), true);
 		WbCarSpawner spawner = new GameObject("CarSpawner").AddComponent<WbCarSpawner>();
 		spawner.network = network;
 		spawner.cars = new List<GameObject> { car };

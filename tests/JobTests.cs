@@ -6,7 +6,7 @@ using Xunit;
 using static Frames;
 
 /// <summary>Jobs of the started game, through the start's scene builders and the player's keys and clicks: digging,
-/// traffic taking turns at the crossing, sound at the options' volume, an achievement earned and kept, the rating window after the play time and a success.</summary>
+/// traffic taking turns at the crossing and stopping before a vehicle, sound at the options' volume, an achievement earned and kept, the rating window after the play time and a success.</summary>
 public class JobTests : ErrorsFail
 {
 	[Fact]
@@ -82,6 +82,20 @@ public class JobTests : ErrorsFail
 		}
 		// Cars of all three roads went across.
 		Assert.Equal(3, across.Count);
+	}
+
+	[Fact]
+	public void carStopsBeforeAVehicleStandingOnItsLane()
+	{
+		play();
+		// The truck set on the westbound road; a car coming from the east stops short of its body and waits there.
+		WbVehicle truck = WbVehicleManager.instance.currentVehicle;
+		truck.setVehicle(new Vector3(-70f, 0f, -320f), Quaternion.identity);
+		Func<WbCarController> stopped = () => WbCarSpawner.instance.spawnedCars.Select(c => c.GetComponent<WbCarController>()).FirstOrDefault(c => c != null && c.transform.position.x > -70f && c.transform.position.x < -60f && Mathf.Abs(c.transform.position.z + 320f) < 1f && c.currentSpeed < 0.01f);
+		for (int i = 0; i < 2400 && stopped() == null; i++) run(1, 0.05f);
+		WbCarController car = stopped();
+		run(40, 0.05f);
+		Assert.True(car.currentSpeed < 0.01f && car.transform.position.x > truck.collider.bounds.max.x + 1f);
 	}
 
 	[Fact]
