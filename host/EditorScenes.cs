@@ -11,10 +11,12 @@ public static class EditorScenes
 	public static void buildVehicleEditor()
 	{
 		// The controller turns the pivot at the origin; the camera zooms along the pivot's local z
-		// and looks down on the template from behind.
+		// and looks down on the template from behind and aside, off the plane x = 0 that the y
+		// handle drags on.
 		GameObject pivot = new GameObject("InspectionPivot");
 		WbOrbitInspectionController controller = pivot.AddComponent<WbOrbitInspectionController>();
 		controller.rotationY = controller.targetRotationY = -30f;
+		controller.rotationX = controller.targetRotationX = 45f;
 		GameObject cameraObject = new GameObject("InspectionCamera");
 		cameraObject.tag = "MainCamera";
 		cameraObject.transform.parent = pivot.transform;
