@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// Turns the player's driving inputs into the vehicle control's inputs and reports the vehicle's
 /// speed. The inputs come from keys and from the HUD: the steering slider feeds steerLeft and
-/// steerRight, the accelerating slider (or button) accelerate and brake.
+/// steerRight, the accelerating slider (or button) accelerate and brake; with tilt steering on, on a
+/// phone or tablet, the device's tilt steers too.
 /// </summary>
 public class WbVehicleInput : WbVehicleComponent
 {
