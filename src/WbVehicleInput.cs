@@ -107,7 +107,8 @@ public class WbVehicleInput : WbVehicleComponent
 
 	private WbInputDefinition createInputDefinition(string inputId, string defaultKey)
 	{
-		// The input manager reads and saves an input by its id alone: every vehicle's row shares the definition registered under it.
+		// The input manager reads and saves an input by its id alone: every vehicle's row shares the
+		// definition registered under it.
 		if (WbInputManager.inputDefinitions.ContainsKey(inputId))
 		{
 			return WbInputManager.inputDefinitions[inputId];
