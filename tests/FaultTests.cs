@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Frames;
 
-/// <summary>Faults seen in use and mended: a new player's greeting, the tablet tutorial's loading screen (its step ended, a reload during it), a vehicle tutorial's start window read long, the dumper tutorial's site, restarting and skipping a task (its start window read long), a later task skipped, a second contract at one site, a contract's second vehicle delivered to its site, the level bar, the touch controls and contract titles after a reload, a contract reloaded during its task's start window, a contract unlocked by a donation, the builder map's locked district, tilt steering on Android, the HUD's gauges with nothing to show, the map's markers, the tutorials Top student counts, a finished contract smaller than its mission file.</summary>
+/// <summary>Faults seen in use and mended: a new player's greeting (both its tutorials counted), the tablet tutorial's loading screen (its step ended, a reload during it), a vehicle tutorial's start window read long, the dumper tutorial's site, restarting and skipping a task (its start window read long), a later task skipped, a second contract at one site, a contract's second vehicle delivered to its site, the level bar, the touch controls and contract titles after a reload, a contract reloaded during its task's start window, a contract unlocked by a donation, the builder map's locked district, tilt steering on Android, the HUD's gauges with nothing to show, the map's markers.</summary>
 public class FaultTests : ErrorsFail
 {
 	[Fact]
@@ -18,6 +18,8 @@ public class FaultTests : ErrorsFail
 		Assert.Null(WbMissionGenerator.instance.currentMission);
 		Assert.Contains("tutorial00b-Menu", WbPlayerManager.getTutorialsPlayed());
 		Assert.False(WbAdministration.gamePaused);
+		// Both tutorials count for "Top student".
+		Assert.Equal(2f, WbAchievementManager.instance.achievements.Find(a => a.id == "tutorial-finished").currentquantity);
 	}
 
 	[Fact]
@@ -287,27 +289,5 @@ public class FaultTests : ErrorsFail
 		Assert.Equal(20f, minimap.spriteMaterialsTrader.localPosition.x - minimap.spritePlayerLocation.localPosition.x, 1);
 		tablet(home => home.wbButtonMap);
 		Assert.InRange(Vector3.Distance(map.spritePlayerLocation.transform.localPosition, trader.transform.localPosition), 1f, 15f);
-	}
-
-	[Fact]
-	public void greetingAndTabletTutorialFinishedCountTwoForTopStudent()
-	{
-		play();
-		Assert.Equal(2f, WbAchievementManager.instance.achievements.Find(a => a.id == "tutorial-finished").currentquantity);
-	}
-
-	[Fact]
-	public void oneTaskContractFinishedCountsAsCompleted()
-	{
-		play();
-		WbMissionGenerator generator = WbMissionGenerator.instance;
-		// A contract of one task, digging a small pit, from offers drawn anew till one is there.
-		WbGeneratedMission offer = null;
-		for (int i = 0; i < 20 && (offer = generator.getGeneratedMissions().Find(g => g.submissionIndicies.Count == 1 && g.missionData.subMissions[g.submissionIndicies[0]].getSubmissionCategory() == WbSubmissionCategory.DiggingSmall)) == null; i++) generator.generateMissions(false, false);
-		WbMission mission = accept(offer);
-		pick("miniExcavator_IOS").setVehicle(mission.connectedSite.transform.position, Quaternion.identity);
-		run(40, 0.05f);
-		Assert.Equal(WbMissionState.Done, mission.state);
-		Assert.Equal(1, WbPlayerManager.getCompletedContracts());
 	}
 }

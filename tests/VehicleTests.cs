@@ -140,5 +140,7 @@ public class VehicleTests : ErrorsFail
 		Assert.Equal(WbMissionState.Done, mission.subMissions[0].state);
 		run(40, 0.05f);
 		Assert.Equal(money + 1500, WbPlayerManager.getPlayerMoney());
+		// The contract of one of the mission's three tasks counts as completed.
+		Assert.Equal(1, WbPlayerManager.getCompletedContracts());
 	}
 }
