@@ -156,6 +156,9 @@ public class WbGUIManager : WbRestorableObject
 		// Vehicle selection should be available for mobile too 
 		if( WbInputManager.getInputDown("showVehicleSelection") )
 			showVehicleQuickSelection();
+		// With tilt steering and horizontal tilt on, the view rolls with the device's sideways tilt.
+		if ( WbSystemSettings.wbPlatform.isMobile && getAccelerometer() && getHorizontalTilt() )
+			WbCameraManager.setCameraTilt(Input.acceleration.x);
 	}
 	
 	/// <summary>

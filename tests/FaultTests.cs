@@ -240,7 +240,7 @@ public class FaultTests : ErrorsFail
 	}
 
 	[Fact]
-	public void deviceTiltedRightOnAndroidSteersTheTruckRight()
+	public void deviceTiltedRightOnAndroidSteersTheTruckRightAndWithHorizontalTiltRollsTheView()
 	{
 		fresh();
 		StandIn.platform = RuntimePlatform.Android;
@@ -253,6 +253,17 @@ public class FaultTests : ErrorsFail
 		hold(KeyCode.UpArrow, 20);
 		Assert.Equal(0.5f, truck.vehicleControl.steerInput, 3);
 		Assert.InRange(truck.transform.eulerAngles.y, 5f, 180f);
+		Transform view = WbCameraManager.instance.activeCamera.transform;
+		Assert.Equal(0f, view.eulerAngles.z, 1);
+		// Horizontal tilt switched on in the options: the view rolls a quarter g to -22.5 degrees, and back level lying flat.
+		tablet(home => home.wbButtonOptions);
+		click("horizontalTiltCheckbox");
+		closeTablet();
+		run(100, 0.05f);
+		Assert.Equal(337.5f, view.eulerAngles.z, 0);
+		Input.acceleration = new Vector3(0f, 0f, -1f);
+		run(100, 0.05f);
+		Assert.InRange((view.eulerAngles.z + 180f) % 360f, 179.5f, 180.5f);
 	}
 
 	[Fact]
