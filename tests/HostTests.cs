@@ -56,6 +56,16 @@ public class HostTests
 	}
 
 	[Fact]
+	public void iPhoneStartsOnTheRepositorysAssetsAndShowsItsTexts()
+	{
+		fresh();
+		// The iOS player reads its texts from its data folder's Raw folder.
+		StandIn.platform = RuntimePlatform.IPhonePlayer;
+		try { Assert.Equal("New profile", start().labelProfile0.GetComponent<UILabel>().text); }
+		finally { StandIn.platform = RuntimePlatform.WindowsPlayer; }
+	}
+
+	[Fact]
 	public void startSpeaksTheMachinesLanguage()
 	{
 		fresh();

@@ -16,7 +16,7 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static RuntimePlatform platform { get { return StandIn.platform; } }
-		public static string dataPath { get { return StandIn.dataPath; } }
+		public static string dataPath { get { return StandIn.platform == RuntimePlatform.IPhonePlayer ? StandIn.iPhoneData() : StandIn.dataPath; } }
 		public static string persistentDataPath { get { Directory.CreateDirectory(StandIn.persistentDataPath); return StandIn.persistentDataPath; } }
 		public static string streamingAssetsPath { get { return Path.Combine(StandIn.dataPath, "StreamingAssets"); } }
 		public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor; } }

@@ -29,6 +29,18 @@ namespace UnityEngine
 		public static string dataPath = findAssets();
 		public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".wbgame");
 
+		/// <summary>The iOS player's data folder, laid out in the temporary folder: its Raw folder holds the StreamingAssets (a link to the data folder's).</summary>
+		internal static string iPhoneData()
+		{
+			string data = Path.Combine(Path.GetTempPath(), "wbgame-iphone" + Path.GetFullPath(dataPath).TrimEnd('/').Replace('/', '-')), raw = Path.Combine(data, "Raw");
+			if (!Directory.Exists(raw))
+			{
+				Directory.CreateDirectory(data);
+				Directory.CreateSymbolicLink(raw, Path.GetFullPath(Path.Combine(dataPath, "StreamingAssets")));
+			}
+			return data;
+		}
+
 		static string findAssets()
 		{
 			for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
