@@ -365,8 +365,18 @@ public class WbRoadNetwork : MonoBehaviour {
 		if(this.graphDefinition != null)
 		{
 			// Crossings are recomputed from geometry and stored on each edge as ID lists before
-			// serializing, from the lengths and IDs the file gets: WriteXml refreshes each length
-			// and renumbers the edges by their list position.
+			// serializing, from the lengths and IDs the file gets: WriteXml refreshes each length,
+			// renumbers the edges by their list position and writes them origin by origin, target
+			// by target, the order ReadXml numbers them in; so the edges are listed in that order
+			// first.
+			foreach(Node o in graph.Nodes)
+				foreach(Node t in graph.Nodes)
+					foreach(WbRoadNetwork.Edge e in graph.Edges.FindAll(x => x.getOrigin() == o && x.getTarget() == t))
+					{
+						WbRoadNetwork.Edge listed = e;
+						graph.removeEdge(listed);
+						graph.addEdge(o, t, ref listed);
+					}
 			foreach(WbRoadNetwork.Edge e in graph.Edges)
 				e.refreshLength();
 			calculateCrossingEdges();

@@ -85,18 +85,23 @@ public class EditorTests : ErrorsFail
 	}
 
 	[Fact]
-	public void roadCrossingSavedAfterAnEdgeIsDeletedLoadsWithItsEdgesIDs()
+	public void roadDrawnOnFromANodeAndSavedOnceLoadsWithItsCrossingAndTheShippedOne()
 	{
 		WbRoadNetwork network = savedAndLoaded(edited =>
 		{
-			// Four new nodes in a row: two diagonals crossing at (-150, -150); then the first edge deleted.
-			foreach (float[] at in new[] { new[] { -200f, -200f }, new[] { -100f, -100f }, new[] { -200f, -100f }, new[] { -100f, -200f } }) edited.createConnectedNodeAtPosition(new Vector3(at[0], 0f, at[1]));
+			// The first edge deleted; from the node at -100/-300 a road across the westbound lane.
 			Object.DestroyImmediate(find("EditEdge"));
+			find("EditNode", 1).SendMessage("OnMouseDown");
+			edited.createConnectedNodeAtPosition(new Vector3(-75f, 0f, -340f));
 		});
-		// The diagonals are edges 18 and 20 of 21.
-		WbRoadNetwork.Edge first = network.getEdges()[18], second = network.getEdges()[20];
-		Assert.Equal(new[] { 20 }, first.CrossingEdgeIDList);
-		Assert.Equal(new[] { 18 }, second.CrossingEdgeIDList);
-		Assert.Same(second, Assert.Single(network.getCrossingEdges(first)));
+		// Each edge lists the IDs of the edges it crosses, as cars compare them.
+		Assert.All(network.getEdges(), e => Assert.Equal(network.getCrossingEdges(e).ConvertAll(c => c.id), e.CrossingEdgeIDList));
+		WbRoadNetwork.Edge road = network.getEdges().Find(e => e.targetPos == new Vector3(-75f, 0f, -340f));
+		Assert.Equal(new Vector3(-50f, 0f, -320f), Assert.Single(network.getCrossingEdges(road)).originPos);
+		// The road southwards still crosses both lanes.
+		System.Collections.Generic.List<WbRoadNetwork.Edge> crossing = network.getEdges().FindAll(e => e.onCrossing == 1);
+		WbRoadNetwork.Edge south = Assert.Single(crossing, e => e.originPos.x == e.targetPos.x);
+		crossing.Remove(south);
+		Assert.Equal(crossing, network.getCrossingEdges(south));
 	}
 }
