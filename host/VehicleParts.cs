@@ -341,6 +341,17 @@ public static partial class TerrainScene
 		concrete.vehicleIDs = new List<string> { "concreteMixer_IOS" };
 		concrete.fillupCosts = 500f;
 		concrete.particles = particles(loader.transform);
+		// The bay before it turns it on for a mixer driven in slowly, which it sets facing south with
+		// its fill trigger under the loader; its box holds the whole mixer there, as any collider
+		// leaving it turns the loader off.
+		WbSetVehicle bay = new GameObject("ConcreteLoaderBay").AddComponent<WbSetVehicle>();
+		bay.transform.position = new Vector3(40f, 2.5f, -31f);
+		box(bay.gameObject, Vector3.zero, new Vector3(6f, 5f, 16f), true);
+		bay.vehicleIds.Add("concreteMixer_IOS");
+		bay.position = new Vector3(40f, 0f, -31f);
+		bay.rotation = new Vector3(0f, 180f, 0f);
+		bay.concreteLoaderScript = concrete;
+		concrete.enabled = false;
 	}
 
 	/// <summary>

@@ -6,7 +6,7 @@ using Xunit;
 using static Frames;
 
 /// <summary>Jobs of the started game, through the start's scene builders and the player's keys and clicks: digging,
-/// traffic taking turns at the crossing and stopping before a vehicle, sound at the options' volume, an achievement earned and kept, the rating window after the play time and a success.</summary>
+/// traffic taking turns at the crossing and stopping before a vehicle, sound at the options' volume, an achievement earned and kept, a mixer loaded in the concrete loader's bay, the rating window after the play time and a success.</summary>
 public class JobTests : ErrorsFail
 {
 	[Fact]
@@ -236,6 +236,34 @@ public class JobTests : ErrorsFail
 		Assert.True(Vector3.Distance(flight.startPosition, view.transform.position) > 10f);
 		for (int i = 0; i < 100 && !flight.doAction(); i++) run(1, 0.05f);
 		Assert.True(Vector3.Distance(flight.endPosition, view.transform.position) < 5f);
+	}
+
+	[Fact]
+	public void mixerDrivenSlowlyIntoTheBayIsSetUnderTheLoaderAndFilledAndTheLoaderStopsWhenItLeaves()
+	{
+		play();
+		// The mixer, bought behind the purchase gate, set north of the concrete loader's bay, facing it.
+		WbVehicleManager.purchaseVehicle("concreteMixer_IOS");
+		WbVehicle mixer = pick("concreteMixer_IOS");
+		WbConcreteLoader loader = find<WbConcreteLoader>();
+		mixer.setVehicle(new Vector3(40f, 0f, -12f), Quaternion.Euler(0f, 180f, 0f));
+		// Rolling in after a run-up it is told to slow down; braked (Space), the loading screen comes and the loader turns on.
+		hold(KeyCode.UpArrow, 12);
+		until(() => find<WbUIMessageWindow>() != null);
+		Assert.Equal("slowDownToLoadVehicle", find<WbUIMessageWindow>().infoTextData.text);
+		Assert.False(loader.enabled);
+		hold(KeyCode.Space, 10);
+		Assert.True(WbLoadingScreen.isActive() && loader.enabled);
+		// Behind the screen it is set with its fill trigger under the loader, which fills it in 10 seconds.
+		run(220, 0.05f);
+		Vector3 fill = mixer.GetComponentInChildren<WbVehicleFillTrigger>().transform.position;
+		Assert.Equal(loader.transform.position.x, fill.x, 2);
+		Assert.Equal(loader.transform.position.z, fill.z, 2);
+		Assert.Equal(1f, mixer.getFillState());
+		Assert.Equal("vehicleFilled", find<WbUIMessageWindow>().infoTextData.text);
+		// Driven out of the bay, the loader is off again.
+		hold(KeyCode.UpArrow, 30);
+		Assert.False(loader.enabled);
 	}
 
 	[Fact]

@@ -160,7 +160,7 @@ public class PartTests : ErrorsFail
 		WbVehicleManager.purchaseVehicle("concreteMixer_IOS");
 		WbVehicle pump = WbVehicleManager.getVehicle("concretePump_IOS");
 		WbVehicle mixer = pick("concreteMixer_IOS");
-		// Under the loader the mixer fills in 10 seconds at 500 for a full load, charged in whole units.
+		// Set at rest under the loader, in its bay (which turns it on), the mixer fills in 10 seconds at 500 for a full load, charged in whole units.
 		WbConcreteLoader loader = find<WbConcreteLoader>();
 		Vector3 under = loader.transform.position - part<WbVehicleFillTrigger>(mixer).transform.position;
 		mixer.setVehicle(mixer.transform.position + new Vector3(under.x, 0f, under.z), mixer.transform.rotation);
