@@ -6,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// The start: does the engine player's part. It registers the scene builders, loads the splash
 /// scene (which hands on to the start scene) and runs the frame loop, taking typed lines from standard input as the input device:
-/// click NAME [N], slide NAME VALUE [SECONDS], type TEXT, key KEYCODE, hold KEYCODE SECONDS, axis NAME VALUE,
+/// click NAME [N], slide NAME VALUE [SECONDS], drag NAME DX DY [SECONDS], type TEXT, key KEYCODE, hold KEYCODE SECONDS, axis NAME VALUE,
 /// tilt X Y Z, pause on|off, wait SECONDS, screen, quit; the editor's mouse X Y, press [NAME], release [NAME],
 /// send NAME METHOD [ARG], set NAME FIELD VALUE, delete NAME, inspect NAME. A repeated name is told
 /// apart by its number: NAME#N (as screen prints it).
@@ -17,7 +17,7 @@ public static class Program
 {
 	const float frameTime = 0.05f;
 	const int framesAfterCommand = 10;
-	const string usage = "? click NAME [N] | slide NAME VALUE [SECONDS] | type TEXT | key KEYCODE | hold KEYCODE SECONDS | axis NAME VALUE | tilt X Y Z | pause on|off | wait SECONDS | screen | quit | mouse X Y | press [NAME] | release [NAME] | send NAME METHOD [ARG] | set NAME FIELD VALUE | delete NAME | inspect NAME";
+	const string usage = "? click NAME [N] | slide NAME VALUE [SECONDS] | drag NAME DX DY [SECONDS] | type TEXT | key KEYCODE | hold KEYCODE SECONDS | axis NAME VALUE | tilt X Y Z | pause on|off | wait SECONDS | screen | quit | mouse X Y | press [NAME] | release [NAME] | send NAME METHOD [ARG] | set NAME FIELD VALUE | delete NAME | inspect NAME";
 
 	public static int Main(string[] args)
 	{
@@ -72,6 +72,12 @@ public static class Program
 			case "slide":
 				string[] slide = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 				drag(slide[0], number(slide[1]), slide.Length > 2 ? seconds(slide[2]) : 1);
+				break;
+			case "drag":
+				string[] pull = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				GameObject dragged = find(pull[0]);
+				if (dragged == null) Console.WriteLine("no active object to drag: " + pull[0]);
+				else drag(dragged, new Vector2(number(pull[1]), number(pull[2])), pull.Length > 3 ? seconds(pull[3]) : 1);
 				break;
 			case "type": type(rest); break;
 			case "key": Input.setKey(keyCode(rest), true); frames(1); Input.setKey(keyCode(rest), false); break;
@@ -157,6 +163,33 @@ public static class Program
 		slider.sliderValue = value;
 		frames(held);
 		pressed.SendMessage("OnPress", false);
+	}
+
+	/// <summary>
+	/// A finger dragged on the object as the kit sends it: pressed where the object is (the kit's
+	/// first touch at its screen point, pressing it; the last hit at its position), moved by the
+	/// pixels in even steps over the frames (OnDrag with each frame's move), released.
+	/// </summary>
+	public static void drag(GameObject go, Vector2 by, int held)
+	{
+		UICamera.MouseOrTouch touch = UICamera.currentTouch = UICamera.GetTouch(0);
+		Vector3 at = UICamera.currentCamera.WorldToScreenPoint(go.transform.position);
+		touch.pos = new Vector2(at.x, at.y);
+		touch.delta = Vector2.zero;
+		touch.pressed = go;
+		UICamera.lastHit.point = go.transform.position;
+		go.SendMessage("OnPress", true);
+		touch.delta = by * (1f / held);
+		touch.dragStarted = true;
+		for (int i = 0; i < held; i++)
+		{
+			touch.pos += touch.delta;
+			go.SendMessage("OnDrag", touch.delta);
+			frames(1);
+		}
+		go.SendMessage("OnPress", false);
+		touch.pressed = null;
+		touch.dragStarted = false;
 	}
 
 	/// <summary>

@@ -74,6 +74,8 @@ public static class StartScene
 		gui.restorableObjectId = "guiManager";
 		gui.guiCamera = add<UICamera>(gui.gameObject, "guiCamera");
 		gui.guiCamera.gameObject.AddComponent<Camera>();
+		// It looks at the GUI from where a unit is a pixel, as the kit's UI root scales it.
+		gui.guiCamera.transform.localPosition = new Vector3(0f, 0f, -Screen.height * 0.5f / Mathf.Tan(30f * Mathf.Deg2Rad));
 		gui.startScreen = buildStartScreen(gui.gameObject);
 		buildHUD(gui);
 		buildTablet(gui);
