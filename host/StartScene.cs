@@ -161,6 +161,74 @@ public static class StartScene
 		fill(gui.acceleratingSlider);
 	}
 
+	/// <summary>
+	/// The touch controls of each vehicle's modes, called by the game scene's builder once its
+	/// templates exist: a hidden group under the HUD for each mode (its functionGroup), which
+	/// showVehicleControls shows, with the inputs of the mode's parts (a part's button names, of
+	/// which its Awake makes its input definitions: a pair as W/S or A/D, or a single key) on sticks
+	/// of two pairs, a slider for a pair left over and a button for each single input. The
+	/// excavators' modes have a "_euro" group too.
+	/// </summary>
+	public static void vehicleControls(WbVehicle[] vehicles)
+	{
+		List<WbVehicleGUI> guis = new List<WbVehicleGUI>();
+		foreach (WbVehicle v in vehicles)
+		{
+			Dictionary<string, List<string[]>> modes = new Dictionary<string, List<string[]>>();
+			foreach (WbVehicleComponent c in v.GetComponentsInChildren<WbVehicleComponent>(true))
+			{
+				List<string> ids = new List<string>();
+				foreach (FieldInfo f in c.GetType().GetFields())
+					if (f.Name.StartsWith("button") && f.Name.EndsWith("Name") && (string)f.GetValue(c) != string.Empty) ids.Add((string)f.GetValue(c));
+				if (!modes.ContainsKey(c.functionGroup)) modes[c.functionGroup] = new List<string[]>();
+				if (ids.Count > 0) modes[c.functionGroup].Add(ids.ToArray());
+			}
+			List<WbVehicleModeGUI> entries = new List<WbVehicleModeGUI>();
+			foreach (KeyValuePair<string, List<string[]>> mode in modes)
+			{
+				entries.Add(modeControls(v.vehicleID, mode.Key, mode.Value, false));
+				if (mode.Key == "excavator" || mode.Key == "miniExcavator") entries.Add(modeControls(v.vehicleID, mode.Key, mode.Value, true));
+			}
+			guis.Add(new WbVehicleGUI { vehicleID = v.vehicleID, vehicleModeGUIs = entries.ToArray() });
+		}
+		WbGUIManager.instance.vehicleGUIs = guis.ToArray();
+	}
+
+	/// <summary>
+	/// A mode's group of controls, each named after its inputs: a stick takes a pair on left/right
+	/// and the next on up/down (the euro layout the other way round), a slider its pair's first
+	/// input up and the second down.
+	/// </summary>
+	static WbVehicleModeGUI modeControls(string vehicleID, string mode, List<string[]> inputs, bool euro)
+	{
+		if (euro) mode += "_euro";
+		GameObject group = child(WbGUIManager.instance.hudPanel.gameObject, vehicleID + "-" + mode, false);
+		List<string[]> pairs = inputs.FindAll(i => i.Length == 2);
+		int p = 0;
+		for (; p + 1 < pairs.Count; p += 2)
+		{
+			string[] leftRight = pairs[euro ? p + 1 : p], upDown = pairs[euro ? p : p + 1];
+			// Its button lists it among the HUD's buttons.
+			WbUIThumbstick stick = add<UIButton>(group, string.Join("-", leftRight[0], leftRight[1], upDown[0], upDown[1])).gameObject.AddComponent<WbUIThumbstick>();
+			stick.inputLeft = leftRight[0];
+			stick.inputRight = leftRight[1];
+			stick.inputUp = upDown[0];
+			stick.inputDown = upDown[1];
+			fill(stick);
+		}
+		if (p < pairs.Count)
+		{
+			WbUISlider slider = add<WbUISlider>(group, "slider");
+			slider.inputRightOrUp = pairs[p][0];
+			slider.inputLeftOrDown = pairs[p][1];
+			fill(slider);
+			slider.slider.name = string.Join("-", pairs[p]);
+		}
+		foreach (string[] single in inputs.FindAll(i => i.Length == 1))
+			add<UIButton>(group, single[0]).gameObject.AddComponent<WbUIInputDefinition>().inputID = single[0];
+		return new WbVehicleModeGUI { vehicleModeID = mode, vehicleModeGO = group, vehicleModeSpriteName = "HudIconsSmall01_VehicleMode_" + mode };
+	}
+
 	static void buildTablet(WbGUIManager gui)
 	{
 		gui.tabletPanel = add<UIPanel>(gui.gameObject, "tabletPanel");

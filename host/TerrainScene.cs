@@ -40,6 +40,8 @@ public static partial class TerrainScene
 		// The vehicles free of charge are unlocked from the start; each template parks in its own lane.
 		for (int i = 0; i < fleet.Length; i++) vehicleManager.vehicles[i] = vehicle(fleet[i].id, fleet[i].type, fleet[i].price, fleet[i].mode, new Vector3(-70f + 10f * i, 0f, 0f));
 		vehicleManager.trailers = new WbTrailer[] { trailer("lowLoaderTrailer_IOS", 50000, new Vector3(0f, 0f, 30f)) };
+		// The HUD's touch controls for the templates' modes.
+		StartScene.vehicleControls(vehicleManager.vehicles);
 
 		// A location and the map marker of the same id: vehicles are jumped to the marker's spots.
 		GameObject locations = new GameObject("LocationManager");

@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 using static Frames;
 
-/// <summary>Keys reaching the game's inputs, and keys rebound on the input screen.</summary>
-public class InputTests
+/// <summary>Keys reaching the game's inputs, keys rebound on the input screen, and the HUD's touch controls.</summary>
+public class InputTests : ErrorsFail
 {
 	[Fact]
 	public void keyBoundToVehicleSelectionIsSeenDownOnce()
@@ -45,5 +45,24 @@ public class InputTests
 		WbVehicle excavator = pick("miniExcavator_IOS");
 		hold(KeyCode.K, 60);
 		Assert.True(excavator.getVehicleSpeed() > 0f);
+	}
+
+	[Fact]
+	public void miniExcavatorOnAndroidRaisesItsArmByItsStickAndShowsItsEuroGroupWithTheOption()
+	{
+		fresh();
+		StandIn.platform = RuntimePlatform.Android;
+		create(start(), "Bob");
+		choose();
+		greeted();
+		WbRotationLimitComponent arm = work("miniExcavator_IOS").GetComponentsInChildren<WbRotationLimitComponent>()[0];
+		// The mode's stick dragged up raises the arm.
+		Program.drag(find<WbUIThumbstick>().gameObject, new Vector2(0f, 100f), 20);
+		Assert.True(arm.rotationState > 0.5f);
+		// With the euro controls on, the euro group's stick has the arm on left/right.
+		tablet(home => home.wbButtonOptions);
+		click(find<WbOptionsScreen>().excavatorEuroControls.gameObject);
+		closeTablet();
+		Assert.Equal("miniExcavatorArmUp", ((WbUIThumbstick)Assert.Single(Object.FindObjectsOfType(typeof(WbUIThumbstick)))).inputLeft);
 	}
 }
