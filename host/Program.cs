@@ -142,7 +142,7 @@ public static class Program
 	}
 
 	/// <summary>A touch on the named active object: press, held for a frame, release, click. A disabled button's collider takes no touch.</summary>
-	static void click(string reference)
+	public static void click(string reference)
 	{
 		GameObject go = find(reference);
 		if (go == null || go.collider != null && !go.collider.enabled) { Console.WriteLine("no active object to click: " + reference); return; }

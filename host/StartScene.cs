@@ -94,6 +94,7 @@ public static class StartScene
 		gui.vehicleInfoBox.buttonVehicleMode.gameObject.AddComponent<WbUIInputDefinition>().inputID = "switchVehicleMode";
 		gui.vehicleInfoBox.buttonSpecialVehicleFunction.gameObject.AddComponent<WbUIInputDefinition>().inputID = "specialVehicleFunction";
 		gui.acceleratingButton.gameObject.AddComponent<WbUIInputDefinition>().inputID = WbVehicleInput.ACCELERATE;
+		gui.spriteResetVehicle.transform.parent.gameObject.AddComponent<WbUIInputDefinition>().inputID = "resetVehicle";
 
 		root.SetActive(true);
 	}
@@ -152,6 +153,8 @@ public static class StartScene
 		gui.acceleratingSlider.inputLeftOrDown = WbVehicleInput.BRAKE;
 		gui.acceleratingSlider.inputRightOrUp = WbVehicleInput.ACCELERATE;
 		gui.acceleratingButton = add<UIButton>(hud, "acceleratingButton", false);
+		// The reset button holds the icon that showVehicleControls sets for drive or function.
+		gui.spriteResetVehicle = add<UISprite>(add<UIButton>(hud, "buttonResetVehicle").gameObject, "spriteResetVehicle");
 		fill(gui.minimap);
 		// The kit sizes a widget by its scale: the minimap's picture of the 1500 m terrain, a unit a metre.
 		gui.minimap.spriteMap.transform.localScale = new Vector3(1500f, 1500f, 1f);

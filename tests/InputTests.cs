@@ -48,7 +48,7 @@ public class InputTests : ErrorsFail
 	}
 
 	[Fact]
-	public void miniExcavatorOnAndroidRaisesItsArmByItsStickAndShowsItsEuroGroupWithTheOption()
+	public void miniExcavatorOnAndroidRaisesItsArmByItsStickShowsItsEuroGroupWithTheOptionAndIsResetByItsButton()
 	{
 		fresh();
 		StandIn.platform = RuntimePlatform.Android;
@@ -64,5 +64,9 @@ public class InputTests : ErrorsFail
 		click(find<WbOptionsScreen>().excavatorEuroControls.gameObject);
 		closeTablet();
 		Assert.Equal("miniExcavatorArmUp", ((WbUIThumbstick)Assert.Single(Object.FindObjectsOfType(typeof(WbUIThumbstick)))).inputLeft);
+		// The reset button lowers the arm again.
+		Program.click("buttonResetVehicle");
+		run(40, 0.05f);
+		Assert.Equal(0f, arm.rotationState);
 	}
 }
