@@ -155,13 +155,18 @@ public static partial class TerrainScene
 	}
 
 	/// <summary>
-	/// Forks that slide up (W) and down (S) on the mast and carry what they lift.
+	/// Forks that slide up (W) and down (S) on the mast and carry what they lift, taken up and set
+	/// down with F or the HUD's special-function button.
 	/// </summary>
 	static void forks(GameObject go, string group)
 	{
 		GameObject forks = child("Forks", go.transform, new Vector3(0f, 0.3f, 3.5f));
 		translation(forks, group, "forkliftForksUp", "forkliftForksDown", new Vector2(0.3f, 3f));
 		WbParentComponent carry = carrier(forks, group, new Vector3(1.5f, 0.6f, 1.5f), false);
+		// The HUD's special-function button works the forks on touch, as the bed trucks' beds.
+		WbShowSpecialVehicleButtonComponent button = forks.AddComponent<WbShowSpecialVehicleButtonComponent>();
+		button.functionGroup = group;
+		button.vehicleFunction = WbSpecialVehicleFunction.Tailboard;
 		// Nothing is taken up while the mast top touches something solid.
 		WbBlockParentingComponent mastTop = child("MastTop", go.transform, new Vector3(0f, 4f, 3f)).AddComponent<WbBlockParentingComponent>();
 		mastTop.functionGroup = group;

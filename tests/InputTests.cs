@@ -69,4 +69,21 @@ public class InputTests : ErrorsFail
 		run(40, 0.05f);
 		Assert.Equal(0f, arm.rotationState);
 	}
+
+	[Fact]
+	public void forkliftsSpecialFunctionButtonTakesThePallet()
+	{
+		play();
+		tutorial("tutorial02b-Forklift", "forklift_IOS");
+		WbVehicle forklift = WbVehicleManager.instance.currentVehicle;
+		// Entering, the forks hold nothing, which the button lets go; set under the task's pallet, the button takes it.
+		Program.click("buttonSpecialVehicleFunction");
+		GameObject pallet = find<WbCargoObject>().gameObject;
+		Transform forks = forklift.GetComponentInChildren<WbParentComponent>().transform;
+		forklift.setVehicle(pallet.transform.position - forklift.transform.rotation * new Vector3(0f, 0f, forks.localPosition.z), forklift.transform.rotation);
+		run(2);
+		Program.click("buttonSpecialVehicleFunction");
+		run(2);
+		Assert.Same(forks, pallet.transform.parent);
+	}
 }
