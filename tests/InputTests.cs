@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 using static Frames;
 
-/// <summary>Keys reaching the game's inputs, and keys rebound on the input screen.</summary>
-public class InputTests
+/// <summary>Keys reaching the game's inputs, keys rebound on the input screen, and the HUD's touch controls.</summary>
+public class InputTests : ErrorsFail
 {
 	[Fact]
 	public void keyBoundToVehicleSelectionIsSeenDownOnce()
@@ -45,5 +45,45 @@ public class InputTests
 		WbVehicle excavator = pick("miniExcavator_IOS");
 		hold(KeyCode.K, 60);
 		Assert.True(excavator.getVehicleSpeed() > 0f);
+	}
+
+	[Fact]
+	public void miniExcavatorOnAndroidRaisesItsArmByItsStickShowsItsEuroGroupWithTheOptionAndIsResetByItsButton()
+	{
+		fresh();
+		StandIn.platform = RuntimePlatform.Android;
+		create(start(), "Bob");
+		choose();
+		greeted();
+		WbRotationLimitComponent arm = work("miniExcavator_IOS").GetComponentsInChildren<WbRotationLimitComponent>()[0];
+		// The mode's stick dragged up raises the arm.
+		Program.drag(find<WbUIThumbstick>().gameObject, new Vector2(0f, 100f), 20);
+		Assert.True(arm.rotationState > 0.5f);
+		// With the euro controls on, the euro group's stick has the arm on left/right.
+		tablet(home => home.wbButtonOptions);
+		click(find<WbOptionsScreen>().excavatorEuroControls.gameObject);
+		closeTablet();
+		Assert.Equal("miniExcavatorArmUp", ((WbUIThumbstick)Assert.Single(Object.FindObjectsOfType(typeof(WbUIThumbstick)))).inputLeft);
+		// The reset button lowers the arm again.
+		Program.click("buttonResetVehicle");
+		run(40, 0.05f);
+		Assert.Equal(0f, arm.rotationState);
+	}
+
+	[Fact]
+	public void forkliftsSpecialFunctionButtonTakesThePallet()
+	{
+		play();
+		tutorial("tutorial02b-Forklift", "forklift_IOS");
+		WbVehicle forklift = WbVehicleManager.instance.currentVehicle;
+		// Entering, the forks hold nothing, which the button lets go; set under the task's pallet, the button takes it.
+		Program.click("buttonSpecialVehicleFunction");
+		GameObject pallet = find<WbCargoObject>().gameObject;
+		Transform forks = forklift.GetComponentInChildren<WbParentComponent>().transform;
+		forklift.setVehicle(pallet.transform.position - forklift.transform.rotation * new Vector3(0f, 0f, forks.localPosition.z), forklift.transform.rotation);
+		run(2);
+		Program.click("buttonSpecialVehicleFunction");
+		run(2);
+		Assert.Same(forks, pallet.transform.parent);
 	}
 }
