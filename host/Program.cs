@@ -6,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// The start: does the engine player's part. It registers the scene builders, loads the splash
 /// scene (which hands on to the start scene) and runs the frame loop, taking typed lines from standard input as the input device:
-/// click NAME [N], slide NAME VALUE [SECONDS], drag NAME DX DY [SECONDS], type TEXT, key KEYCODE, hold KEYCODE SECONDS, axis NAME VALUE,
+/// click NAME [N], slide NAME VALUE [SECONDS], drag NAME DX DY [SECONDS], pinch NAME PIXELS [SECONDS], type TEXT, key KEYCODE, hold KEYCODE SECONDS, axis NAME VALUE,
 /// tilt X Y Z, pause on|off, wait SECONDS, screen, quit; the editor's mouse X Y, press [NAME], release [NAME],
 /// send NAME METHOD [ARG], set NAME FIELD VALUE, delete NAME, inspect NAME. A repeated name is told
 /// apart by its number: NAME#N (as screen prints it).
@@ -17,7 +17,7 @@ public static class Program
 {
 	const float frameTime = 0.05f;
 	const int framesAfterCommand = 10;
-	const string usage = "? click NAME [N] | slide NAME VALUE [SECONDS] | drag NAME DX DY [SECONDS] | type TEXT | key KEYCODE | hold KEYCODE SECONDS | axis NAME VALUE | tilt X Y Z | pause on|off | wait SECONDS | screen | quit | mouse X Y | press [NAME] | release [NAME] | send NAME METHOD [ARG] | set NAME FIELD VALUE | delete NAME | inspect NAME";
+	const string usage = "? click NAME [N] | slide NAME VALUE [SECONDS] | drag NAME DX DY [SECONDS] | pinch NAME PIXELS [SECONDS] | type TEXT | key KEYCODE | hold KEYCODE SECONDS | axis NAME VALUE | tilt X Y Z | pause on|off | wait SECONDS | screen | quit | mouse X Y | press [NAME] | release [NAME] | send NAME METHOD [ARG] | set NAME FIELD VALUE | delete NAME | inspect NAME";
 
 	public static int Main(string[] args)
 	{
@@ -74,10 +74,13 @@ public static class Program
 				drag(slide[0], number(slide[1]), slide.Length > 2 ? seconds(slide[2]) : 1);
 				break;
 			case "drag":
+			case "pinch":
 				string[] pull = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 				GameObject dragged = find(pull[0]);
-				if (dragged == null) Console.WriteLine("no active object to drag: " + pull[0]);
-				else drag(dragged, new Vector2(number(pull[1]), number(pull[2])), pull.Length > 3 ? seconds(pull[3]) : 1);
+				int time = pull.Length > (name == "drag" ? 3 : 2) ? seconds(pull[name == "drag" ? 3 : 2]) : 1;
+				if (dragged == null) Console.WriteLine("no active object to " + name + ": " + pull[0]);
+				else if (name == "drag") drag(dragged, time, new Vector2(number(pull[1]), number(pull[2])));
+				else drag(dragged, time, new Vector2(-number(pull[1]) * 0.5f, 0f), new Vector2(number(pull[1]) * 0.5f, 0f));
 				break;
 			case "type": type(rest); break;
 			case "key": Input.setKey(keyCode(rest), true); frames(1); Input.setKey(keyCode(rest), false); break;
@@ -166,30 +169,42 @@ public static class Program
 	}
 
 	/// <summary>
-	/// A finger dragged on the object as the kit sends it: pressed where the object is (the kit's
-	/// first touch at its screen point, pressing it; the last hit at its position), moved by the
-	/// pixels in even steps over the frames (OnDrag with each frame's move), released.
+	/// Fingers dragged on the object as the kit sends them: each pressed where the object is (the
+	/// kit's touches from the first, at its screen point, two fingers of a pinch a hundred pixels
+	/// apart side by side; the last hit at its position), moved by its pixels in even steps over the
+	/// frames (OnDrag with each frame's move), released. A pinch's fingers move apart or together.
 	/// </summary>
-	public static void drag(GameObject go, Vector2 by, int held)
+	public static void drag(GameObject go, int held, params Vector2[] moves)
 	{
-		UICamera.MouseOrTouch touch = UICamera.currentTouch = UICamera.GetTouch(0);
 		Vector3 at = UICamera.currentCamera.WorldToScreenPoint(go.transform.position);
-		touch.pos = new Vector2(at.x, at.y);
-		touch.delta = Vector2.zero;
-		touch.pressed = go;
 		UICamera.lastHit.point = go.transform.position;
-		go.SendMessage("OnPress", true);
-		touch.delta = by * (1f / held);
-		touch.dragStarted = true;
+		for (int f = 0; f < moves.Length; f++)
+		{
+			UICamera.MouseOrTouch touch = UICamera.currentTouch = UICamera.GetTouch(f);
+			touch.pos = new Vector2(at.x + (moves.Length > 1 ? 100f * f - 50f : 0f), at.y);
+			touch.delta = Vector2.zero;
+			touch.pressed = go;
+			go.SendMessage("OnPress", true);
+		}
 		for (int i = 0; i < held; i++)
 		{
-			touch.pos += touch.delta;
-			go.SendMessage("OnDrag", touch.delta);
+			for (int f = 0; f < moves.Length; f++)
+			{
+				UICamera.MouseOrTouch touch = UICamera.currentTouch = UICamera.GetTouch(f);
+				touch.delta = moves[f] * (1f / held);
+				touch.dragStarted = true;
+				touch.pos += touch.delta;
+				go.SendMessage("OnDrag", touch.delta);
+			}
 			frames(1);
 		}
-		go.SendMessage("OnPress", false);
-		touch.pressed = null;
-		touch.dragStarted = false;
+		for (int f = 0; f < moves.Length; f++)
+		{
+			UICamera.MouseOrTouch touch = UICamera.currentTouch = UICamera.GetTouch(f);
+			go.SendMessage("OnPress", false);
+			touch.pressed = null;
+			touch.dragStarted = false;
+		}
 	}
 
 	/// <summary>

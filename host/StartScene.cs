@@ -83,6 +83,8 @@ public static class StartScene
 
 		// The rest of what the GUI manager holds is the HUD's.
 		fill(gui, gui.hudPanel.gameObject);
+		// The camera icons show only while the HUD is pressed to turn the camera (WbCamera.lockOrbitCamera).
+		gui.commonCameraIcons.SetActive(false);
 		// The mission progress bar shows only while a task's step counts the pieces set.
 		gui.playerInfoBox.sliderMissionProgress.gameObject.SetActive(false);
 		WbConditionGUIHelper helper = gui.gameObject.AddComponent<WbConditionGUIHelper>();
@@ -218,6 +220,8 @@ public static class StartScene
 			stick.inputUp = upDown[0];
 			stick.inputDown = upDown[1];
 			fill(stick);
+			// Its icons show while it is pressed, or always on a phone.
+			stick.iconGroup.SetActive(false);
 		}
 		if (p < pairs.Count)
 		{

@@ -242,11 +242,7 @@ public class FaultTests : ErrorsFail
 	[Fact]
 	public void deviceTiltedRightOnAndroidSteersTheTruckRightAndWithHorizontalTiltRollsTheView()
 	{
-		fresh();
-		StandIn.platform = RuntimePlatform.Android;
-		create(start(), "Bob");
-		choose();
-		greeted();
+		play(RuntimePlatform.Android);
 		WbVehicle truck = WbVehicleManager.instance.currentVehicle;
 		// Tilt steering is on by default; a quarter g at the default sensitivity 0.5 is half lock.
 		Input.acceleration = new Vector3(0.25f, 0f, -0.95f);

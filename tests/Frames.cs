@@ -57,10 +57,11 @@ public static class Frames
 		return start();
 	}
 
-	/// <summary>A new player makes profile 0 on the start screen and plays it until the game has started.</summary>
-	public static void play()
+	/// <summary>A new player makes profile 0 on the start screen and plays it until the game has started, on the desktop player or the given platform.</summary>
+	public static void play(RuntimePlatform platform = RuntimePlatform.WindowsPlayer)
 	{
 		fresh();
+		StandIn.platform = platform;
 		create(start(), "Bob");
 		choose();
 		greeted();

@@ -50,14 +50,10 @@ public class InputTests : ErrorsFail
 	[Fact]
 	public void miniExcavatorOnAndroidRaisesItsArmByItsStickShowsItsEuroGroupWithTheOptionAndIsResetByItsButton()
 	{
-		fresh();
-		StandIn.platform = RuntimePlatform.Android;
-		create(start(), "Bob");
-		choose();
-		greeted();
+		play(RuntimePlatform.Android);
 		WbRotationLimitComponent arm = work("miniExcavator_IOS").GetComponentsInChildren<WbRotationLimitComponent>()[0];
 		// The mode's stick dragged up raises the arm.
-		Program.drag(find<WbUIThumbstick>().gameObject, new Vector2(0f, 100f), 20);
+		Program.drag(find<WbUIThumbstick>().gameObject, 20, new Vector2(0f, 100f));
 		Assert.True(arm.rotationState > 0.5f);
 		// With the euro controls on, the euro group's stick has the arm on left/right.
 		tablet(home => home.wbButtonOptions);
@@ -68,6 +64,23 @@ public class InputTests : ErrorsFail
 		Program.click("buttonResetVehicle");
 		run(40, 0.05f);
 		Assert.Equal(0f, arm.rotationState);
+	}
+
+	[Fact]
+	public void hudDraggedOnAndroidTurnsTheOrbitCameraAndPinchedZoomsIt()
+	{
+		play(RuntimePlatform.Android);
+		WbCamera view = WbCameraManager.instance.activeCamera;
+		GameObject hud = WbGUIManager.instance.hudPanel.gameObject;
+		float far = Vector3.Distance(view.transform.position, view.target.position);
+		// A finger drawn 100 pixels across the HUD turns the camera round the truck by 20 degrees.
+		Program.drag(hud, 20, new Vector2(100f, 0f));
+		run(100, 0.05f);
+		Assert.Equal(20f, view.transform.eulerAngles.y, 0);
+		// Two fingers spread 50 pixels apart bring it 5 m closer.
+		Program.drag(hud, 20, new Vector2(-25f, 0f), new Vector2(25f, 0f));
+		run(100, 0.05f);
+		Assert.Equal(far - 5f, Vector3.Distance(view.transform.position, view.target.position), 1);
 	}
 
 	[Fact]
