@@ -77,7 +77,7 @@ public static class Program
 			case "pinch":
 				string[] pull = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 				GameObject dragged = find(pull[0]);
-				int time = pull.Length > (name == "drag" ? 3 : 2) ? seconds(pull[name == "drag" ? 3 : 2]) : 1;
+				int last = name == "drag" ? 3 : 2, time = pull.Length > last ? seconds(pull[last]) : 1;
 				if (dragged == null) Console.WriteLine("no active object to " + name + ": " + pull[0]);
 				else if (name == "drag") drag(dragged, time, new Vector2(number(pull[1]), number(pull[2])));
 				else drag(dragged, time, new Vector2(-number(pull[1]) * 0.5f, 0f), new Vector2(number(pull[1]) * 0.5f, 0f));
