@@ -61,10 +61,14 @@ public class WbBlockComponentOnTriggerStay : WbVehicleComponent
 	public override void updateComponent()
 	{
 		// The input name can change between frames, and unblock uses the current name. A block
-		// made under the other name is not freed by that unblock.
+		// made under the previous name is freed here when the name changes.
+		string previousTargetInput = this.currentTargetInput;
 		this.currentTargetInput = this.targetInput;
 		if (!this.invertIfUpsideDown)
+		{
+			this.freeReplacedInput(previousTargetInput);
 			return;
+		}
 		if ((double)Vector3.Dot(this.transform.up, Vector3.up) < 0.0)
 		{
 			this.currentTargetInput = this.targetInvertedInput;
@@ -75,6 +79,15 @@ public class WbBlockComponentOnTriggerStay : WbVehicleComponent
 			this.currentTargetInput = this.targetInput;
 			this.inverterd = false;
 		}
+		this.freeReplacedInput(previousTargetInput);
+	}
+
+	private void freeReplacedInput(string previousInput)
+	{
+		if (previousInput == this.currentTargetInput)
+			return;
+		foreach (WbVehicleComponent wbVehicleComponent in this.targetComponent)
+			wbVehicleComponent.freeInput(previousInput);
 	}
 
 	public override void fixedUpdateComponent()
