@@ -130,8 +130,7 @@ public class WbMeshMerger : MonoBehaviour
 				}
 				
 				// Normals, tangents and UVs are copied only if present. A source that lacks them
-				// leaves default values and shifts the data of later meshes against their
-				// vertices.
+				// leaves default values for its own vertices.
 				foreach (Vector3 normal in meshFilter.mesh.normals)
 					normals[normalIndex++] = normal;
 				
@@ -144,6 +143,7 @@ public class WbMeshMerger : MonoBehaviour
 				foreach (Vector2 uv2 in meshFilter.mesh.uv2)
 					uvs2[uv2Index++] = uv2;
 
+				normalIndex = tangentIndex = uvIndex = uv2Index = vertexIndex;
 				boneIndex++;
 				
 				// The original renderers are hidden so that only the skinned merge is drawn.
@@ -167,6 +167,9 @@ public class WbMeshMerger : MonoBehaviour
 			mesh.bindposes = bindPoses;
 			
 			// The merged renderer is placed on the first filter of each group.
+			MeshRenderer firstRenderer = keyValuePair.Value[0].gameObject.GetComponent<MeshRenderer>();
+			if (firstRenderer != null)
+				UnityEngine.Object.DestroyImmediate(firstRenderer);
 			SkinnedMeshRenderer meshRenderer = keyValuePair.Value[0].gameObject.AddComponent(typeof(SkinnedMeshRenderer)) as SkinnedMeshRenderer;
 			
 			meshRenderer.sharedMesh = mesh;
