@@ -35,6 +35,7 @@ public class WbActionButtonExplanation : WbMissionAction
 	private bool colliderWasEnabled = false;
 	private bool buttonWasEnabled = false;
 	private GameObject newButton;
+	private GameObject originalButton;
 	private UIButton uinewButton;
 
 	private float time = 0.0f;
@@ -74,7 +75,8 @@ public class WbActionButtonExplanation : WbMissionAction
 				if(buttonActivated)
 				{
 					// A copy is shown in front at depth z while the real button is deactivated, so
-					// the original's state stays untouched; endAction destroys the copy.
+					// the original's state stays untouched; endAction destroys the copy and shows the
+					// real button again if it was active.
 					newButton = Instantiate(button, button.transform.position, button.transform.rotation) as GameObject;
 
 					newButton.SetActive(true);
@@ -110,6 +112,7 @@ public class WbActionButtonExplanation : WbMissionAction
 						uinewButton.UpdateColor(true, true);
 						uinewButton.tweenTarget.GetComponent<UISprite>().color = Color.white;
 					}
+					originalButton = button;
 					button.SetActive(false);
 				}
 				else
@@ -458,6 +461,10 @@ public class WbActionButtonExplanation : WbMissionAction
 		if(buttonActivated)
 		{
 			Destroy(newButton);
+			if(originalButton != null && buttonWasEnabled)
+			{
+				originalButton.SetActive(true);
+			}
 		}
 	}
 
