@@ -78,7 +78,7 @@ public class WbAudioManager : MonoBehaviour
             return null;
         }
 
-        WbAudioSource wbSource = new WbAudioSource();
+        WbAudioSource wbSource = source.gameObject.AddComponent<WbAudioSource>();
 
         wbSource.source = source;
 
@@ -106,9 +106,9 @@ public class WbAudioManager : MonoBehaviour
             audioSources.Remove(source);
         }
 
-        // source.mainClip is used as a dictionary key, and a null key throws, so this needs a
-        // source that has a main clip.
-        if(registeredWbAudioSources.ContainsKey(source.mainClip)){
+        // source.mainClip is used as a dictionary key, and a null key throws, so the lookup is
+        // skipped for a source without a main clip.
+        if(source.mainClip != null && registeredWbAudioSources.ContainsKey(source.mainClip)){
             registeredWbAudioSources.Remove(source.mainClip);
         }
     }
