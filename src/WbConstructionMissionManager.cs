@@ -54,6 +54,12 @@ public class WbConstructionMissionManager : WbMissionManager
             if (missionData.constructionSite == null)
             {
                 this.assignConstructionSite(this.currentMission, missionData);
+                if (this.currentMission.connectedSite == null)
+                {
+                    UnityEngine.Object.Destroy(this.currentMission.gameObject);
+                    this.currentMission = null;
+                    return;
+                }
                 this.currentMission.connectedSite.setBuilderMission(false);
             }
             else
@@ -94,8 +100,8 @@ public class WbConstructionMissionManager : WbMissionManager
         }
         else
         {
-            // With no site of this type, connectedSite stays unset and startMission goes on to use
-            // it.
+            // With no site of this type, connectedSite stays unset and startMission drops the
+            // mission.
             Debug.LogError("No Construction Site available for Mission: " + missionData.missionId);
         }
     }
