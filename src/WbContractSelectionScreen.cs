@@ -116,10 +116,14 @@ public class WbContractSelectionScreen : WbScreen {
 			listCount++;
 		}
 
-		// Indexes the dot list directly: an empty generated list, or a remembered index outside
-		// it, would throw here.
-		indexPointList[currentSelectionIndex].transform.localScale = new Vector2(14, 14);
-		indexPointList[currentSelectionIndex].color = WbGUIManager.getColorYellow();
+		// A remembered index outside the list falls back to the first page; an empty list marks no dot.
+		if(currentSelectionIndex < 0 || currentSelectionIndex >= listCount) {
+			currentSelectionIndex = 0;
+		}
+		if(listCount > 0) {
+			indexPointList[currentSelectionIndex].transform.localScale = new Vector2(14, 14);
+			indexPointList[currentSelectionIndex].color = WbGUIManager.getColorYellow();
+		}
 
 		// Centers the dot row by shifting it left half its width, e.g. 5 dots with cellWidth 20
 		// gives x = -40.
