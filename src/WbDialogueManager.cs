@@ -101,10 +101,10 @@ public class WbDialogueManager : MonoBehaviour
             window.gameObject.SetActive(true);
             window.openWindow();
         }
-        else if (window.showImmediately)
+        else if (window.showImmediately && !isDialogueWindowOpen)
         {
             // Forces out the current window even if keepAlive, then retries; the retry succeeds
-            // only if no dialogue window is open, otherwise it recurses again.
+            // because no dialogue window is open. Otherwise the window is handled by windowId below.
             clearWindowSmall(true);
             showWindowSmall(window);
         }
