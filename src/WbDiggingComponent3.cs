@@ -573,7 +573,10 @@ public class WbDiggingComponent3 : WbVehicleComponent {
 	
 	public override void resetComponent ()
 	{
-		particles.Clear(true);
+		if(particles != null)
+		{
+			particles.Clear(true);
+		}
 	}
 	
 	private void dig()
