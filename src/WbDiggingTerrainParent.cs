@@ -217,7 +217,7 @@ public class WbDiggingTerrainParent : MonoBehaviour
             foreach (WbDiggingVertex vertex in vertices) {
                 // Only vertices with a non-zero target that are in progress and not on the border
                 // count, so untouched or edge ground does not weigh the ratio.
-                if (vertex.diggingTerrain.getTargetPosition () [vertex.indexInTerrain] != 0 && vertex.includedInProgress && !vertex.isOnBorder) {
+                if (vertex.diggingTerrain.getTargetPosition ().Length == vertex.diggingTerrain.vertices.Length && vertex.diggingTerrain.getTargetPosition () [vertex.indexInTerrain] != 0 && vertex.includedInProgress && !vertex.isOnBorder) {
                     maxAmountOfVertices ++;
                     if (vertex.color.g > 0) {
                             amountOfVertices ++;
