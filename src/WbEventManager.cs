@@ -116,14 +116,19 @@ public class WbEventManager : MonoBehaviour
   }
   
   /// <summary>
-  /// Fires after te.time seconds, then drops the entry and the event key once no entries are left.
+  /// After te.time seconds, drops the entry and fires it only if it was still subscribed, then drops
+  /// the event key once no entries are left.
   /// </summary>
   public IEnumerator timedEvent(WbTimedEvent te, WbEventParameter parameter)
   {
     yield return new WaitForSeconds(te.time);
+    List<WbTimedEvent> list;
+    if (!timedEventTrigger.TryGetValue(te.eventName, out list) || !list.Remove(te))
+    {
+      yield break;
+    }
     te.trigger(parameter);
-    timedEventTrigger[te.eventName].Remove(te);
-    if (timedEventTrigger[te.eventName].Count == 0)
+    if (list.Count == 0 && timedEventTrigger.TryGetValue(te.eventName, out list) && list.Count == 0)
     {
       timedEventTrigger.Remove(te.eventName);
     }
