@@ -35,8 +35,8 @@ public class WbHydraulicComponent : WbVehicleComponent
         foreach (Transform custranfrom in hydraulicTransforms)
         {
 
-            // Remaining gap if this segment were fully extended from the current base point.
-            float distance = Vector3.Distance(curPos + targetDirection*hydraulicLength, endPosition);
+            // Remaining gap from the current base point to the end point.
+            float distance = Vector3.Distance(curPos, endPosition);
 
             // Extension is limited to 0..hydraulicLength. Example: with length 1 and a gap of 2.5,
             // the first two segments extend fully and the third extends 0.5.
