@@ -115,8 +115,11 @@ public class WbMissionOverviewScreen : WbScreen {
                 wbButtonActiveMission.setIconSprite("TabletContractIcons01_Contract");
 
                 labelMissionCategoryText.setText(WbTextManager.getText("contract"));
-                // Contracts reuse the task labels but do not switch them on or off here, so they
-                // keep whatever visibility the last mission type left.
+                // Contracts reuse the task labels and hide the reward labels.
+                labelMissionTasks.gameObject.SetActive(true);
+                labelMissionTasksText.gameObject.SetActive(true);
+                labelMissionReward.gameObject.SetActive(false);
+                labelMissionRewardText.gameObject.SetActive(false);
                 labelMissionTasksText.setText(activeMission.getCompletedSubMissions(true) + " / " + activeMission.getChosenSubMissions());
             }
             labelMissionHeadlineText.setText(activeMission.getMissionHeadline());

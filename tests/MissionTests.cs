@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static Frames;
 
-/// <summary>Missions read from the mission XML: loading, start condition, conditions, sub-missions and payout; a contract taken and aborted on the tablet.</summary>
+/// <summary>Missions read from the mission XML: loading, start condition, conditions, sub-missions and payout; a contract taken and aborted on the tablet, and its overview after a tutorial.</summary>
 public class MissionTests
 {
 	[Fact]
@@ -128,5 +128,28 @@ public class MissionTests
 		run(40, 0.05f);
 		Assert.True(mission == null && offer == null);
 		Assert.Contains(generator.getGeneratedMissions(), g => g.missionType == WbGeneratedMissionType.ShortMission);
+	}
+
+	[Fact]
+	public void overviewOfAContractAfterATutorialShowsItsTasksAndNoReward()
+	{
+		play();
+		tutorial("tutorial01a-Deposittipper", "depositTipper_IOS");
+		// The tutorial's overview shows its reward; from there its card on the tutorial screen aborts it.
+		tablet(home => home.wbButtonMissions);
+		WbMissionOverviewScreen overview = (WbMissionOverviewScreen)WbUITabletController.getScreen(WbScreenType.MissionOverview);
+		Assert.True(overview.labelMissionReward.gameObject.activeSelf);
+		click(overview.wbButtonActiveMission.getListenerGO());
+		run(2, 0.05f);
+		click("buttonAbortTutorial");
+		click(find<WbUIConfirmWindow>().wbButtonAccept.getListenerGO());
+		run(40, 0.05f);
+		click(find<WbUIMissionResultsWindow>().closeButton.gameObject);
+		run(40, 0.05f);
+
+		accept(WbMissionGenerator.instance.getGeneratedMissions().Find(g => g.missionType == WbGeneratedMissionType.ShortMission));
+		tablet(home => home.wbButtonMissions);
+		Assert.True(overview.labelMissionTasksText.gameObject.activeSelf);
+		Assert.False(overview.labelMissionReward.gameObject.activeSelf);
 	}
 }
