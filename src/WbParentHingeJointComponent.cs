@@ -125,11 +125,11 @@ public class WbParentHingeJointComponent : WbVehicleComponent
                     }
                     else
                     {
-                        connectToHook();
-                        // Set after connectToHook, so when that call refuses an already connected
-                        // cargo, the failure it reported is overwritten with true.
+                        // Set before connectToHook, so when that call refuses an already connected
+                        // cargo, the failure it reports is kept.
                         isConnected = true;
                         WbGUIManager.setSpecialVehicleFunctionActive(true);
+                        connectToHook();
                     }
                 }
             }
@@ -157,12 +157,12 @@ public class WbParentHingeJointComponent : WbVehicleComponent
         else
         {
             
-            if (cargoObject != null && hadCargoBefore)
+            if (cargoObject != null && hadCargoBefore && !isConnected)
             {
                 WbGUIManager.showSpecialVehicleFunction(true, WbSpecialVehicleFunction.Hook);
                 WbGUIManager.setSpecialVehicleFunctionActive(true);
-                connectToHook();
                 isConnected = true;
+                connectToHook();
             }
             createJoint();
         }
@@ -216,9 +216,9 @@ public class WbParentHingeJointComponent : WbVehicleComponent
             rb.isKinematic = true;
         }
 
-        // The hinge field is assigned only when a joint is created here; an existing HingeJoint on
-        // the object is never stored in it.
-        if (gameObject.GetComponent<HingeJoint>() == null)
+        // The hinge field takes an existing HingeJoint on the object, or one created here.
+        hinge = gameObject.GetComponent<HingeJoint>();
+        if (hinge == null)
         {
             hinge = gameObject.AddComponent<HingeJoint>();
             hinge.axis = hingeAxis;
