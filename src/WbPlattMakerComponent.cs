@@ -112,7 +112,7 @@ class WbPlattMakerComponent:WbVehicleComponent {
 					DebugDraw.DrawSphere(diggingParent.vertices[i].worldPosition, 0.4f, new Color(leftRightFactor,0,0));
 
 
-				Vector3 dist2 = new Vector3(diggingParent.vertices[i].worldPosition.x, 0, diggingParent.vertices[i].worldPosition.z);
+				Vector3 dist2 = new Vector3(diggingParent.vertices[i].worldPosition.x - raycastHit.point.x, 0, diggingParent.vertices[i].worldPosition.z - raycastHit.point.z);
 				float angle = Vector3.Angle(forwardAux, dist2);
 				
 				float leftRightChange;
