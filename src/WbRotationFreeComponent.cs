@@ -137,12 +137,12 @@ public class WbRotationFreeComponent : WbVehicleComponent
     }
 
     /// <summary>
-    /// The rotation is rebuilt from identity each call, so the result does not accumulate with
+    /// The rotation is rebuilt from the start rotation each call, so the result does not accumulate with
     /// earlier calls.
     /// </summary>
     public void setRotation(float angle)
     {
-        transform.localRotation = Quaternion.identity;
-        transform.Rotate(getStartRotation().eulerAngles + rotationAxis, angle, Space.Self);
+        transform.localRotation = getStartRotation();
+        transform.Rotate(rotationAxis, angle, Space.Self);
     }
 }
