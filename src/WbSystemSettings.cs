@@ -115,6 +115,17 @@ public class WbSystemSettings
 		{
 			wbPlatform.platformMain = WbPlatformMain.IOS;
 			wbPlatform.isMobile = true;
+
+			// iPhone and iPod models count as phones; the iPhone 4 models report "iPhone3,x".
+			string model = SystemInfo.deviceModel;
+			if(model.StartsWith("iPhone") || model.StartsWith("iPod"))
+			{
+				wbPlatform.isPhone = true;
+			}
+			if(model.StartsWith("iPhone3,"))
+			{
+				wbPlatform.platformDetail = WbPlatformDetail.IPhone4;
+			}
 			// On iOS the data folder is the Raw subfolder of Application.dataPath rather than
 			// StreamingAssets.
 			dataPath = Application.dataPath + Path.DirectorySeparatorChar + "Raw" + Path.DirectorySeparatorChar;

@@ -112,5 +112,6 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static int systemMemorySize = 4096;
+		public static string deviceModel = "PC";
 	}
 }
