@@ -355,7 +355,7 @@ public class WbTrailer : WbRestorableObject
 		{
 			foreach (WbVehicleComponent component in addingComponents)
 			{
-				component.vehicle = null;
+				component.vehicle = connectedVehicle;
 				component.initComponent();
 				component.enableComponent(true);
 			}
