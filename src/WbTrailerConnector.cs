@@ -73,17 +73,6 @@ public class WbTrailerConnector : WbVehicleComponent
 		
 		joint.anchor = connectorTriggerPosition;
 		
-		// Signed angle between the trailer and truck; the sign comes from which side of the truck
-		// the trailer faces.
-		float angle = Vector3.Angle(transform.right, vehicle.transform.right);
-		
-		float dot = Vector3.Dot(transform.forward, vehicle.transform.right);
-		
-		if (dot < 0f)
-		{
-			angle = -angle;
-		}
-		
 		joint.axis = Vector3.up;
 		joint.secondaryAxis = Vector3.right;		
 		
@@ -95,12 +84,12 @@ public class WbTrailerConnector : WbVehicleComponent
 		joint.angularZMotion = ConfigurableJointMotion.Locked;
 		
 		SoftJointLimit xLow = new SoftJointLimit();
-		// The swing limit is centred on the current angle, so coupling at an angle does not snap
+		// The swing limit is measured from the pose at connection, so coupling at an angle does not snap
 		// the trailer straight.
-		xLow.limit = angle - xLimit;
+		xLow.limit = -xLimit;
 		
 		SoftJointLimit xHigh = new SoftJointLimit();
-		xHigh.limit = angle + xLimit;
+		xHigh.limit = xLimit;
 		
 		SoftJointLimit yLow = new SoftJointLimit();
 		yLow.limit = yLimit;
