@@ -50,8 +50,15 @@ public class WbTrailerControl : WbVehicleComponent
 	
 	public override void fixedUpdateComponent ()
 	{	
-		antiRollFront.fixedUpdateComponent();
-		antiRollRear.fixedUpdateComponent();
+		if ((bool)antiRollFront)
+		{
+			antiRollFront.fixedUpdateComponent();
+		}
+		
+		if ((bool)antiRollRear)
+		{
+			antiRollRear.fixedUpdateComponent();
+		}
 		
 		// 1.29 is air density in kg/m³, with 0.5 and the drag coefficient folded in: 0.5*6.6*1.29
 		// ≈ 4.26.
