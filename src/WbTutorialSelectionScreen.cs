@@ -149,9 +149,15 @@ public class WbTutorialSelectionScreen : WbScreen {
             index++;
         }
 
+        if (currentSelectionIndex < 0 || currentSelectionIndex >= indexPointList.Count) {
+            currentSelectionIndex = 0;
+        }
+
         // highlight the selected index point
-        indexPointList[currentSelectionIndex].transform.localScale = new Vector2(14, 14);
-        indexPointList[currentSelectionIndex].color = WbGUIManager.getColorYellow();
+        if (indexPointList.Count > 0) {
+            indexPointList[currentSelectionIndex].transform.localScale = new Vector2(14, 14);
+            indexPointList[currentSelectionIndex].color = WbGUIManager.getColorYellow();
+        }
 
         // set initial position of index point
         indexFrame.localPosition = new Vector3(-((index - 1) * indexGridAnchor.cellWidth) * 0.5f, 0, 0);
