@@ -89,6 +89,7 @@ public class WbUIExplanationWindow : MonoBehaviour
         {
             WbAdministration.setGamePaused(false);
         }
+        pausedGame = false;
 
         // hideWindow(false) shows the group again; the window is reset to its centred, visible
         // state for the next use.
