@@ -115,9 +115,9 @@ public class WbUIRequirementsWindow : WbUIWindow
 			groupLevel.SetActive(true);
 			labelRequiredLevelIndex.setText("" + (levelRequirement+1));
 			labelRequiredLevelName.setText(WbPlayerManager.getPlayerLevelName(levelRequirement));
-			// requiredVehicles is dereferenced without the null check used above, so a null list
-			// with an unmet level throws here.
-			if (requiredVehicles.Count > 0) {
+			// requiredVehicles is checked for null the same way as above, so a null list
+			// with an unmet level counts as no vehicles.
+			if (requiredVehicles != null && requiredVehicles.Count > 0) {
 				groupLevel.transform.localPosition = positionBottom;
 				groupUnlockMission.SetActive(false);
 			}
