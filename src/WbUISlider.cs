@@ -187,42 +187,66 @@ public class WbUISlider : MonoBehaviour
 		{
 			// The previous value is stored before overwriting so the input definition can compare
 			// this frame with the last one.
-			inputDefRightOrUp.lastUIValue = inputDefRightOrUp.uiValue;
-			//amend raw value, so the defaultValue position equals neutral position for each direction
-			inputDefRightOrUp.uiValue = Mathf.Lerp(0.5F, 1F, Mathf.InverseLerp(defaultValue, 1F, value));
+			if (inputDefRightOrUp != null)
+			{
+				inputDefRightOrUp.lastUIValue = inputDefRightOrUp.uiValue;
+				//amend raw value, so the defaultValue position equals neutral position for each direction
+				inputDefRightOrUp.uiValue = Mathf.Lerp(0.5F, 1F, Mathf.InverseLerp(defaultValue, 1F, value));
+			}
 			
-			inputDefLeftOrDown.lastUIValue = inputDefLeftOrDown.uiValue;
-			//amend raw value, so the defaultValue position equals neutral position for each direction
-			inputDefLeftOrDown.uiValue = Mathf.Lerp(0.5F, 1F, Mathf.InverseLerp(defaultValue, 0F, value));
+			if (inputDefLeftOrDown != null)
+			{
+				inputDefLeftOrDown.lastUIValue = inputDefLeftOrDown.uiValue;
+				//amend raw value, so the defaultValue position equals neutral position for each direction
+				inputDefLeftOrDown.uiValue = Mathf.Lerp(0.5F, 1F, Mathf.InverseLerp(defaultValue, 0F, value));
+			}
 		}
 		else
 		{
 			//set right or up
 			if (value > 0.8)
 			{
-				inputDefRightOrUp.lastUIValue = inputDefRightOrUp.uiValue;
-				inputDefRightOrUp.uiValue = 1F;
+				if (inputDefRightOrUp != null)
+				{
+					inputDefRightOrUp.lastUIValue = inputDefRightOrUp.uiValue;
+					inputDefRightOrUp.uiValue = 1F;
+				}
 				
-				inputDefLeftOrDown.lastUIValue = inputDefLeftOrDown.uiValue;
-				inputDefLeftOrDown.uiValue = 0.5F;
+				if (inputDefLeftOrDown != null)
+				{
+					inputDefLeftOrDown.lastUIValue = inputDefLeftOrDown.uiValue;
+					inputDefLeftOrDown.uiValue = 0.5F;
+				}
 			}
 			//set left or down
 			else if (value < 0.2)
 			{
-				inputDefRightOrUp.lastUIValue = inputDefRightOrUp.uiValue;
-				inputDefRightOrUp.uiValue = 0.5F;
+				if (inputDefRightOrUp != null)
+				{
+					inputDefRightOrUp.lastUIValue = inputDefRightOrUp.uiValue;
+					inputDefRightOrUp.uiValue = 0.5F;
+				}
 				
-				inputDefLeftOrDown.lastUIValue = inputDefLeftOrDown.uiValue;
-				inputDefLeftOrDown.uiValue = 1F;
+				if (inputDefLeftOrDown != null)
+				{
+					inputDefLeftOrDown.lastUIValue = inputDefLeftOrDown.uiValue;
+					inputDefLeftOrDown.uiValue = 1F;
+				}
 			}
 			//don't set anything in the middle
 			else
 			{
-				inputDefRightOrUp.lastUIValue = inputDefRightOrUp.uiValue;
-				inputDefRightOrUp.uiValue = 0.5F;
+				if (inputDefRightOrUp != null)
+				{
+					inputDefRightOrUp.lastUIValue = inputDefRightOrUp.uiValue;
+					inputDefRightOrUp.uiValue = 0.5F;
+				}
 				
-				inputDefLeftOrDown.lastUIValue = inputDefLeftOrDown.uiValue;
-				inputDefLeftOrDown.uiValue = 0.5F;
+				if (inputDefLeftOrDown != null)
+				{
+					inputDefLeftOrDown.lastUIValue = inputDefLeftOrDown.uiValue;
+					inputDefLeftOrDown.uiValue = 0.5F;
+				}
 			}
 		}
 	}
