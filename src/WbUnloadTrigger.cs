@@ -21,10 +21,13 @@ public class WbUnloadTrigger : MonoBehaviour{
 			if (lastFillState == 0) {
 				lastFillState = vehicle.getFillState();
 			} else if (vehicle.getFillState() > 0 && lastFillState > vehicle.getFillState()) {
-				// Each drop pays drop × unloadReward, truncated. A drop of 0.8→0.75 at 100 pays 5.
+				// Each drop pays drop × unloadReward, truncated; the unpaid part carries to the next step. A drop of 0.8→0.75 at 100 pays 5.
 				// A rise or an empty load resets the baseline.
-				WbPlayerManager.addPlayerMoney((int)((lastFillState - vehicle.getFillState()) * unloadReward));
-				lastFillState = vehicle.getFillState();
+				int payout = (int)((lastFillState - vehicle.getFillState()) * unloadReward);
+				if (payout != 0) {
+					WbPlayerManager.addPlayerMoney(payout);
+					lastFillState -= payout / unloadReward;
+				}
 			} else {
 				lastFillState = 0;
 			}

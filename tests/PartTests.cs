@@ -51,6 +51,22 @@ public class PartTests : ErrorsFail
 	}
 
 	[Fact]
+	public void dumpPaysForTheWholeLoadTheTipperDrops()
+	{
+		play();
+		WbVehicle tipper = pick("depositTipper_IOS");
+		WbDiggingTerrainParent dump = UnityEngine.Object.FindObjectsOfType(typeof(WbDiggingTerrainParent)).Cast<WbDiggingTerrainParent>().Single(p => p.name == "DirtDump");
+		tipper.setVehicle(dump.transform.position + new Vector3(5f, 0f, 9f), Quaternion.identity);
+		tipper.setFillState(0.5f);
+		int money = WbPlayerManager.getPlayerMoney();
+		hold(KeyCode.E, 1);
+		hold(KeyCode.W, 40);
+		run(300, 0.05f);
+		// Half a load at 2000 a full one: about 1000, though it drops a little each step.
+		Assert.InRange(WbPlayerManager.getPlayerMoney() - money, 990, 1000);
+	}
+
+	[Fact]
 	public void forksTakeThePalletOnTheSpecialKeyAndSetItDownInTheTasksArea()
 	{
 		play();
