@@ -810,6 +810,11 @@ public class WbVehicleManager : WbRestorableObject
 		
 		foreach (WbVehicle vehicle in vehicles)
 		{
+			if (vehicle == null)
+			{
+				continue;
+			}
+			
 			bool value = base.getParameter<bool>(vehicle.vehicleID);
 			
 			if (value || vehicle.unlockedFromStart)
@@ -820,6 +825,11 @@ public class WbVehicleManager : WbRestorableObject
 		
 		foreach (WbTrailer trailer in trailers)
 		{
+			if (trailer == null)
+			{
+				continue;
+			}
+			
 			bool value = base.getParameter<bool>(trailer.vehicleID);
 			
 			if (value || trailer.unlockedFromStart)
