@@ -527,8 +527,8 @@ public class WbVehicleVisuals : WbVehicleComponent
 		{
 			// Drum offsets come from the drum colliders' own positions, not pivot minus wheel like
 			// the other slots.
-			wheelData[0].colliderOffset = transform.InverseTransformDirection(drumWheelColFL.transform.position).x;
-			wheelData[1].colliderOffset = transform.InverseTransformDirection(drumWheelColFR.transform.position).x;
+			wheelData[0].colliderOffset = transform.InverseTransformPoint(drumWheelColFL.transform.position).x;
+			wheelData[1].colliderOffset = transform.InverseTransformPoint(drumWheelColFR.transform.position).x;
 		}
 		else
 		{
