@@ -343,7 +343,8 @@ public class WbTrailer : WbRestorableObject
 			if (!this.groupedVehicleComponents.ContainsKey(functionGroupName))
 			{
 				this.groupedVehicleComponents.Add(functionGroupName, new List<WbVehicleComponent>());
-				this.componentGroups.Add(functionGroupName);
+				if (!this.componentGroups.Contains(functionGroupName))
+					this.componentGroups.Add(functionGroupName);
 			}
 			
 			this.groupedVehicleComponents[functionGroupName].Add(component);
