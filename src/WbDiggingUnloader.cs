@@ -155,7 +155,7 @@ public class WbDiggingUnloader:WbVehicleComponent {
 					
 					
 
-					Vector3 dist2 = new Vector3(diggingParent.vertices[i].worldPosition.x, 0, diggingParent.vertices[i].worldPosition.z);
+					Vector3 dist2 = new Vector3(diggingParent.vertices[i].worldPosition.x - raycastHit.point.x, 0, diggingParent.vertices[i].worldPosition.z - raycastHit.point.z);
 					float angle = Vector3.Angle(forwardAux, dist2);
 
 					float leftRightChange;
