@@ -707,6 +707,11 @@ public class WbMissionGenerator : WbMissionManager
 					
 				} else if(missionData.siteType != WbSiteType.None) {
 					assignConstructionSite(currentMission, missionData);
+					if(currentMission.connectedSite == null) {
+						Destroy(currentMission.gameObject);
+						currentMission = null;
+						return;
+					}
 					// Site-typed missions clear the builder flag on the site they get. Builder
 					// missions set it, and that flag is what site picking uses to avoid builder
 					// sites.
