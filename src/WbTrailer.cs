@@ -343,7 +343,8 @@ public class WbTrailer : WbRestorableObject
 			if (!this.groupedVehicleComponents.ContainsKey(functionGroupName))
 			{
 				this.groupedVehicleComponents.Add(functionGroupName, new List<WbVehicleComponent>());
-				this.componentGroups.Add(functionGroupName);
+				if (!this.componentGroups.Contains(functionGroupName))
+					this.componentGroups.Add(functionGroupName);
 			}
 			
 			this.groupedVehicleComponents[functionGroupName].Add(component);
@@ -355,7 +356,7 @@ public class WbTrailer : WbRestorableObject
 		{
 			foreach (WbVehicleComponent component in addingComponents)
 			{
-				component.vehicle = null;
+				component.vehicle = connectedVehicle;
 				component.initComponent();
 				component.enableComponent(true);
 			}
