@@ -13,7 +13,7 @@ public class WbBlockAnimationComponent : WbVehicleComponent
 	{
 		// Trigger callbacks need a rigidbody on one side, so a kinematic one is added if none
 		// exists.
-		if ((UnityEngine.Object)this.GetComponent<Rigidbody>() != (UnityEngine.Object)null)
+		if (this.GetComponent<Rigidbody>() != null)
 			return;
 		Rigidbody rigidbody = this.gameObject.AddComponent<Rigidbody>();
 		rigidbody.isKinematic = true;

@@ -14,7 +14,7 @@ public class WbBlockComponent : WbVehicleComponent
 
 	public void Awake()
 	{
-		if ((UnityEngine.Object)this.GetComponent<Rigidbody>() != (UnityEngine.Object)null)
+		if (this.GetComponent<Rigidbody>() != null)
 			return;
 		Rigidbody rigidbody = this.gameObject.AddComponent<Rigidbody>();
 		rigidbody.isKinematic = true;

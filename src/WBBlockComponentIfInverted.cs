@@ -20,14 +20,14 @@ public class WbBlockComponentIfInverted : WbVehicleComponent
 	public void Awake()
 	{
 		
-		if ((UnityEngine.Object)this.GetComponent<Rigidbody>() == (UnityEngine.Object)null)
+		if (this.GetComponent<Rigidbody>() == null)
 		{
 			this.rb = this.gameObject.AddComponent<Rigidbody>();
 			this.rb.isKinematic = true;
 		}
 		else
 		{
-			this.rb = ((Component)this).rigidbody;
+			this.rb = this.rigidbody;
 		}
 	}
 

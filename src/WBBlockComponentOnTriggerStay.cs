@@ -36,14 +36,14 @@ public class WbBlockComponentOnTriggerStay : WbVehicleComponent
 		// Skipped in the editor, so rb and currentTargetInput stay unset outside play mode.
 		if (!Application.isPlaying)
 			return;
-		if ((UnityEngine.Object)this.GetComponent<Rigidbody>() == (UnityEngine.Object)null)
+		if (this.GetComponent<Rigidbody>() == null)
 		{
 			this.rb = this.gameObject.AddComponent<Rigidbody>();
 			this.rb.isKinematic = true;
 		}
 		else
 		{
-			this.rb = ((Component)this).rigidbody;
+			this.rb = this.rigidbody;
 		}
 		this.currentTargetInput = this.targetInput;
 	}
@@ -105,7 +105,7 @@ public class WbBlockComponentOnTriggerStay : WbVehicleComponent
 	public void unblockComponents()
 	{
 		this.isBlocking = false;
-		this.blockingObject = (GameObject)null;
+		this.blockingObject = null;
 		foreach (WbVehicleComponent wbVehicleComponent in this.targetComponent)
 			wbVehicleComponent.freeInput(this.currentTargetInput);
 	}

@@ -15,14 +15,14 @@ public class WbBlockHookDownComponent : WbVehicleComponent
 	
 	public void Awake()
 	{
-		if ((UnityEngine.Object)this.GetComponent<Rigidbody>() == (UnityEngine.Object)null)
+		if (this.GetComponent<Rigidbody>() == null)
 		{
 			this.rb = this.gameObject.AddComponent<Rigidbody>();
 			this.rb.isKinematic = true;
 		}
 		else
 		{
-			this.rb = ((Component)this).rigidbody;
+			this.rb = this.rigidbody;
 		}
 	}
 

@@ -23,34 +23,34 @@ public class WbBlockModeSwitchComponent : WbVehicleComponent
 		{
 			// Exact type comparisons are used, so subclasses of these components are silently
 			// ignored.
-			if ((object)((object)modeSwitchObject.blockComponent).GetType() == (object)typeof(WbRotationLimitComponent))
+			if (modeSwitchObject.blockComponent.GetType() == typeof(WbRotationLimitComponent))
 			{
-				WbRotationLimitComponent blockComponent = (WbRotationLimitComponent)(object)modeSwitchObject.blockComponent;
+				WbRotationLimitComponent blockComponent = (WbRotationLimitComponent)modeSwitchObject.blockComponent;
 				// With useEndPosition the window is mirrored to 1 minus start. For example, start
 				// 0.1 and threshold 0.05 gives a window from 0.85 to 0.95.
 				float minState = this.useEndPosition ? 1f - (blockComponent.startRotationState + modeSwitchObject.stateThreshold) : blockComponent.startRotationState - modeSwitchObject.stateThreshold;
 				float maxState = this.useEndPosition ? 1f - (blockComponent.startRotationState - modeSwitchObject.stateThreshold) : blockComponent.startRotationState + modeSwitchObject.stateThreshold;
-				if ((double)blockComponent.rotationState < (double)minState || (double)blockComponent.rotationState > (double)maxState)
+				if (blockComponent.rotationState < minState || blockComponent.rotationState > maxState)
 					return false;
 			}
-			else if ((object)((object)modeSwitchObject.blockComponent).GetType() == (object)typeof(WbRotationFreeComponent))
+			else if (modeSwitchObject.blockComponent.GetType() == typeof(WbRotationFreeComponent))
 			{
-				WbRotationFreeComponent modelRotationBlock2 = (WbRotationFreeComponent)(object)modeSwitchObject.blockComponent;
+				WbRotationFreeComponent modelRotationBlock2 = (WbRotationFreeComponent)modeSwitchObject.blockComponent;
 				// The threshold is a fraction of a full turn; 0.05 allows 18 degrees.
-				if ((double)Quaternion.Angle(modelRotationBlock2.getStartRotation(), modelRotationBlock2.transform.localRotation) > 360.0 * (double)modeSwitchObject.stateThreshold)
+				if (Quaternion.Angle(modelRotationBlock2.getStartRotation(), modelRotationBlock2.transform.localRotation) > 360.0 * modeSwitchObject.stateThreshold)
 					return false;
 			}
-			else if ((object)((object)modeSwitchObject.blockComponent).GetType() == (object)typeof(WbTranslationComponent))
+			else if (modeSwitchObject.blockComponent.GetType() == typeof(WbTranslationComponent))
 			{
-				WbTranslationComponent blockComponent = (WbTranslationComponent)(object)modeSwitchObject.blockComponent;
+				WbTranslationComponent blockComponent = (WbTranslationComponent)modeSwitchObject.blockComponent;
 				float minState = this.useEndPosition ? 1f - (blockComponent.startTranslationState + modeSwitchObject.stateThreshold) : blockComponent.startTranslationState - modeSwitchObject.stateThreshold;
 				float maxState = this.useEndPosition ? 1f - (blockComponent.startTranslationState - modeSwitchObject.stateThreshold) : blockComponent.startTranslationState + modeSwitchObject.stateThreshold;
-				if ((double)blockComponent.translationState < (double)minState || (double)blockComponent.translationState > (double)maxState)
+				if (blockComponent.translationState < minState || blockComponent.translationState > maxState)
 					return false;
 			}
 		}
 		// Also refuses while a digging component is present and underEarth.
-		return !(bool)(UnityEngine.Object)this.diggingComponent || !this.diggingComponent.underEarth;
+		return !this.diggingComponent || !this.diggingComponent.underEarth;
 	}
 
 	public override void enableComponent(bool enabled)

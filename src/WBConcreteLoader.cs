@@ -29,15 +29,15 @@ public class WbConcreteLoader : MonoBehaviour
 	{
 		// The offset is added in world space, unrotated, unlike the flow component.
 		this.raycastOrigin = this.transform.position + this.raycastOffset;
-		if ((bool)(Object)this.particles)
-			((Component)this.particles).gameObject.SetActive(false);
+		if (this.particles)
+			this.particles.gameObject.SetActive(false);
 	}
 
 	private void OnDisable()
 	{
-		if (!(bool)(Object)this.particles)
+		if (!this.particles)
 			return;
-		((Component)this.particles).gameObject.SetActive(false);
+		this.particles.gameObject.SetActive(false);
 	}
 
 	private void Update()
@@ -45,15 +45,15 @@ public class WbConcreteLoader : MonoBehaviour
 		// Stops at exactly zero money; negative money still allows loading.
 		if (WbPlayerManager.getPlayerMoney() == 0)
 		{
-			if ((bool)(Object)this.particles)
+			if (this.particles)
 				this.particles.Stop();
 		}
 		else
 		{
 			this.raycastOrigin = this.transform.position + this.raycastOffset;
-			if ((bool)(Object)this.particles)
+			if (this.particles)
 			{
-				((Component)this.particles).gameObject.SetActive(true);
+				this.particles.gameObject.SetActive(true);
 				// Stopped every frame and restarted only while actually filling.
 				this.particles.Stop();
 			}
@@ -65,10 +65,10 @@ public class WbConcreteLoader : MonoBehaviour
 			float num = 1f / this.fillupTime;
 			if ((double)vehicle.getFillState() < 1.0)
 			{
-				if ((bool)(Object)this.particles)
+				if (this.particles)
 					this.particles.Play();
 				vehicle.setFillState(vehicle.getFillState() + Time.deltaTime * num, true);
-				if ((double)this.fillupCosts <= 0.0)
+				if (this.fillupCosts <= 0.0)
 					return;
 				// Money is whole, so the cost per frame is gathered and charged in whole units.
 				this.costDue += Time.deltaTime * num * this.fillupCosts;
@@ -77,7 +77,7 @@ public class WbConcreteLoader : MonoBehaviour
 			}
 			else
 			{
-				if (!(bool)(Object)this.particles)
+				if (!this.particles)
 					return;
 				this.particles.Stop();
 			}

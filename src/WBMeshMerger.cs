@@ -147,13 +147,13 @@ public class WbMeshMerger : MonoBehaviour
 				boneIndex++;
 				
 				// The original renderers are hidden so that only the skinned merge is drawn.
-				MeshRenderer component = ((Component)meshFilter).gameObject.GetComponent<MeshRenderer>();
-				if ((bool)(UnityEngine.Object)component)
+				MeshRenderer component = meshFilter.gameObject.GetComponent<MeshRenderer>();
+				if (component)
 					component.enabled = false;
 
 			}
 			
-			mesh.name = ((UnityEngine.Object)keyValuePair.Value[0].gameObject).name;
+			mesh.name = keyValuePair.Value[0].gameObject.name;
 			mesh.vertices = vertices;
 			mesh.normals = normals;
 			mesh.tangents = tangents;

@@ -151,7 +151,7 @@ public class WbActionButtonExplanation : WbMissionAction
 				// unsubscribes along the same branches.
 				if(registerButton)
 				{
-					WbActionButtonExplanationHelper helper = button.AddComponent<WbActionButtonExplanationHelper>() as WbActionButtonExplanationHelper;
+					WbActionButtonExplanationHelper helper = button.AddComponent<WbActionButtonExplanationHelper>();
 					helper.action = this;
 				}
 				else if(waitOnScreenOpend)
@@ -439,7 +439,7 @@ public class WbActionButtonExplanation : WbMissionAction
 		{
 			GameObject button = WbConditionGUIHelper.getButton(id);
 			
-			WbActionButtonExplanationHelper helper = button.GetComponent<WbActionButtonExplanationHelper>() as WbActionButtonExplanationHelper;
+			WbActionButtonExplanationHelper helper = button.GetComponent<WbActionButtonExplanationHelper>();
 			if(helper != null)
 			{
 				Destroy(helper);

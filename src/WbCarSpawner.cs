@@ -150,8 +150,8 @@ public class WbCarSpawner : MonoBehaviour {
     car.transform.localPosition = new Vector3(0f, 0f, 0f);
 
     car2.name = "NPCCar";
-    WbCarController controller = car2.AddComponent<WbCarController>() as WbCarController;
-    WbCarProximityObserver observer = car2.AddComponent<WbCarProximityObserver>() as WbCarProximityObserver;
+    WbCarController controller = car2.AddComponent<WbCarController>();
+    WbCarProximityObserver observer = car2.AddComponent<WbCarProximityObserver>();
 
     var npcComponent = car.GetComponentInChildren<WbNpcCarComponent>();
     if(npcComponent != null) {

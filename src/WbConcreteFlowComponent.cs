@@ -44,7 +44,7 @@ public class WbConcreteFlowComponent : WbVehicleComponent
 		// Stops particles when empty or disabled, but processing continues below.
 		if ((double)this.vehicle.getFillState() == 0.0 || !this.isEnabled)
 		{
-			if ((bool)(Object)this.particles)
+			if (this.particles)
 				this.particles.Stop();
 		}
 		this.raycastOrigin = this.transform.TransformPoint(this.raycastOffset);
@@ -64,9 +64,9 @@ public class WbConcreteFlowComponent : WbVehicleComponent
 					this.isEnabled = !this.isEnabled;
 				if (this.isEnabled)
 				{
-					if ((bool)(Object)this.particles && (double)this.vehicle.getFillState() > 0.0)
+					if (this.particles && this.vehicle.getFillState() > 0.0)
 					{
-						((Component)this.particles).gameObject.SetActive(true);
+						this.particles.gameObject.SetActive(true);
 						this.particles.Play();
 					}
 					this.currentVehicle = vehicle;
@@ -77,14 +77,14 @@ public class WbConcreteFlowComponent : WbVehicleComponent
 						// fillUpAmount 1.5, the target gains 0.15 per second while the source
 						// loses 0.1.
 						float num = 1f / this.unloadTime;
-						if ((bool)(Object)concretePumpComponent)
+						if (concretePumpComponent)
 						{
 							if ((double)vehicle.getFillState() < 1.0)
 							{
 								vehicle.setFillState(vehicle.getFillState() + Time.deltaTime * num * this.fillUpAmount, false);
 								this.vehicle.setFillState(this.vehicle.getFillState() - Time.deltaTime * num, true);
 							}
-							if ((bool)(Object)this.drumRotationComponent)
+							if (this.drumRotationComponent)
 								this.drumRotationComponent.rotationDirection = -1f;
 						}
 						else
@@ -96,10 +96,10 @@ public class WbConcreteFlowComponent : WbVehicleComponent
 					else
 					{
 						this.vehicle.setFillState(0.0f, true);
-						if ((bool)(Object)this.drumRotationComponent)
+						if (this.drumRotationComponent)
 							this.drumRotationComponent.rotationDirection = 1f;
 						WbGUIManager.setSpecialVehicleFunctionActive(false);
-						if ((bool)(Object)this.particles)
+						if (this.particles)
 							this.particles.Stop();
 					}
 				}
@@ -107,22 +107,22 @@ public class WbConcreteFlowComponent : WbVehicleComponent
 				{
 					WbGUIManager.setSpecialVehicleFunctionActive(false);
 					this.particles.Stop();
-					if ((bool)(Object)this.drumRotationComponent)
+					if (this.drumRotationComponent)
 						this.drumRotationComponent.rotationDirection = 1f;
-					if ((Object)this.currentVehicle != (Object)null)
-						this.currentVehicle = (WbVehicle)null;
+					if (this.currentVehicle != null)
+						this.currentVehicle = null;
 				}
 			}
 		}
 		else
 		{
 			WbGUIManager.showSpecialVehicleFunction(false, WbSpecialVehicleFunction.Pump);
-			if ((bool)(Object)this.drumRotationComponent)
+			if (this.drumRotationComponent)
 				this.drumRotationComponent.rotationDirection = 1f;
 			this.particles.Stop();
 			this.isEnabled = false;
-			if ((Object)this.currentVehicle != (Object)null)
-				this.currentVehicle = (WbVehicle)null;
+			if (this.currentVehicle != null)
+				this.currentVehicle = null;
 		}
 	}
 
@@ -139,17 +139,17 @@ public class WbConcreteFlowComponent : WbVehicleComponent
 			WbGUIManager.setSpecialVehicleFunctionActive(false);
 		}
 		this.vehicleActive = enabled;
-		((Component)this.particles).gameObject.SetActive(enabled);
+		this.particles.gameObject.SetActive(enabled);
 	}
 
 	private void Update()
 	{
 		// Runs only for a vehicle not under player control and still pumping.
-		if ((Object)this.thisVehicle == (Object)null || !this.isEnabled || this.vehicleActive)
+		if (this.thisVehicle == null || !this.isEnabled || this.vehicleActive)
 			return;
 		if ((double)this.thisVehicle.getFillState() == 0.0)
 		{
-			if ((bool)(Object)this.particles)
+			if (this.particles)
 				this.particles.Stop();
 		}
 		this.raycastOrigin = this.transform.TransformPoint(this.raycastOffset);
@@ -161,21 +161,21 @@ public class WbConcreteFlowComponent : WbVehicleComponent
 			{
 				if (this.particles && (double)this.thisVehicle.getFillState() > 0.0)
 				{
-					((Component)this.particles).gameObject.SetActive(true);
+					this.particles.gameObject.SetActive(true);
 					this.particles.Play();
 				}
 				this.currentVehicle = vehicle;
 				if ((double)this.thisVehicle.getFillState() > 0.05)
 				{
 					float num = 1f / this.unloadTime;
-					if ((bool)(Object)concretePumpComponent)
+					if (concretePumpComponent)
 					{
 						if ((double)vehicle.getFillState() < 1.0)
 						{
 							vehicle.setFillState(vehicle.getFillState() + Time.deltaTime * num * this.fillUpAmount, true);
 							this.vehicle.setFillState(this.vehicle.getFillState() - Time.deltaTime * num, false);
 						}
-						if ((bool)(Object)this.drumRotationComponent)
+						if (this.drumRotationComponent)
 							this.drumRotationComponent.rotationDirection = -1f;
 					}
 					else
@@ -185,9 +185,9 @@ public class WbConcreteFlowComponent : WbVehicleComponent
 				}
 				else
 				{
-					if ((bool)(Object)this.drumRotationComponent)
+					if (this.drumRotationComponent)
 						this.drumRotationComponent.rotationDirection = 1f;
-					if ((bool)(Object)this.particles)
+					if (this.particles)
 						this.particles.Stop();
 				}
 			}
@@ -195,11 +195,11 @@ public class WbConcreteFlowComponent : WbVehicleComponent
 		else
 		{
 			this.particles.Stop();
-			if ((bool)(Object)this.drumRotationComponent)
+			if (this.drumRotationComponent)
 				this.drumRotationComponent.rotationDirection = 1f;
 			this.isEnabled = false;
-			if ((Object)this.currentVehicle != (Object)null)
-				this.currentVehicle = (WbVehicle)null;
+			if (this.currentVehicle != null)
+				this.currentVehicle = null;
 		}
 	}
 }

@@ -236,9 +236,9 @@ public class WbDiggingTerrain : WbRestorableObject {
 		if(parent.saveTerrain)
 		{
 		//load our current saved vertex position
-		loadedPosition = (float[])this.getParameter<float[]>(restorableObjectId);
+		loadedPosition = this.getParameter<float[]>(restorableObjectId);
 		
-		storedProgress = (bool[])this.getParameter<bool[]>("storedProgress-"+restorableObjectId);
+		storedProgress = this.getParameter<bool[]>("storedProgress-"+restorableObjectId);
 			
 		parent.startTargetPosition = this.getParameter<float>("startTargetPosition-"+restorableObjectId);
 		}

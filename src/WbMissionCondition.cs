@@ -141,6 +141,6 @@ public abstract class WbMissionCondition : WbRestorableObject {
     }
 
     public override void onStore() {
-        addParameter("state", (object)state);
+        addParameter("state", state);
     }
 }

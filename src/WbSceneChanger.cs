@@ -16,7 +16,7 @@ public class WbSceneChanger : MonoBehaviour
 	{
 		// Loads the next scene once after the delay; isLoading stops the async load from being
 		// started again on later frames.
-		if ((double)Time.timeSinceLevelLoad <= (double)this.timeBeforeChange || this.isLoading)
+		if (Time.timeSinceLevelLoad <= this.timeBeforeChange || this.isLoading)
 			return;
 		this.isLoading = true;
 		Application.backgroundLoadingPriority = ThreadPriority.High;

@@ -284,7 +284,7 @@ namespace WbGraph
 		public bool connectsNode(TNode _node)
 		{
 			// The object casts force reference comparison.
-			return (object)origin == (object)_node || (object)target == (object)_node;
+			return origin == _node || target == _node;
 		}
 
 		public void setOrigin(TNode _node)
