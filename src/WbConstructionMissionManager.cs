@@ -136,7 +136,7 @@ public class WbConstructionMissionManager : WbMissionManager
         list.RemoveAll((WbConstructionSite site) => this.builderConstructionSites.Contains(site));
         List<WbConstructionSite> list2 = new List<WbConstructionSite>(list);
         list2.RemoveAll((WbConstructionSite site) => site.state != WbSiteState.Pre);
-        for (int i = this.builderConstructionSites.Count; i <= 8; i++)
+        for (int i = this.builderConstructionSites.Count; i <= MAX_NR_OF_BUILDER_SITES; i++)
         {
             // Fill order matches assignConstructionSite: Pre-state sites first, then sites with no
             // builder mission, then any site not yet listed.

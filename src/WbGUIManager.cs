@@ -185,9 +185,9 @@ public class WbGUIManager : WbRestorableObject
 		// A null or empty mode falls back to "drive", which also chooses the drive variant of the
 		// reset icon.
 		if ( vehicleModeID == null || vehicleModeID == String.Empty )
-			vehicleModeID = "drive";
+			vehicleModeID = WbVehicle.DEFAULT_VEHICLE_MODE;
 
-		if (vehicleModeID == "drive")
+		if (vehicleModeID == WbVehicle.DEFAULT_VEHICLE_MODE)
 		{
 			spriteResetVehicle.spriteName = "HudIconsSmall01_ResetVehicleDrive";
 		}

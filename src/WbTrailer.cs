@@ -155,9 +155,9 @@ public class WbTrailer : WbRestorableObject
 		}
 		
 		// Without a "drive" group the index stays 0, i.e. the first group registered.
-		if (componentGroups.Contains("drive"))
+		if (componentGroups.Contains(WbVehicle.DEFAULT_VEHICLE_MODE))
 		{
-			this.currentComponentGroupIndex = componentGroups.IndexOf("drive");
+			this.currentComponentGroupIndex = componentGroups.IndexOf(WbVehicle.DEFAULT_VEHICLE_MODE);
 		}
 		
 		initialized = true;
@@ -339,7 +339,7 @@ public class WbTrailer : WbRestorableObject
 		{
 			// An empty function group falls back to "drive", and groups are kept in first-seen
 			// order, which sets the group index.
-			string functionGroupName = (component.functionGroup == String.Empty) ? "drive" : component.functionGroup;
+			string functionGroupName = (component.functionGroup == String.Empty) ? WbVehicle.DEFAULT_VEHICLE_MODE : component.functionGroup;
 			if (!this.groupedVehicleComponents.ContainsKey(functionGroupName))
 			{
 				this.groupedVehicleComponents.Add(functionGroupName, new List<WbVehicleComponent>());

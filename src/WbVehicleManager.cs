@@ -208,7 +208,7 @@ public class WbVehicleManager : WbRestorableObject
 	{
 		// Switching is refused above 1.5 in either direction, since reversing gives a negative
 		// speed.
-		if (Mathf.Abs(currentVehicle.getVehicleSpeed()) > 1.5f)
+		if (Mathf.Abs(currentVehicle.getVehicleSpeed()) > WbVehicle.VEHICLE_SWITCH_MIN_SPEED)
 		{		
 			WbDialogueManager.showMessageWindow("tooFastToChangeVehicle", 4.0f, false, false, -15);
 			
