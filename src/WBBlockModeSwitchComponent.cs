@@ -35,9 +35,9 @@ public class WbBlockModeSwitchComponent : WbVehicleComponent
 			}
 			else if (modeSwitchObject.blockComponent.GetType() == typeof(WbRotationFreeComponent))
 			{
-				WbRotationFreeComponent modelRotationBlock2 = (WbRotationFreeComponent)modeSwitchObject.blockComponent;
+				WbRotationFreeComponent blockComponent = (WbRotationFreeComponent)modeSwitchObject.blockComponent;
 				// The threshold is a fraction of a full turn; 0.05 allows 18 degrees.
-				if (Quaternion.Angle(modelRotationBlock2.getStartRotation(), modelRotationBlock2.transform.localRotation) > 360.0 * modeSwitchObject.stateThreshold)
+				if (Quaternion.Angle(blockComponent.getStartRotation(), blockComponent.transform.localRotation) > 360.0 * modeSwitchObject.stateThreshold)
 					return false;
 			}
 			else if (modeSwitchObject.blockComponent.GetType() == typeof(WbTranslationComponent))

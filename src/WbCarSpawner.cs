@@ -142,16 +142,16 @@ public class WbCarSpawner : MonoBehaviour {
 
     // The car model goes under an empty parent that gets the controller, so the model's -90 degree
     // local yaw can line it up with the road direction.
-    GameObject car2 = new GameObject();
-    car2.transform.position = start.getPosition();
+    GameObject npcCar = new GameObject();
+    npcCar.transform.position = start.getPosition();
     car = instantiateRandomCar();
-    car.transform.parent = car2.transform;
+    car.transform.parent = npcCar.transform;
     car.transform.localEulerAngles = new Vector3(0f, -90f, 0f);
     car.transform.localPosition = new Vector3(0f, 0f, 0f);
 
-    car2.name = "NPCCar";
-    WbCarController controller = car2.AddComponent<WbCarController>();
-    WbCarProximityObserver observer = car2.AddComponent<WbCarProximityObserver>();
+    npcCar.name = "NPCCar";
+    WbCarController controller = npcCar.AddComponent<WbCarController>();
+    WbCarProximityObserver observer = npcCar.AddComponent<WbCarProximityObserver>();
 
     var npcComponent = car.GetComponentInChildren<WbNpcCarComponent>();
     if(npcComponent != null) {
@@ -165,9 +165,9 @@ public class WbCarSpawner : MonoBehaviour {
     controller.spawner = this;
     controller.roadNetwork = network;
 
-    spawnedCars.Add(car2);
+    spawnedCars.Add(npcCar);
 
-    car2.transform.parent = this.transform;
+    npcCar.transform.parent = this.transform;
 
     return true;
   }

@@ -77,25 +77,25 @@ public class WbConstructionMissionManager : WbMissionManager
     /// </summary>
     private void assignConstructionSite(WbMission mission, WbMissionData missionData)
     {
-        List<WbConstructionSite> list = new List<WbConstructionSite>(WbConstructionSite.constructionSites.Values);
-        list.RemoveAll((WbConstructionSite site) => site.type != missionData.siteType);
-        List<WbConstructionSite> list2 = new List<WbConstructionSite>(list);
-        list2.RemoveAll((WbConstructionSite site) => site.state != WbSiteState.Pre);
-        if (list2.Count > 0)
+        List<WbConstructionSite> sitesOfType = new List<WbConstructionSite>(WbConstructionSite.constructionSites.Values);
+        sitesOfType.RemoveAll((WbConstructionSite site) => site.type != missionData.siteType);
+        List<WbConstructionSite> preSites = new List<WbConstructionSite>(sitesOfType);
+        preSites.RemoveAll((WbConstructionSite site) => site.state != WbSiteState.Pre);
+        if (preSites.Count > 0)
         {
-            mission.connectedSite = list2[UnityEngine.Random.Range(0, list2.Count)];
+            mission.connectedSite = preSites[UnityEngine.Random.Range(0, preSites.Count)];
         }
-        else if (list.Count > 0)
+        else if (sitesOfType.Count > 0)
         {
-            List<WbConstructionSite> list3 = new List<WbConstructionSite>(list);
-            list3.RemoveAll((WbConstructionSite site) => site.getBuilderMission());
-            if (list3.Count > 0)
+            List<WbConstructionSite> sitesWithoutBuilderMission = new List<WbConstructionSite>(sitesOfType);
+            sitesWithoutBuilderMission.RemoveAll((WbConstructionSite site) => site.getBuilderMission());
+            if (sitesWithoutBuilderMission.Count > 0)
             {
-                mission.connectedSite = list3[UnityEngine.Random.Range(0, list3.Count)];
+                mission.connectedSite = sitesWithoutBuilderMission[UnityEngine.Random.Range(0, sitesWithoutBuilderMission.Count)];
             }
             else
             {
-                mission.connectedSite = list[UnityEngine.Random.Range(0, list.Count)];
+                mission.connectedSite = sitesOfType[UnityEngine.Random.Range(0, sitesOfType.Count)];
             }
         }
         else
@@ -132,36 +132,36 @@ public class WbConstructionMissionManager : WbMissionManager
         // Each site is dropped once its age passes a random 60 to 120 seconds, redrawn per site on
         // each call.
         this.builderConstructionSites.RemoveAll((WbConstructionSite site) => Time.time - site.startTime > UnityEngine.Random.Range(60f, 120f));
-        List<WbConstructionSite> list = new List<WbConstructionSite>(WbConstructionSite.constructionSites.Values);
-        list.RemoveAll((WbConstructionSite site) => this.builderConstructionSites.Contains(site));
-        List<WbConstructionSite> list2 = new List<WbConstructionSite>(list);
-        list2.RemoveAll((WbConstructionSite site) => site.state != WbSiteState.Pre);
+        List<WbConstructionSite> freeSites = new List<WbConstructionSite>(WbConstructionSite.constructionSites.Values);
+        freeSites.RemoveAll((WbConstructionSite site) => this.builderConstructionSites.Contains(site));
+        List<WbConstructionSite> preSites = new List<WbConstructionSite>(freeSites);
+        preSites.RemoveAll((WbConstructionSite site) => site.state != WbSiteState.Pre);
         for (int i = this.builderConstructionSites.Count; i <= MAX_NR_OF_BUILDER_SITES; i++)
         {
             // Fill order matches assignConstructionSite: Pre-state sites first, then sites with no
             // builder mission, then any site not yet listed.
-            if (list2.Count > 0)
+            if (preSites.Count > 0)
             {
-                WbConstructionSite wbConstructionSite = list2[UnityEngine.Random.Range(0, list2.Count)];
-                this.builderConstructionSites.Add(wbConstructionSite);
-                list2.Remove(wbConstructionSite);
-                list.Remove(wbConstructionSite);
+                WbConstructionSite chosenSite = preSites[UnityEngine.Random.Range(0, preSites.Count)];
+                this.builderConstructionSites.Add(chosenSite);
+                preSites.Remove(chosenSite);
+                freeSites.Remove(chosenSite);
             }
-            else if (list.Count > 0)
+            else if (freeSites.Count > 0)
             {
-                List<WbConstructionSite> list3 = new List<WbConstructionSite>(list);
-                list3.RemoveAll((WbConstructionSite site) => site.getBuilderMission());
-                if (list3.Count > 0)
+                List<WbConstructionSite> sitesWithoutBuilderMission = new List<WbConstructionSite>(freeSites);
+                sitesWithoutBuilderMission.RemoveAll((WbConstructionSite site) => site.getBuilderMission());
+                if (sitesWithoutBuilderMission.Count > 0)
                 {
-                    WbConstructionSite wbConstructionSite2 = list3[UnityEngine.Random.Range(0, list3.Count)];
-                    this.builderConstructionSites.Add(wbConstructionSite2);
-                    list.Remove(wbConstructionSite2);
+                    WbConstructionSite chosenSite = sitesWithoutBuilderMission[UnityEngine.Random.Range(0, sitesWithoutBuilderMission.Count)];
+                    this.builderConstructionSites.Add(chosenSite);
+                    freeSites.Remove(chosenSite);
                 }
                 else
                 {
-                    WbConstructionSite wbConstructionSite3 = list[UnityEngine.Random.Range(0, list.Count)];
-                    this.builderConstructionSites.Add(wbConstructionSite3);
-                    list.Remove(wbConstructionSite3);
+                    WbConstructionSite chosenSite = freeSites[UnityEngine.Random.Range(0, freeSites.Count)];
+                    this.builderConstructionSites.Add(chosenSite);
+                    freeSites.Remove(chosenSite);
                 }
             }
         }

@@ -113,32 +113,32 @@ public class WbMapMarker : MonoBehaviour
 	/// </summary>
 	private bool doubleCheckTriggerArea(WbTriggerArea triggerArea, string vehicleIdToJump)
 	{
-		foreach(string str in WbVehicleManager.purchasedVehicles)
+		foreach(string vehicleId in WbVehicleManager.purchasedVehicles)
 		{
-			if(vehicleIdToJump == str)
+			if(vehicleIdToJump == vehicleId)
 			{
 				continue;
 			}
 			
-			if(WbVehicleManager.getVehicle(str) != null)
+			if(WbVehicleManager.getVehicle(vehicleId) != null)
 			{
-				if(WbVehicleManager.getVehicle(str).checkVehicleBounds(triggerArea.triggerCollider.bounds))
+				if(WbVehicleManager.getVehicle(vehicleId).checkVehicleBounds(triggerArea.triggerCollider.bounds))
 				{
 					return true;
 				}
 			}
 		}
 		
-		foreach(string str2 in WbVehicleManager.purchasedTrailers)
+		foreach(string trailerId in WbVehicleManager.purchasedTrailers)
 		{
-			if(vehicleIdToJump == str2)
+			if(vehicleIdToJump == trailerId)
 			{
 				continue;
 			}
 			
-			if(WbVehicleManager.getTrailer(str2) != null)
+			if(WbVehicleManager.getTrailer(trailerId) != null)
 			{
-				if(WbVehicleManager.getTrailer(str2).checkTrailerBounds(triggerArea.triggerCollider.bounds))
+				if(WbVehicleManager.getTrailer(trailerId).checkTrailerBounds(triggerArea.triggerCollider.bounds))
 				{
 					return true;
 				}
