@@ -62,16 +62,16 @@ public class WbConcreteLoader : MonoBehaviour
 			WbVehicle vehicle = this.raycastHit.collider.gameObject.GetComponent<WbVehicleFillTrigger>().vehicle;
 			if (!this.vehicleIDs.Contains(vehicle.vehicleID))
 				return;
-			float num = 1f / this.fillupTime;
+			float fillRate = 1f / this.fillupTime;
 			if ((double)vehicle.getFillState() < 1.0)
 			{
 				if (this.particles)
 					this.particles.Play();
-				vehicle.setFillState(vehicle.getFillState() + Time.deltaTime * num, true);
+				vehicle.setFillState(vehicle.getFillState() + Time.deltaTime * fillRate, true);
 				if (this.fillupCosts <= 0.0)
 					return;
 				// Money is whole, so the cost per frame is gathered and charged in whole units.
-				this.costDue += Time.deltaTime * num * this.fillupCosts;
+				this.costDue += Time.deltaTime * fillRate * this.fillupCosts;
 				WbPlayerManager.addPlayerMoney(-(int)this.costDue, false, string.Empty, false);
 				this.costDue -= (int)this.costDue;
 			}

@@ -76,13 +76,13 @@ public class WbConcreteFlowComponent : WbVehicleComponent
 						// Rate is 1/unloadTime of a full load per second. With unloadTime 10 and
 						// fillUpAmount 1.5, the target gains 0.15 per second while the source
 						// loses 0.1.
-						float num = 1f / this.unloadTime;
+						float unloadRate = 1f / this.unloadTime;
 						if (concretePumpComponent)
 						{
 							if ((double)vehicle.getFillState() < 1.0)
 							{
-								vehicle.setFillState(vehicle.getFillState() + Time.deltaTime * num * this.fillUpAmount, false);
-								this.vehicle.setFillState(this.vehicle.getFillState() - Time.deltaTime * num, true);
+								vehicle.setFillState(vehicle.getFillState() + Time.deltaTime * unloadRate * this.fillUpAmount, false);
+								this.vehicle.setFillState(this.vehicle.getFillState() - Time.deltaTime * unloadRate, true);
 							}
 							if (this.drumRotationComponent)
 								this.drumRotationComponent.rotationDirection = -1f;
@@ -167,13 +167,13 @@ public class WbConcreteFlowComponent : WbVehicleComponent
 				this.currentVehicle = vehicle;
 				if ((double)this.thisVehicle.getFillState() > 0.05)
 				{
-					float num = 1f / this.unloadTime;
+					float unloadRate = 1f / this.unloadTime;
 					if (concretePumpComponent)
 					{
 						if ((double)vehicle.getFillState() < 1.0)
 						{
-							vehicle.setFillState(vehicle.getFillState() + Time.deltaTime * num * this.fillUpAmount, true);
-							this.vehicle.setFillState(this.vehicle.getFillState() - Time.deltaTime * num, false);
+							vehicle.setFillState(vehicle.getFillState() + Time.deltaTime * unloadRate * this.fillUpAmount, true);
+							this.vehicle.setFillState(this.vehicle.getFillState() - Time.deltaTime * unloadRate, false);
 						}
 						if (this.drumRotationComponent)
 							this.drumRotationComponent.rotationDirection = -1f;

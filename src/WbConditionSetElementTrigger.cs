@@ -77,10 +77,10 @@ public class WbConditionSetElementTrigger : WbMissionCondition
                 if (current.elementCargoId == cargo.cargoId)
                 {
                     // Of the matching placeholders within 3 units, the closest one is picked.
-                    float num = Vector3.Distance(current.transform.position, cargo.transform.position);
-                    if (num <= 3f)
+                    float distance = Vector3.Distance(current.transform.position, cargo.transform.position);
+                    if (distance <= 3f)
                     {
-                        if (!(wbElementTargetObject != null) || !(Vector3.Distance(wbElementTargetObject.transform.position, cargo.transform.position) < num))
+                        if (!(wbElementTargetObject != null) || !(Vector3.Distance(wbElementTargetObject.transform.position, cargo.transform.position) < distance))
                         {
                             wbElementTargetObject = current;
                         }

@@ -439,8 +439,8 @@ public class WbConstructionSite : WbRestorableObject
     finalColorWalls = getParameter<Vector3>("finalColorWalls");
     isBuilderMission = getParameter<bool>("isBuilderMission");
     // With the emergency flag at 1, a saved Construction site reloads as Pre.
-    int flag = PlayerPrefs.GetInt("cs2014_emergency", 0);
-    if (flag == 1 && state == WbSiteState.Construction)
+    int emergencyVersion = PlayerPrefs.GetInt("cs2014_emergency", 0);
+    if (emergencyVersion == 1 && state == WbSiteState.Construction)
     {
       state = WbSiteState.Pre;
     }

@@ -28,12 +28,12 @@ public class WbSceneChanger : MonoBehaviour
 		Time.timeScale = 1f;
 		// appStarts defaults to 5, so a fresh install shows the first-time indicator on its first
 		// five launches. The static firstTime flag limits this to once per process.
-		int num = PlayerPrefs.GetInt("appStarts", 5);
+		int appStarts = PlayerPrefs.GetInt("appStarts", 5);
 		int emergencyVersion = PlayerPrefs.GetInt("cs2014_emergency", 0);
-		bool doEmergency = (num > 0 || emergencyVersion == 1);
+		bool doEmergency = (appStarts > 0 || emergencyVersion == 1);
 		if (doEmergency && firstTime)
 		{
-			PlayerPrefs.SetInt("appStarts", num - 1);
+			PlayerPrefs.SetInt("appStarts", appStarts - 1);
 			firstTime = false;
 			WbActivityIndicator.StartActivityIndicator(true);
 		}
