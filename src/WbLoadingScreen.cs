@@ -1,14 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public delegate void WbLoadingScreenCallback();
-public enum WbLoadingScreenState
-{
-	Off,
-	FadeIn,
-	On,
-	FadeOut
-}
 /// <summary>
 /// A fading overlay shared across scenes. Requests made during a fade are queued, and the opposite
 /// request sets fadeBack so the screen reverses once the current fade ends.
