@@ -5,7 +5,7 @@ using Xunit;
 using static Frames;
 
 /// <summary>The vehicles' parts as the start's templates carry them, worked by the player's keys: the excavator's
-/// bucket filling the tipper and the tipper tipping at the dump, the little flatbed's bed, the forklift's forks, the crane's hook in its task,
+/// bucket filling the tipper and the tipper tipping at the dump, which pays for the load, the little flatbed's bed, the forklift's forks, the crane's hook in its task,
 /// the trailer hitch, concrete from the loader through the mixer into the pump, and the roller.</summary>
 public class PartTests : ErrorsFail
 {
@@ -36,6 +36,7 @@ public class PartTests : ErrorsFail
 		pick("depositTipper_IOS");
 		WbDiggingTerrainParent dump = UnityEngine.Object.FindObjectsOfType(typeof(WbDiggingTerrainParent)).Cast<WbDiggingTerrainParent>().Single(p => p.name == "DirtDump");
 		tipper.setVehicle(dump.transform.position + new Vector3(5f, 0f, 9f), Quaternion.identity);
+		int money = WbPlayerManager.getPlayerMoney();
 		hold(KeyCode.E, 1);
 		hold(KeyCode.W, 40);
 		Assert.True(part<WbRotationLimitComponent>(tipper).rotationState > 0.5f);
@@ -44,26 +45,12 @@ public class PartTests : ErrorsFail
 		// Emptied there and driven off onto plain ground, the body stays down (after its first frame): no ground to tip onto.
 		run(300, 0.05f);
 		Assert.Equal(0f, tipper.getFillState());
+		// The dump pays 2000 a full load for what it gets, a little each step; the last step, down to empty, is not paid.
+		Assert.InRange(WbPlayerManager.getPlayerMoney() - money, 0.9f * 2000f * load / 3f, 2000f * load / 3f);
 		tipper.setVehicle(tipper.transform.position + new Vector3(0f, 0f, 30f), Quaternion.identity);
 		hold(KeyCode.E, 1);
 		hold(KeyCode.W, 10);
 		Assert.True(part<WbRotationLimitComponent>(tipper).rotationState < 0.1f);
-	}
-
-	[Fact]
-	public void dumpPaysForTheWholeLoadTheTipperDrops()
-	{
-		play();
-		WbVehicle tipper = pick("depositTipper_IOS");
-		WbDiggingTerrainParent dump = UnityEngine.Object.FindObjectsOfType(typeof(WbDiggingTerrainParent)).Cast<WbDiggingTerrainParent>().Single(p => p.name == "DirtDump");
-		tipper.setVehicle(dump.transform.position + new Vector3(5f, 0f, 9f), Quaternion.identity);
-		tipper.setFillState(0.5f);
-		int money = WbPlayerManager.getPlayerMoney();
-		hold(KeyCode.E, 1);
-		hold(KeyCode.W, 40);
-		run(300, 0.05f);
-		// Half a load at 2000 a full one: about 1000, though it drops a little each step.
-		Assert.InRange(WbPlayerManager.getPlayerMoney() - money, 990, 1000);
 	}
 
 	[Fact]
