@@ -50,13 +50,13 @@ public class WbMapManager: MonoBehaviour
 		WbMapMarker newMarker;
 		if (markerObject != null)
 		{
-			markerObject.SetActive(true);
-			// An existing marker component on the object is unregistered and destroyed, then a
-			// fresh one is added.
+			// An existing marker component on the object is unregistered and destroyed, then the
+			// object, which that deactivates, is activated and a fresh one is added.
 			if (markerObject.GetComponent<WbMapMarker>() != null)
 			{
 				removeMapMarker(markerObject.GetComponent<WbMapMarker>().markerId, true);
 			}
+			markerObject.SetActive(true);
 			newMarker = markerObject.AddComponent<WbMapMarker>();
 		}
 		else
