@@ -71,8 +71,6 @@ public class WbTrailer : WbRestorableObject
 		int vehicleComponentsCount = vehicleComponents.Count;
 		for (int i = 0; i < vehicleComponentsCount; i++)
 		{
-			// Components with an empty function group were filed under "drive" in addComponents,
-			// but this compares the raw field, so they run only if alwaysUpdate is set.
 			if (vehicleComponents[i].alwaysUpdate || vehicleComponents[i].functionGroup.Equals(this.componentGroups[this.currentComponentGroupIndex]))
 			{
 				vehicleComponents[i].updateComponent();
@@ -337,9 +335,10 @@ public class WbTrailer : WbRestorableObject
 		
 		foreach (WbVehicleComponent component in addingComponents)
 		{
-			// An empty function group falls back to "drive", and groups are kept in first-seen
-			// order, which sets the group index.
+			// An empty function group falls back to "drive", which the component then carries, and
+			// groups are kept in first-seen order, which sets the group index.
 			string functionGroupName = (component.functionGroup == String.Empty) ? WbVehicle.DEFAULT_VEHICLE_MODE : component.functionGroup;
+			component.functionGroup = functionGroupName;
 			if (!this.groupedVehicleComponents.ContainsKey(functionGroupName))
 			{
 				this.groupedVehicleComponents.Add(functionGroupName, new List<WbVehicleComponent>());

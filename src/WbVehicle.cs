@@ -259,13 +259,15 @@ public class WbVehicle : WbRestorableObject
 		
 		foreach (WbVehicleComponent component in addingComponents)
 		{
-			// Empty groups are logged but still filed under the default mode.
+			// Empty groups are logged but still filed under the default mode, which the component
+			// then carries.
 			if (component.functionGroup == string.Empty)
 			{
 				Debug.LogError(vehicleID + ": Missing function name --> " + component.name);
 			}
 			
 			string functionGroupName = (component.functionGroup == String.Empty) ? WbVehicle.DEFAULT_VEHICLE_MODE : component.functionGroup;
+			component.functionGroup = functionGroupName;
 			if (!this.groupedVehicleComponents.ContainsKey(functionGroupName))
 			{
 				this.groupedVehicleComponents.Add(functionGroupName, new List<WbVehicleComponent>());
