@@ -12,8 +12,9 @@ public class WbUIInputGroupVisualization : MonoBehaviour
 	{
 		if(initialized)
 		{
-			// Text is reapplied every frame from the group's name ID.
-			groupLabel.setText(inputGroup.groupNameId);
+			// Text is reapplied every frame from the group's name ID, which shows as it is when it
+			// has no text.
+			groupLabel.setText(WbTextManager.getText(inputGroup.groupNameId, true));
 		}
 	}
 

@@ -48,7 +48,7 @@ public class WbUIInputVisualization : MonoBehaviour
 				altKeyName = inputDefinition.currentAltKeyCodeName;
 			}
 
-			descriptionLabel.setText(inputDefinition.inputDescriptionId);
+			descriptionLabel.setText(WbTextManager.getText(inputDefinition.inputDescriptionId, true));
 
 			keyLabel.setText(keyName);
 			

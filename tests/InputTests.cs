@@ -20,6 +20,9 @@ public class InputTests : ErrorsFail
 		play();
 		// On the tablet's options, showTablet's key box clicked, then T pressed.
 		tablet(home => home.wbButtonOptions);
+		run();
+		// A vehicle's group is headed by the vehicle's name.
+		Assert.Contains(Object.FindObjectsOfType(typeof(WbUIInputGroupVisualization)), g => ((WbUIInputGroupVisualization)g).groupLabel.GetComponent<UILabel>().text == "Mini Excavator");
 		foreach (WbUIInputVisualization row in Object.FindObjectsOfType(typeof(WbUIInputVisualization)))
 			if (row.descriptionLabel.GetComponent<UILabel>().text == "showTablet") click(row.keyCheckbox.gameObject);
 		Input.setKey(KeyCode.T, true);
