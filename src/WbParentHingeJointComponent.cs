@@ -144,13 +144,13 @@ public class WbParentHingeJointComponent : WbVehicleComponent
                 {
                     disconnectFromHook();
                     isConnected = false;
-                    // Set in both branches, so switching back to crane mode reconnects any cargo
-                    // that is still detected.
+                    // Switching back to crane mode reconnects cargo that was hooked and is still
+                    // detected.
                     hadCargoBefore = true;
                 }
                 else
                 {
-                    hadCargoBefore = true;
+                    hadCargoBefore = false;
                 }
             WbGUIManager.showSpecialVehicleFunction(false, WbSpecialVehicleFunction.None);
         }

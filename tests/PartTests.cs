@@ -115,6 +115,12 @@ public class PartTests : ErrorsFail
 		WbVehicle crane = WbVehicleManager.instance.currentVehicle;
 		hold(KeyCode.E, 1);
 		WbParentHingeJointComponent hook = part<WbParentHingeJointComponent>(crane);
+		// Left with nothing hooked (E), then entered again over an element (E), the crane does not hook it.
+		hold(KeyCode.E, 1);
+		UnityEngine.Object.FindObjectsOfType(typeof(WbCargoObject)).Cast<WbCargoObject>().First().transform.position = part<WbParentHingeJointComponentHelper>(crane).transform.position + Vector3.down;
+		run(2);
+		hold(KeyCode.E, 1);
+		Assert.False(hook.getIsConnected());
 		foreach (WbElementTargetObject target in UnityEngine.Object.FindObjectsOfType(typeof(WbElementTargetObject)).Cast<WbElementTargetObject>().ToList())
 		{
 			WbCargoObject wall = UnityEngine.Object.FindObjectsOfType(typeof(WbCargoObject)).Cast<WbCargoObject>().First(c => !c.getConnected());
