@@ -209,7 +209,10 @@ public class WbProfileManager
 				Debug.Log("Error while deleting profile: " + e.Message);
 			}
 
-			// Every slot holding this profile is cleared, not only the first.
+			// Every slot holding this profile is cleared, not only the first, and it is no longer
+			// the current profile, which saveProfile would write.
+			if(currentProfile == profile)
+				currentProfile = null;
 			for(int i=0; i<profileSlots.Length; i++)
 			{
 				if(profileSlots[i] == profile)

@@ -73,7 +73,11 @@ public class SaveTests
 		boot();
 		create(0, "Bob");
 		create(1, "Ann");
+		// The profile in play is deleted: saved after that, nothing is written.
+		WbProfileManager.loadProfileData(0);
 		WbProfileManager.deleteProfile(0);
+		WbProfileManager.saveProfile();
+		Assert.Null(WbProfileManager.getCurrentProfile());
 		Assert.Null(WbProfileManager.getProfile(0));
 		Assert.Single(Directory.GetFiles(WbSystemSettings.getSavegamePath()));
 
