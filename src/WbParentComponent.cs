@@ -299,7 +299,7 @@ public class WbParentComponent : WbVehicleComponent
 
     /// <summary>
     /// For each child named "SnapObject", draws a line to the closest snap renderer. If the list is
-    /// empty, lr stays null.
+    /// empty, no line is drawn.
     /// </summary>
     private void attachLineRendererToSnapPoints(GameObject childObject)
     {
@@ -320,6 +320,8 @@ public class WbParentComponent : WbVehicleComponent
                         minDistance = distance;
                     }
                 }
+                if (lr == null)
+                    continue;
 
                 lr.linePos = new GameObject[2];
                 lr.lineRenderer.SetVertexCount(2);
