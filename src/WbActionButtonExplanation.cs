@@ -318,9 +318,9 @@ public class WbActionButtonExplanation : WbMissionAction
 		// event without a screenType parameter also completes it.
 		if(waitOnScreenOpend)
 		{
-			if(hasParameter("screenType"))
+			if(parameter.hasValue("screenType"))
 			{
-				WbScreenType screen = getParameter<WbScreenType>("screenType");
+				WbScreenType screen = parameter.getValue<WbScreenType>("screenType");
 				if(screenType != screen)
 				{
 					return;

@@ -10,6 +10,11 @@ public class WbEventParameter
     parameter.Add(key, value);
   }
   
+  public bool hasValue(string key)
+  {
+    return parameter.ContainsKey(key);
+  }
+  
   public T getValue<T>(string key)
   {
     // Throws on a missing key or a wrong type T.
